@@ -1,0 +1,3 @@
+public static class AndroidAPILevel {
+	public const int ANDROID_M = 23;
+}

@@ -1,0 +1,11 @@
+public enum AudioPickSubItemMode {
+	Disabled,
+	Random,
+  RandomNotSameTwice,
+	Sequence,
+	SequenceWithRandomStart,
+	AllSimultaneously,
+	TwoSimultaneously,
+	StartLoopSequenceWithFirst,
+  RandomNotSameTwiceOddsEvens
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public enum BossType {
+    Boss1,
+    Boss2,
+    Boss3
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum ChaseGameState {
+    None,
+    Play,
+    Pause,
+    GameOver,
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace Com.LuisPedroFonseca.ProCamera2D
+{
+	public interface ISizeOverrider
+	{
+		float OverrideSize(float deltaTime, float originalSize);
+		int SOOrder { get; set; }
+	}
+}

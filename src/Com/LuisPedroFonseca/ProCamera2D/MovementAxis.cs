@@ -1,0 +1,9 @@
+namespace Com.LuisPedroFonseca.ProCamera2D
+{
+	public enum MovementAxis
+	{
+		XY,
+		XZ,
+		YZ
+	}
+}

@@ -1,0 +1,10 @@
+namespace Com.LuisPedroFonseca.ProCamera2D.TopDownShooter
+{
+	public enum DoorDirection
+	{
+		Left,
+		Right,
+		Up,
+		Down
+	}
+}

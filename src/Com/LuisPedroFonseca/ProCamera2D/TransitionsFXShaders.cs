@@ -1,0 +1,12 @@
+namespace Com.LuisPedroFonseca.ProCamera2D
+{
+	public enum TransitionsFXShaders
+	{
+		Fade,
+		Circle,
+		Shutters,
+		Wipe,
+		Blinds,
+		Texture
+	}
+}

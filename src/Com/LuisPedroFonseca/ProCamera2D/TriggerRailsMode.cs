@@ -1,0 +1,8 @@
+namespace Com.LuisPedroFonseca.ProCamera2D
+{
+	public enum TriggerRailsMode
+	{
+		Disable = 0,
+		Enable = 1
+	}
+}

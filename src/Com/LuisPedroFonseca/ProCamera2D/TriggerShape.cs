@@ -1,0 +1,8 @@
+namespace Com.LuisPedroFonseca.ProCamera2D
+{
+	public enum TriggerShape
+	{
+		CIRCLE,
+		RECTANGLE
+	}
+}

@@ -1,0 +1,9 @@
+namespace Com.LuisPedroFonseca.ProCamera2D
+{
+	public enum UpdateType
+	{
+		LateUpdate,
+		FixedUpdate,
+		ManualUpdate
+	}
+}

@@ -1,0 +1,5 @@
+public enum DPadAxis {
+	Left,
+	Right,
+	None
+}

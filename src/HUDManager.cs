@@ -1,0 +1,53 @@
+using UnityEngine;
+using UnityEngine.UI;
+using Solvorio.Gameplay;
+
+/// <summary>
+/// In-game status: one icon per required intel, replaced by the boss bar in boss fights.
+/// </summary>
+public class HUDManager : MonoBehaviour {
+
+  [SerializeField]
+  IntelIcon[] intels;
+
+  [SerializeField]
+  GameObject bossBar;
+
+  void Start(){
+    for (int i = 0; i < intels.Length; i++) {
+      // Icons beyond the mission's targetIntels stay hidden.
+      if (i < GameplayController.Instance.curMission.targetIntels) {
+        intels[i].gameObject.SetActive(true);
+      }else{
+        intels[i].gameObject.SetActive(false);
+      }
+    }
+
+  }
+
+  void OnEnable(){
+    GameplayEventsManager.OnBossE += ShowBossUI;
+    UIContext.Register ("intel", OnChange);
+  }
+
+  void OnDisable(){
+    GameplayEventsManager.OnBossE -= ShowBossUI;
+    UIContext.UnRegister ("intel", OnChange);
+  }
+
+  void OnChange(object value){
+    // The stored intel count is 1-based, so count 1 lights icon 0.
+    int val = (int)value;
+    val -= 1;
+    intels [val].Toggle (true);
+  }
+
+  void ShowBossUI()
+  {
+    bossBar.SetActive(true);
+    for (int i = 0; i < intels.Length; i++) {
+      intels[i].gameObject.SetActive(false);
+    }
+  }
+
+}

@@ -1,0 +1,4 @@
+public interface IBossChase {
+    float GetChaseMinimalDistance ();
+    float GetChaseHeight ();
+}

@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public interface IBossGrab {
+    Transform GetGrabTransform();
+}

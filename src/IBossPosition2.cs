@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public interface IBossPosition2 {
+    BossPositionTransform[] GetPositionTransform ();
+    BossPositionTransform GetGroundTransform ();
+}

@@ -1,0 +1,6 @@
+public interface IDPad {
+	bool isDown { get; set; }
+	bool isHold { get; set; }
+	bool isUp { get; set; }
+
+}

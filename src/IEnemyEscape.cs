@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public interface IEnemyEscape {
+    float GetEscapeRange ();
+    float GetVisionRange ();
+    float GetEscapeHeight ();
+    float GetIdleChance ();
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public interface IEnemyPatrol {
+    float GetVisionRange ();
+    float GetChaseRange ();
+    float GetChaseHeight ();
+    float GetIdleChance ();
+    float GetJumpMinimumDifference ();
+    float GetJumpChance ();
+}

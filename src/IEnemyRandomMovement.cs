@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public interface IEnemyRandomMovement {
+    float GetVisionRange ();
+    float GetMaxHeightDifference ();
+    float GetMinHeightDifference ();
+}

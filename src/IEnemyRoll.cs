@@ -1,0 +1,4 @@
+public interface IEnemyRoll {
+    float GetRollDuration ();
+    float GetRollSpeed ();
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public interface IEnemyShield {
+    bool IsShield ();
+    void SetShield (bool isShield);
+}

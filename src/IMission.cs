@@ -1,0 +1,6 @@
+public interface IMission {
+	int targetIntels { get; }
+	float targetTime { get; }
+	float unlockTime { get; }
+
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+internal interface ISingletonMonoBehaviour
+{
+    bool isSingletonObject { get; }
+}

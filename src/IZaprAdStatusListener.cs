@@ -1,0 +1,4 @@
+public interface IZaprAdStatusListener {
+	void onAdAlreadyLoaded (string adUnitId);
+	void onAdRequestBlocked (int seconds, string adUnitId);
+}

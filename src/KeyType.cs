@@ -1,0 +1,16 @@
+using UnityEngine;
+
+public enum KeyType {
+	UP,
+	DOWN,
+	VERTICAL_AXIS,
+	LEFT,
+	RIGHT,
+	HORIZONTAL_AXIS,
+	JUMP,
+	RUN,
+	ACTION,
+	PAUSE,
+	ALT_VERTICAL_AXIS,
+	ALT_HORIZONTAL_AXIS
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class PauseDebug : MonoBehaviour {
+
+	/// <summary>
+	/// Empty on purpose; nothing runs per frame.
+	/// </summary>
+	private void Update() {
+	}
+
+}

@@ -1,0 +1,6 @@
+public enum PurchaseStat
+{
+	Success,
+	Canceled,
+	Failed
+}

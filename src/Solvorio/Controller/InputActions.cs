@@ -1,0 +1,9 @@
+namespace Solvorio.Controller {
+    public enum InputActions {
+        NONE,
+        JUMP,
+        ATTACK,
+        SHOOT,
+        SWITCH
+    }
+}

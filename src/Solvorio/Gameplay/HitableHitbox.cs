@@ -1,0 +1,33 @@
+using UnityEngine;
+using Solvorio.Utility;
+
+namespace Solvorio.Gameplay
+{
+	/// <summary>
+	/// Reports whether anything on the layer mask lies within range ahead.
+	/// </summary>
+	public class HitableHitbox : MonoBehaviour
+	{
+		[Header("Components")]
+		public Unit unit;
+		public FlippableTransform flippable;
+
+		[Header("Variables")]
+		public LayerMask layerMask;
+		public float detectionDistance;
+
+		public event HitDelegate onHitE;
+		public delegate void HitDelegate();
+
+		/// <summary>
+		/// Casts along the current facing, one ray for each call.
+		/// </summary>
+		public bool IsHit()
+		{
+			return Utility.Utility.DetectHit(transform,
+											 flippable.FlipX.ToVector3X(),
+											 detectionDistance,
+											 layerMask.value).collider != null;
+		}
+	}
+}

@@ -1,0 +1,13 @@
+using Interfaces;
+using UnityEngine;
+
+namespace Solvorio.Gameplay
+{
+	/// <summary>
+	/// Marker component used as the pool key type.
+	/// </summary>
+	public class PooledObject : MonoBehaviour
+	{
+		
+	}
+}

@@ -1,0 +1,58 @@
+using System.Collections.Generic;
+using MovementEffects;
+using HutongGames.PlayMaker;
+using UnityEngine;
+
+namespace Solvorio.Gameplay
+{
+	/// <summary>
+	/// Runs timed waits until OnExit kills the coroutine.
+	/// </summary>
+	[ActionCategory ("Solvorio")]
+	public class RandomMovementCheckAction : CharacterFsmStateAction
+	{
+		public FsmEvent onRandomMovement;
+
+		public FsmFloat countdownTime;
+		public FsmFloat offsetTime;
+
+		private CoroutineHandle currentCoroutine;
+
+		protected IEnemyRandomMovement randomMovementData;
+
+		private Transform target;
+
+		public override void Awake ()
+		{
+			base.Awake ();
+
+			target = Player.Instance.transform;
+			randomMovementData = movement.GetComponent<IEnemyRandomMovement> ();
+		}
+
+		public override void OnEnter ()
+		{
+			StartPatrolCountdown ();
+		}
+
+		IEnumerator<float> PatrolCountdown ()
+		{
+			while (true) {
+				// Each wait is countdownTime plus either 0 or offsetTime, since the integer
+				// Range(0, 2) returns 0 or 1.
+				yield return Timing.WaitForSeconds (countdownTime.Value + Random.Range (0, 2) * offsetTime.Value);
+			}
+
+		}
+
+		void StartPatrolCountdown ()
+		{
+			currentCoroutine = Timing.RunCoroutine (PatrolCountdown ());
+		}
+
+		public override void OnExit ()
+		{
+			Timing.KillCoroutines (currentCoroutine);
+		}
+	}
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public enum SoundType {
+    SFX,
+    Music
+}

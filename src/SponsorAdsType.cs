@@ -1,0 +1,6 @@
+public enum SponsorAdsType {
+    poster,
+    carboard,
+    loading
+
+}

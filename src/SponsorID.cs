@@ -1,0 +1,7 @@
+public enum SponsorID {
+    jnt,
+    oppo,
+    melritec,
+    announcement
+
+}

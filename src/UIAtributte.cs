@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Marker attribute with no members.
+/// </summary>
+public class UIAtributte : PropertyAttribute
+{
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public enum UIEvents {
+	Pause,
+	Resume,
+	Finish,
+	Dead,
+	Revive
+}
