@@ -1,6 +1,5 @@
 using System;
 using Solvorio.Data;
-using Solvorio.UI;
 using UnityEngine;
 using Debug = UnityEngine.Debug;
 using Fentaza.Core;
