@@ -37,7 +37,7 @@ namespace UniRx
             {
                 if (frame != null) return frame;
                 Engine.OnReset(() => frame = null);
-                Engine.OnFrame(() => frame?.AdvanceBy(TimeSpan.FromSeconds(Time.deltaTime)));
+                Engine.OnFrame(10, () => frame?.AdvanceBy(TimeSpan.FromSeconds(Time.deltaTime)));
                 return frame = new HistoricalScheduler(DateTimeOffset.UnixEpoch);
             }
         }
@@ -134,7 +134,7 @@ namespace UniRx
             {
                 hooked = true;
                 Engine.OnReset(micro.Clear);
-                Engine.OnFrame(() =>
+                Engine.OnFrame(11, () =>
                 {
                     foreach (var r in micro.ToArray())
                         if (!r.MoveNext()) micro.Remove(r);
