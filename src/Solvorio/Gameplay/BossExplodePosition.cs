@@ -1,6 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
-using Solvorio.Utility.Utility;
+using static Solvorio.Utility.Utility;
 using DG.Tweening;
 using HutongGames.PlayMaker;
 using MovementEffects;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Solvorio.Utility.Utility;
+using static Solvorio.Utility.Utility;
 using DG.Tweening;
 using HutongGames.PlayMaker;
 using MovementEffects;

@@ -1,0 +1,9 @@
+namespace Solvorio.Gameplay
+{
+	public enum DamageType
+	{
+		Normal,
+		Explosion,
+		Special
+	}
+}
