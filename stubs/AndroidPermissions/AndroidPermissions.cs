@@ -65,8 +65,6 @@ public static class UniAndroidPermission
 {
     static string Name(AndroidPermission p) => "android.permission." + p;
 
-    public static bool IsPermitted(AndroidPermission permission) => AndroidPermissionsManager.IsPermissionGranted(Name(permission));
-
     public static void RequestPremission(AndroidPermission permission, Action onPermit = null, Action notPermit = null) =>
         AndroidPermissionsManager.RequestPermission(new[] { Name(permission) },
             new AndroidPermissionCallback(_ => onPermit?.Invoke(), _ => notPermit?.Invoke()));

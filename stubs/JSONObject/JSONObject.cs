@@ -21,14 +21,9 @@ public class JSONObject
     public int Count => list.Count;
     public JSONObject this[int index] => list[index];
     public JSONObject this[string key] => token is JObject o && o.TryGetValue(key, out var v) ? new JSONObject(v) : null;
-    public List<string> keys => token is JObject o ? o.Properties().Select(p => p.Name).ToList() : new List<string>();
-    public bool HasField(string key) => token is JObject o && o.ContainsKey(key);
-    public bool IsNull => token.Type == JTokenType.Null;
 
     public string str => token.Type == JTokenType.String ? (string)token : null;
     public float f => token.Type == JTokenType.Integer || token.Type == JTokenType.Float ? (float)token : 0f;
-    public float n => f;
-    public long i => token.Type == JTokenType.Integer ? (long)token : (long)f;
     public bool b => token.Type == JTokenType.Boolean && (bool)token;
 
     public override string ToString() => token.ToString(Newtonsoft.Json.Formatting.None);

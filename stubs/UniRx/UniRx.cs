@@ -51,30 +51,20 @@ namespace UniRx
             Func<TSource, IObservable<TCollection>> collectionSelector, Func<TSource, TCollection, TResult> resultSelector) =>
             Rx.SelectMany(source, collectionSelector, resultSelector);
 
-        public static IObservable<TResult> SelectMany<TSource, TResult>(this IObservable<TSource> source, Func<TSource, IObservable<TResult>> selector) =>
-            Rx.SelectMany(source, selector);
-
-        public static IObservable<TResult> Select<TSource, TResult>(this IObservable<TSource> source, Func<TSource, TResult> selector) => Rx.Select(source, selector);
-        public static IObservable<T> Where<T>(this IObservable<T> source, Func<T, bool> predicate) => Rx.Where(source, predicate);
         public static IObservable<T> Take<T>(this IObservable<T> source, int count) => Rx.Take(source, count);
         public static IObservable<long> Timer(TimeSpan dueTime) => Rx.Timer(dueTime, Scheduler.MainThread);
     }
 
     public static class ObservableExtensions
     {
-        public static IDisposable Subscribe<T>(this IObservable<T> source) => System.ObservableExtensions.Subscribe(source);
         public static IDisposable Subscribe<T>(this IObservable<T> source, Action<T> onNext) => System.ObservableExtensions.Subscribe(source, onNext);
-        public static IDisposable Subscribe<T>(this IObservable<T> source, Action<T> onNext, Action<Exception> onError) => System.ObservableExtensions.Subscribe(source, onNext, onError);
-        public static IDisposable Subscribe<T>(this IObservable<T> source, Action<T> onNext, Action onCompleted) => System.ObservableExtensions.Subscribe(source, onNext, onCompleted);
         public static IDisposable Subscribe<T>(this IObservable<T> source, Action<T> onNext, Action<Exception> onError, Action onCompleted) =>
             System.ObservableExtensions.Subscribe(source, onNext, onError, onCompleted);
     }
 
-    public interface IReadOnlyReactiveProperty<T> : IObservable<T> { T Value { get; } }
-
     /// <summary>Gives its value at once on Subscribe, then each new value that differs from the last.</summary>
     [Serializable]
-    public class ReactiveProperty<T> : IReadOnlyReactiveProperty<T>, IDisposable
+    public class ReactiveProperty<T> : IObservable<T>
     {
         [SerializeField] T value;
         [NonSerialized] List<IObserver<T>> observers;
@@ -106,20 +96,11 @@ namespace UniRx
             return Disposable.Create(() => observers?.Remove(observer));
         }
 
-        public void Dispose()
-        {
-            if (observers == null) return;
-            foreach (var o in observers.ToArray()) o.OnCompleted();
-            observers = null;
-        }
-
         public override string ToString() => value?.ToString() ?? "null";
     }
 
     [Serializable] public class IntReactiveProperty : ReactiveProperty<int> { public IntReactiveProperty() { } public IntReactiveProperty(int v) : base(v) { } }
     [Serializable] public class BoolReactiveProperty : ReactiveProperty<bool> { public BoolReactiveProperty() { } public BoolReactiveProperty(bool v) : base(v) { } }
-    [Serializable] public class FloatReactiveProperty : ReactiveProperty<float> { public FloatReactiveProperty() { } public FloatReactiveProperty(float v) : base(v) { } }
-    [Serializable] public class StringReactiveProperty : ReactiveProperty<string> { public StringReactiveProperty() { } public StringReactiveProperty(string v) : base(v) { } }
 
     public static class MainThreadDispatcher
     {

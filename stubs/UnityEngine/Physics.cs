@@ -15,7 +15,6 @@ namespace UnityEngine
         public Vector3 size => extents * 2;
         public Vector3 min => center - extents;
         public Vector3 max => center + extents;
-        public bool Contains(Vector3 p) => p.x >= min.x && p.x <= max.x && p.y >= min.y && p.y <= max.y && p.z >= min.z && p.z <= max.z;
     }
 
     public abstract class Collider : Component
@@ -46,7 +45,6 @@ namespace UnityEngine
         public bool isTrigger { get; set; }
         public Vector2 offset { get; set; }
         public abstract Bounds bounds { get; }
-        public Rigidbody2D attachedRigidbody => GetComponentInParent<Rigidbody2D>();
         internal bool Live => enabled && !destroyed && owner != null && owner.activeInHierarchy && !owner.isPrefab;
     }
 
@@ -84,7 +82,6 @@ namespace UnityEngine
     public static class Physics
     {
         public const int DefaultRaycastLayers = ~4;
-        public const int AllLayers = ~0;
         static readonly HashSet<(Component, Component)> touching = new HashSet<(Component, Component)>();
 
         static Physics() => Engine.OnReset(touching.Clear);
@@ -175,13 +172,10 @@ namespace UnityEngine
         public float gravityScale { get; set; } = 1;
         public float mass { get; set; } = 1;
         public bool freezeRotation { get; set; }
-        public bool isKinematic { get => bodyType == RigidbodyType2D.Kinematic; set => bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; }
         public RigidbodyType2D bodyType { get; set; }
         public bool simulated { get; set; } = true;
-        public Vector2 position { get => transform.position; }
         public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force) =>
             velocity += mode == ForceMode2D.Impulse ? force / mass : force / mass * Time.fixedDeltaTime;
-        public void MovePosition(Vector2 p) => transform.position = new Vector3(p.x, p.y, transform.position.z);
     }
 
     public static class Physics2D

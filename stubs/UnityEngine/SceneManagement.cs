@@ -15,8 +15,6 @@ namespace UnityEngine.SceneManagement
         internal Scene(int handle) { this.handle = handle; }
         public string name => handle < 0 ? "DontDestroyOnLoad" : SceneManager.NameOf(handle);
         public int buildIndex => handle < 0 ? -1 : SceneManager.buildScenes.IndexOf(name);
-        public bool isLoaded => handle < 0 || handle == Engine.activeSceneHandle;
-        public bool IsValid() => true;
     }
 
     public static class SceneManager
@@ -38,7 +36,6 @@ namespace UnityEngine.SceneManagement
         }
 
         public static Scene GetActiveScene() => new Scene(Engine.activeSceneHandle);
-        public static int sceneCountInBuildSettings => buildScenes.Count;
 
         public static void LoadScene(string sceneName)
         {
@@ -49,8 +46,6 @@ namespace UnityEngine.SceneManagement
 
         public static void LoadScene(int sceneBuildIndex) =>
             LoadScene(sceneBuildIndex < buildScenes.Count ? buildScenes[sceneBuildIndex] : "Scene " + sceneBuildIndex);
-
-        public static AsyncOperation LoadSceneAsync(string sceneName) { LoadScene(sceneName); return new AsyncOperation(); }
 
         internal static void FinishLoad()
         {
