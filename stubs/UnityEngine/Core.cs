@@ -74,7 +74,6 @@ namespace UnityEngine
         static Application() => Engine.OnReset(() => { OpenedUrls.Clear(); QuitRequested = false; });
 
         public static RuntimePlatform platform => RuntimePlatform.Android;
-        public static bool isPlaying => true;
         public static SystemLanguage systemLanguage => SystemLanguage.English;
         public static NetworkReachability internetReachability => NetworkReachability.NotReachable;
         public static string persistentDataPath => Engine.DataPath;

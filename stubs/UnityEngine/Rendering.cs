@@ -98,9 +98,5 @@ namespace UnityEngine
 
 namespace UnityEngine
 {
-    public struct AnimatorStateInfo
-    {
-        public int shortNameHash { get; internal set; }
-        public float normalizedTime { get; internal set; }
-    }
+    public struct AnimatorStateInfo { }
 }
