@@ -179,7 +179,8 @@ public class CombatTests : World
         shotgun.isInfinite = true;
         hero.attackInfoHolder.weapon = new[] { gun, shotgun };
         var modified = new List<(WeaponType, int)>();
-        GameplayEventsManager.OnPlayerModifyWeaponE += (type, ammo) => modified.Add((type, ammo));
+        GameplayEventsManager.PlayerModifyWeapon onModify = (type, ammo) => modified.Add((type, ammo));
+        GameplayEventsManager.OnPlayerModifyWeaponE += onModify;
         Engine.Step();
 
         Assert.Equal("shoot_gun", hero.attackInfoHolder.GetCurrentWeaponAnim());
@@ -191,6 +192,7 @@ public class CombatTests : World
         Assert.Equal(WeaponType.COUNT, hero.attackInfoHolder.GetCurrentWeaponType());
         hero.attackInfoHolder.SwitchWeapon();
         Assert.Equal(WeaponType.SHOTGUN, hero.attackInfoHolder.GetCurrentWeaponType());
+        GameplayEventsManager.OnPlayerModifyWeaponE -= onModify;
         Assert.Equal(new[] { (WeaponType.GUN, 1), (WeaponType.GUN, 0), (WeaponType.SHOTGUN, 0) }, modified);
     }
 }
