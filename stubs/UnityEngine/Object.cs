@@ -58,24 +58,14 @@ namespace UnityEngine
         internal bool activeSelfFlag = true;
         internal bool keptOnLoad;
         internal bool isPrefab;
-        internal int sceneHandle;
         int layerValue;
 
         public GameObject() : this("New Game Object") { }
-        public GameObject(string name) : this(name, new Type[0]) { }
-        public GameObject(string name, params Type[] types)
-        {
-            this.name = name;
-            sceneHandle = Engine.activeSceneHandle;
-            Engine.objects.Add(this);
-            components.Add(new Transform { owner = this });
-            foreach (var t in types) AddComponent(t);
-        }
+        public GameObject(string name) : this(name, bare: true) { components.Add(new Transform { owner = this }); }
 
         internal GameObject(string name, bool bare)
         {
             this.name = name;
-            sceneHandle = Engine.activeSceneHandle;
             Engine.objects.Add(this);
         }
 
@@ -85,7 +75,6 @@ namespace UnityEngine
         public int layer { get => layerValue; set => layerValue = value; }
         public bool activeSelf => activeSelfFlag;
         public bool activeInHierarchy => !destroyed && activeSelfFlag && (transform.parentT == null || transform.parentT.gameObject.activeInHierarchy);
-        public SceneManagement.Scene scene => new SceneManagement.Scene(keptOnLoad ? -1 : sceneHandle);
         public bool CompareTag(string t) => tag == t;
 
         public void SetActive(bool value)
@@ -121,20 +110,18 @@ namespace UnityEngine
 
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
         public Component GetComponent(Type type) => components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed);
-        public T[] GetComponents<T>() => components.Where(c => c is T && !c.destroyed).Cast<T>().ToArray();
         public T GetComponentInChildren<T>(bool includeInactive = false) => transform.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => transform.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => transform.GetComponentInParent<T>();
 
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+        /// <summary>Calls the method on every script of the object, as an animation event does.</summary>
+        public void SendMessage(string methodName, object value = null)
         {
             foreach (var c in components.ToArray())
                 if (c is MonoBehaviour) Engine.SendMessageTo(c, methodName, value);
         }
 
     }
-
-    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
     public class Component : Object
     {
@@ -145,11 +132,10 @@ namespace UnityEngine
         public string tag { get => owner.tag; set => owner.tag = value; }
         public bool CompareTag(string t) => owner.tag == t;
         public T GetComponent<T>() => owner.GetComponent<T>();
-        public T[] GetComponents<T>() => owner.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => transform.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => transform.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => transform.GetComponentInParent<T>();
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => owner.SendMessage(methodName, value, options);
+        public void SendMessage(string methodName, object value = null) => owner.SendMessage(methodName, value);
     }
 
     public class Behaviour : Component
