@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace Solvorio.Gameplay
@@ -31,14 +32,11 @@ namespace Solvorio.Gameplay
 					return;
 				}
 				flipX = value;
-				foreach (AttackInfo[] attacks in new[] { groundAttacks, airAttacks, specialAttacks, throwAttacks, grabAttacks })
+				foreach (AttackInfo attack in AllAttacks())
 				{
-					foreach (AttackInfo attack in attacks)
-					{
-						Vector3 position = attack.transform.localPosition;
-						position.x = -position.x;
-						attack.transform.localPosition = position;
-					}
+					Vector3 position = attack.transform.localPosition;
+					position.x = -position.x;
+					attack.transform.localPosition = position;
 				}
 				for (int i = 0; i < weapon.Length; i++)
 				{
@@ -66,11 +64,19 @@ namespace Solvorio.Gameplay
 
 		public void DeactivateAllAttacks()
 		{
+			foreach (AttackInfo attack in AllAttacks())
+			{
+				DectivateAttack(attack);
+			}
+		}
+
+		private IEnumerable<AttackInfo> AllAttacks()
+		{
 			foreach (AttackInfo[] attacks in new[] { groundAttacks, airAttacks, specialAttacks, throwAttacks, grabAttacks })
 			{
 				foreach (AttackInfo attack in attacks)
 				{
-					DectivateAttack(attack);
+					yield return attack;
 				}
 			}
 		}

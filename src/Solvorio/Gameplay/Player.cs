@@ -27,12 +27,15 @@ namespace Solvorio.Gameplay
 		[SerializeField]
 		private float chargeTime = 1f;
 
-		private int chargeLevel = -1;
-		private bool isCharging;
+		/// <summary>
+		/// The charge level reached while the attack button is held; -1 when not charging.
+		/// </summary>
+		public int chargeLevel { get; private set; }
 
 		private void Awake()
 		{
 			Instance = this;
+			chargeLevel = -1;
 			IUpgrade special = UpgradeController.GetUpgradeData("special");
 			if (special != null)
 			{
@@ -51,12 +54,11 @@ namespace Solvorio.Gameplay
 		public void ResetCharge()
 		{
 			chargeLevel = -1;
-			isCharging = true;
 		}
 
 		public void StopCharge()
 		{
-			isCharging = false;
+			chargeLevel = -1;
 		}
 
 		/// <summary>
@@ -69,10 +71,7 @@ namespace Solvorio.Gameplay
 
 		public void FinishCharge(int level)
 		{
-			if (isCharging)
-			{
-				chargeLevel = level;
-			}
+			chargeLevel = level;
 		}
 	}
 }
