@@ -111,12 +111,8 @@ namespace Solvorio.Gameplay
 
 		private void OnAttackComplete(TrackEntry trackEntry)
 		{
-			SpineState.Complete -= OnAttackComplete;
-			Timing.KillCoroutines(hitWindow);
-			unit.attackInfoHolder.DectivateAttack(current);
 			Action callback = onComplete;
-			current = null;
-			onComplete = null;
+			CancelAnimation();
 			if (callback != null)
 			{
 				callback();
