@@ -1,3 +1,4 @@
+using UniRx;
 using UnityEngine;
 
 namespace Solvorio.Gameplay
@@ -32,6 +33,18 @@ namespace Solvorio.Gameplay
 		/// </summary>
 		public int chargeLevel { get; private set; }
 
+		/// <summary>
+		/// True while a power-up pickup lasts.
+		/// </summary>
+		public BoolReactiveProperty isPoweredUp = new BoolReactiveProperty();
+
+		/// <summary>
+		/// The last checkpoint reached; Vector3.zero until one is.
+		/// </summary>
+		public Vector3 spawnPosition { get; private set; }
+
+		private float poweredUpUntil;
+
 		private void Awake()
 		{
 			Instance = this;
@@ -41,6 +54,43 @@ namespace Solvorio.Gameplay
 			{
 				specialLevel = special.curLevelIndex;
 			}
+		}
+
+		private void OnEnable()
+		{
+			BasePickable.powerUpE += PowerUp;
+			BasePickable.checkpointItemE += SetSpawnPosition;
+		}
+
+		private void OnDisable()
+		{
+			BasePickable.powerUpE -= PowerUp;
+			BasePickable.checkpointItemE -= SetSpawnPosition;
+		}
+
+		private void Update()
+		{
+			if (isPoweredUp.Value && Time.time >= poweredUpUntil)
+			{
+				isPoweredUp.Value = false;
+			}
+		}
+
+		private void PowerUp(float duration)
+		{
+			poweredUpUntil = Time.time + duration;
+			isPoweredUp.Value = true;
+		}
+
+		private void SetSpawnPosition(Vector3 position)
+		{
+			spawnPosition = position;
+		}
+
+		public bool IsMaxHealth()
+		{
+			Health health = GetComponentInChildren<Health>();
+			return health.health.Value >= health.maxHealth;
 		}
 
 		public void AttackLanded()

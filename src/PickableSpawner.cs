@@ -1,0 +1,25 @@
+using UnityEngine;
+
+/// <summary>
+/// Drops pickups into the level. The pickup of each kind is the prefab "Pickable/&lt;kind&gt;" in
+/// Resources, spawned through its pool.
+/// </summary>
+public static class PickableSpawner
+{
+    public static BasePickable SpawnPickable(Pickable type, Vector3 position)
+    {
+        BasePickable prefab = Resources.Load<BasePickable>("Pickable/" + type.ToString());
+        ObjectPool.CreatePool(prefab);
+        return prefab.Spawn(position);
+    }
+
+    /// <summary>
+    /// Drops the pickup and throws it out: straight down, or up and to the right or left.
+    /// </summary>
+    public static BasePickable SpawnPickable(Pickable type, Vector3 position, bool isStraight, bool isRight)
+    {
+        BasePickable pickable = SpawnPickable(type, position);
+        pickable.SpawnWithRigidbody(isStraight, isRight);
+        return pickable;
+    }
+}
