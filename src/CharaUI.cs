@@ -165,9 +165,9 @@ public class CharaUI : BaseUIDialogWindow {
   }
 
   public void Buy(){
-    // The purchase id is the character id; only a Valid result unlocks the character.
+    // The purchase id is the character id; only a Success result unlocks the character.
     GameplayEventsManager.OnPurchase(chars [curIndex].id, (result) => {
-      if (result == PurchaseStat.Valid) {
+      if (result == PurchaseStat.Success) {
         chars[curIndex].Buy();
         UpdateButton();
         AnalyticsController.SendIAPEvent("com.deddyrage."+chars[curIndex].id, 1, "SHOP_MAIN");

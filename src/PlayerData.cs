@@ -136,10 +136,10 @@ public class PlayerData
     {
         get
         {
-            // Every read subtracts the time elapsed since _waitDateTime and keeps the result.
-            // Example: 60 left and 10 s elapsed gives 50, and the next read gives 40.
-            _waitTimeLeft -= (float)(DateTime.Now - _waitDateTime).TotalSeconds;
-            return _waitTimeLeft;
+            // Every read subtracts the time elapsed since _waitDateTime from the stored wait.
+            // Example: 60 stored and 10 s elapsed gives 50, and a read 10 s later gives 40.
+            float elapsed = (float)(DateTime.Now - _waitDateTime).TotalSeconds;
+            return _waitTimeLeft - elapsed;
         }
         set
         {

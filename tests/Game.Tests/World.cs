@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -16,6 +17,9 @@ public abstract class World : IDisposable
     {
         Engine.Reset();
         Engine.DataPath = dataPath;
+        // As at a launch, no PlayerData of an earlier test still hears the pickups.
+        foreach (var f in typeof(BasePickable).GetFields(BindingFlags.Static | BindingFlags.NonPublic))
+            if (typeof(Delegate).IsAssignableFrom(f.FieldType)) f.SetValue(null, null);
     }
 
     public void Dispose()
