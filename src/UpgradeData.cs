@@ -105,14 +105,15 @@ public class UpgradeData : IUpgrade
 
     public void BuyUpgrade()
     {
+        int coinUsed = price;
         // Clamped to the limit, so buying at the limit changes nothing.
         _curProgress = Mathf.Clamp(_curProgress + 1, 0, _progressLimit);
         // Progress is stored per upgrade and per character name, e.g. id "speed" for "Bob" uses
         // key "speedBob".
         PlayerData.SetInt("" + _id + curChar, _curProgress);
         
-        // The price sent is for the next step, read after the increment.
-        AnalyticsController.SendUpgradeEvent(new UpgradeEventData(_id, _curProgress, price, curChar));
+        // The price sent is the one paid for this step, read before the increment.
+        AnalyticsController.SendUpgradeEvent(new UpgradeEventData(_id, _curProgress, coinUsed, curChar));
     }
 
     public bool isLocked

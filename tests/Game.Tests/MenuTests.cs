@@ -184,6 +184,7 @@ public class MenuTests : World
         Assert.Equal(900, ObscuredPrefs.GetInt("coin", 0));
         Assert.Equal(1, In<Slider>(row, "Progress").value);
         Assert.Equal("200", In<Text>(row, "PriceText").text);
+        Assert.Equal(100, TTAnalytics.Sent.Single(e => e.name == "upgrade").data["coinUsed"]);
 
         PlayerData.currentCoin = 199;
         element.AddProgress();
