@@ -95,6 +95,47 @@ namespace HutongGames.PlayMaker
 
         internal void Stop() { if (active != null) Leave(); }
 
+        /// <summary>Instantiate's copy: the same states, transitions and start state, each action a new
+        /// one with its serialized fields copied. A variable that several actions share is copied once,
+        /// so the copy's actions share the copy's variable; a reference into the copied hierarchy points
+        /// at its copy (copyValue).</summary>
+        internal void CopyTo(Fsm copy, Dictionary<object, object> map, Func<object, object> copyValue)
+        {
+            object Copy(object v)
+            {
+                if (v is NamedVariable nv)
+                {
+                    if (!map.TryGetValue(nv, out var done)) map[nv] = done = nv.CopyWith(copyValue);
+                    return done;
+                }
+                if (v is Array a && !(v is UnityEngine.Object[]))
+                {
+                    var na = Array.CreateInstance(a.GetType().GetElementType(), a.Length);
+                    for (int i = 0; i < a.Length; i++) na.SetValue(Copy(a.GetValue(i)), i);
+                    return na;
+                }
+                return copyValue(v);
+            }
+            copy.StartState = StartState;
+            foreach (var s in states)
+            {
+                var actions = s.actions.Select(a => (FsmStateAction)CopyFields(a, Copy, true)).ToArray();
+                copy.AddState(s.Name, actions).transitions.AddRange(s.transitions);
+            }
+        }
+
+        /// <summary>A new object of the same type with its instance fields (only the serialized ones
+        /// when asked: public or [SerializeField]) copied through copyValue.</summary>
+        internal static object CopyFields(object src, Func<object, object> copyValue, bool serializedOnly)
+        {
+            var dst = Activator.CreateInstance(src.GetType(), true);
+            for (Type t = src.GetType(); t != null && t != typeof(object); t = t.BaseType)
+                foreach (var f in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+                    if (!f.IsInitOnly && (!serializedOnly || f.IsPublic || f.IsDefined(typeof(SerializeField), true)))
+                        f.SetValue(dst, copyValue(f.GetValue(src)));
+            return dst;
+        }
+
         void Enter(FsmState state)
         {
             active = state;
@@ -185,8 +226,8 @@ namespace HutongGames.PlayMaker
     /// <summary>The component that runs an Fsm: its start state is entered in Start and again each
     /// time the component is re-enabled (a pooled unit starts over); disabling it leaves the active
     /// state (OnExit). Each frame the active state's unfinished actions get OnFixedUpdate, OnUpdate and
-    /// OnLateUpdate from the component's messages of those names. Instantiate gives the copy an empty
-    /// Fsm: the states are not copied.</summary>
+    /// OnLateUpdate from the component's messages of those names. Instantiate gives the copy its own
+    /// states, actions, transitions and variables (Fsm.CopyTo).</summary>
     public class PlayMakerFSM : MonoBehaviour
     {
         readonly Fsm fsm;
@@ -211,13 +252,19 @@ namespace HutongGames.PlayMaker
     // ---- FSM variables. A test gives an action's field an instance; one instance shared by several
     // actions stands for one FSM variable. ----
 
-    public class FsmFloat { public float Value { get; set; } }
-    public class FsmInt { public int Value { get; set; } }
-    public class FsmBool { public bool Value { get; set; } }
-    public class FsmVector3 { public Vector3 Value { get; set; } }
-    public class FsmObject { public UnityEngine.Object Value { get; set; } }
+    /// <summary>The base of the FSM variable kinds.</summary>
+    public abstract class NamedVariable
+    {
+        internal NamedVariable CopyWith(Func<object, object> copyValue) => (NamedVariable)Fsm.CopyFields(this, copyValue, false);
+    }
 
-    public class FsmEnum
+    public class FsmFloat : NamedVariable { public float Value { get; set; } }
+    public class FsmInt : NamedVariable { public int Value { get; set; } }
+    public class FsmBool : NamedVariable { public bool Value { get; set; } }
+    public class FsmVector3 : NamedVariable { public Vector3 Value { get; set; } }
+    public class FsmObject : NamedVariable { public UnityEngine.Object Value { get; set; } }
+
+    public class FsmEnum : NamedVariable
     {
         public Enum Value { get; set; }
 

@@ -53,6 +53,7 @@ namespace Solvorio.Gameplay
 			if (attack.damageInfo != null)
 			{
 				attack.damageInfo.character = GetComponent<Unit>().characterAnim;
+				attack.damageInfo.transform = transform;
 			}
 			attack.gameObject.SetActive(true);
 		}

@@ -18,6 +18,15 @@ namespace Solvorio.Gameplay
 		/// Empty means the default "hit" sound.
 		/// </summary>
 		public string damageSound = "";
+		/// <summary>
+		/// How far and for how long a hit that does not blow the target away pushes it back.
+		/// </summary>
+		public float staggerPushback;
+		public float staggerTime;
 		public CharacterAnimation character;
+		/// <summary>
+		/// The unit that dealt it; null for a hit that no unit dealt.
+		/// </summary>
+		public Transform transform;
 	}
 }

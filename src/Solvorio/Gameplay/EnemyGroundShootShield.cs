@@ -31,6 +31,7 @@ namespace Solvorio.Gameplay {
         public override void OnExit() {
 
             spineAnim.Complete -= OnAnimationComplete;
+            health.onHitE -= OnHit;
 
         }
 

@@ -241,7 +241,7 @@ namespace Solvorio.Gameplay
                 if (!isShield) {
 
 					// Breaking the shield doubles the movement speed.
-					movement.MultiplyMovementSpeed(movementMultiplier: 2f);
+					movement.MultiplyMovementSpeed(multiplier: 2f);
 
 				}
 

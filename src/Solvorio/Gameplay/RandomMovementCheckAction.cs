@@ -6,7 +6,8 @@ using UnityEngine;
 namespace Solvorio.Gameplay
 {
 	/// <summary>
-	/// Runs timed waits until OnExit kills the coroutine.
+	/// After each timed wait, raises onRandomMovement once the player is within vision range
+	/// (compared with the squared distance).
 	/// </summary>
 	[ActionCategory ("Solvorio")]
 	public class RandomMovementCheckAction : CharacterFsmStateAction
@@ -41,7 +42,10 @@ namespace Solvorio.Gameplay
 				// Each wait is countdownTime plus either 0 or offsetTime, since the integer
 				// Range(0, 2) returns 0 or 1.
 				yield return Timing.WaitForSeconds (countdownTime.Value + Random.Range (0, 2) * offsetTime.Value);
+				if ((target.position - movement.transform.position).sqrMagnitude <= randomMovementData.GetVisionRange ())
+					break;
 			}
+			Fsm.Event (onRandomMovement);
 
 		}
 
