@@ -53,6 +53,26 @@ public static class UnitBuilder
         return info;
     }
 
+    /// <summary>A ground enemy as its prefab holds it: the unit with its sight, chase, attack and roll
+    /// data, and a shield when it has one.</summary>
+    public static Unit Enemy(string name, Vector3 position, bool shield = false)
+    {
+        var unit = Unit(name, position, false);
+        unit.gameObject.AddComponent<EnemyPatrolData>();
+        unit.gameObject.AddComponent<EnemyAttackData>();
+        unit.gameObject.AddComponent<EnemyRollData>();
+        if (shield) unit.gameObject.AddComponent<EnemyShieldData>();
+        return unit;
+    }
+
+    /// <summary>The level's A* object with its platform graph, scanned from the ground when it wakes.</summary>
+    public static AstarPath Graph()
+    {
+        var astar = new GameObject("A*").AddComponent<AstarPath>();
+        astar.graphs = new Pathfinding.NavGraph[] { new PlatformerGridGraph() };
+        return astar;
+    }
+
     public static DamageInfo Damage(int damage)
     {
         var info = ScriptableObject.CreateInstance<DamageInfo>();
