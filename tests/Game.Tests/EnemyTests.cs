@@ -189,4 +189,147 @@ public class EnemyTests : World
         Engine.Step();
         Assert.Equal("Idle", first.GetComponent<PlayMakerFSM>().ActiveStateName);
     }
+
+    [Fact]
+    public void AShieldBlocksFrontalHitsHurtsFromBehindAndBreaksOnExplosions()
+    {
+        UnitBuilder.Floor(0);
+        new GameObject("TimeManager").AddComponent<TimeManager>();
+        UnitBuilder.Unit("Hero", Vector3.zero, true);
+        var enemy = UnitBuilder.Enemy("Enemy", new Vector3(3, 0, 0), shield: true);
+        enemy.characterAnim.SetFacing(false);
+        var fsm = UnitBuilder.Fsm(enemy);
+        fsm.AddState("Idle").AddTransition(E("HIT"), "Hit");
+        fsm.AddState("Hit", new EnemyHitShield { anim = AnimationNames.hit, damage = damage, damagePosition = damagePosition, onShieldBreak = E("BREAK") })
+            .AddTransition(FsmEvent.Finished, "Idle").AddTransition(E("BREAK"), "Break");
+        fsm.AddState("Break", new EnemyShieldBreak { anim = "shield_break", onFinished = E("DONE") }).AddTransition(E("DONE"), "Idle");
+        Engine.Step();
+
+        Hit(fsm, UnitBuilder.Damage(10), 0);
+        Steps(0.3f);
+        Assert.Equal(100, enemy.health.health.Value);
+        Assert.Equal(new[] { "hitShield" }, AudioController.Played);
+        Assert.Equal("Idle", fsm.ActiveStateName);
+        Hit(fsm, UnitBuilder.Damage(10), 6, false);
+        Steps(0.3f);
+        Assert.Equal(90, enemy.health.health.Value);
+        Assert.Equal("hit_shield", enemy.characterAnim.skeletonAnimation.state.GetCurrent(0).Animation.Name);
+        Assert.Equal("Idle", fsm.ActiveStateName);
+
+        var blast = UnitBuilder.Damage(30);
+        blast.damageType = DamageType.Explosion;
+        Hit(fsm, blast, 0);
+        Assert.Equal("Break", fsm.ActiveStateName);
+        Assert.False(enemy.GetComponent<IEnemyShield>().IsShield());
+        Assert.Equal(20, enemy.movement.GetSpeed());
+        Assert.Equal(90, enemy.health.health.Value);
+        Steps(1.3f);
+        Assert.Equal("Idle", fsm.ActiveStateName);
+        Hit(fsm, UnitBuilder.Damage(10), 0);
+        Assert.Equal(80, enemy.health.health.Value);
+    }
+
+    [Fact]
+    public void ATankWindsUpStrikesAndRecoversWhateverHitsIt()
+    {
+        UnitBuilder.Floor(0);
+        var hero = UnitBuilder.Unit("Hero", Vector3.zero, true);
+        var punch = UnitBuilder.Attack(hero, "punch", UnitBuilder.Damage(15));
+        var enemy = UnitBuilder.Enemy("Tank", new Vector3(3, 0, 0));
+        enemy.attackInfoHolder.groundAttacks = new[] { UnitBuilder.Attack(enemy, "claw", UnitBuilder.Damage(10)) };
+        var time = new FsmFloat();
+        var fsm = UnitBuilder.Fsm(enemy);
+        fsm.AddState("Pre", new EnemyPreAttackTank { anim = AnimationNames.idle, directionVar = direction, damage = damage, damagePosition = damagePosition, actionTime = time, onHit = E("HIT") },
+            new CountdownAction { countdownTime = time, onFinished = E("GO") }).AddTransition(E("GO"), "Attack").AddTransition(E("HIT"), "Hurt");
+        fsm.AddState("Attack", new EnemyGroundAttackTank { damage = damage, damagePosition = damagePosition, onFinished = E("DONE"), onHit = E("HIT") })
+            .AddTransition(E("DONE"), "Post").AddTransition(E("HIT"), "Hurt");
+        fsm.AddState("Post", new EnemyPostAttackTank { anim = AnimationNames.idle, damage = damage, damagePosition = damagePosition, actionTime = time, onHit = E("HIT") },
+            new CountdownAction { countdownTime = time, onFinished = E("GO") }).AddTransition(E("GO"), "Pre").AddTransition(E("HIT"), "Hurt");
+        fsm.AddState("Hurt");
+        int heroHits = 0;
+        hero.health.onHitE += (dmg, position) => heroHits++;
+
+        void Punch() { hero.attackInfoHolder.ActivateAttack(punch); Engine.Step(); hero.attackInfoHolder.DectivateAttack(punch); Engine.Step(); }
+        Engine.Run(0.2f);
+        Punch();
+        Assert.Equal("Pre", fsm.ActiveStateName);
+        Assert.Equal(Direction.LEFT, (Direction)direction.Value);
+        Engine.Run(0.5f);
+        Punch();
+        Assert.Equal("Attack", fsm.ActiveStateName);
+        Engine.Run(1f);
+        Assert.Equal(1, heroHits);
+        Assert.Equal("Post", fsm.ActiveStateName);
+        Punch();
+        Engine.Run(0.5f);
+        Assert.Equal("Pre", fsm.ActiveStateName);
+    }
+
+    [Fact]
+    public void AFlyerDriftsWithinItsHeightsWhenThePlayerIsInSightThenFallsDead()
+    {
+        UnitBuilder.Floor(0);
+        new GameObject("TimeManager").AddComponent<TimeManager>();
+        var hero = UnitBuilder.Unit("Hero", new Vector3(40, 0, 0), true);
+        var flyer = UnitBuilder.Unit("Flyer", new Vector3(0, 10, 0), false);
+        flyer.gameObject.AddComponent<EnemyFlyingBehaviour>();
+        flyer.gameObject.AddComponent<PooledObject>();
+        flyer.characterAnim.skeletonAnimation.gameObject.AddComponent<MeshRenderer>();
+        var fsm = UnitBuilder.Fsm(flyer);
+        fsm.AddState("Hover", new RandomMovementCheckAction { countdownTime = new FsmFloat { Value = 1 }, offsetTime = new FsmFloat(), onRandomMovement = E("MOVE") })
+            .AddTransition(E("MOVE"), "Move").AddTransition(E("HIT"), "Hit");
+        fsm.AddState("Move", new EnemyRandomMovement { anim = "fly", moveTime = 3, directionVar = direction, damage = damage, damagePosition = damagePosition, onFinished = E("DONE") })
+            .AddTransition(E("DONE"), "Hover");
+        fsm.AddState("Hit", new EnemyFlyingHit { anim = AnimationNames.hit, damage = damage, damagePosition = damagePosition, onDead = E("DEAD") })
+            .AddTransition(FsmEvent.Finished, "Hover").AddTransition(E("DEAD"), "Dead");
+        fsm.AddState("Dead", new EnemyFlyingDead { damage = damage, damagePosition = damagePosition });
+
+        Engine.Run(2.5f);
+        Assert.Equal("Hover", fsm.ActiveStateName);
+        Assert.Equal(10, flyer.movement.GetPositionY(), 3);
+        hero.transform.position = new Vector3(5, 0, 0);
+        Engine.Run(1f);
+        Assert.Equal("Move", fsm.ActiveStateName);
+        for (int i = 0; i < 180; i++)
+        {
+            Engine.Step();
+            Assert.InRange(flyer.movement.GetPositionY(), 4.5f, 15.5f);
+        }
+        Engine.Step();
+        Assert.Equal("Hover", fsm.ActiveStateName);
+
+        Hit(fsm, UnitBuilder.Damage(40), 0);
+        Assert.Equal(new[] { "hitFlying" }, AudioController.Played);
+        Steps(0.3f);
+        Assert.Equal("Hover", fsm.ActiveStateName);
+        Hit(fsm, UnitBuilder.Damage(100), 0);
+        Assert.Equal("Dead", fsm.ActiveStateName);
+        Steps(3f);
+        Assert.True(flyer.movement.IsGrounded);
+        Steps(4f);
+        Assert.True(flyer == null);
+    }
+
+    [Fact]
+    public void ARollGoesAtItsSpeedForItsTimeTurningAtTheEdge()
+    {
+        UnitBuilder.Floor(0, 40);
+        UnitBuilder.Graph();
+        UnitBuilder.Unit("Hero", new Vector3(-60, 0, 0), true);
+        var enemy = UnitBuilder.Enemy("Roller", Vector3.zero);
+        var fsm = UnitBuilder.Fsm(enemy);
+        fsm.AddState("Roll", new EnemyRoll { directionVar = direction, onPatrol = E("PATROL") }).AddTransition(E("PATROL"), "Patrol");
+        fsm.AddState("Patrol");
+
+        Engine.Run(1.5f);
+        Assert.Equal(new[] { "enemyRoll" }, AudioController.Played);
+        Assert.Equal(15, enemy.movement.GetPositionX(), 0);
+        Engine.Run(0.5f);
+        Assert.False(enemy.characterAnim.isFacingRight);
+        Engine.Run(0.5f);
+        Assert.Equal(-5, enemy.movement.GetPositionX(), 0);
+        Assert.Equal("Roll", fsm.ActiveStateName);
+        Engine.Run(1.1f);
+        Assert.Equal("Patrol", fsm.ActiveStateName);
+    }
 }
