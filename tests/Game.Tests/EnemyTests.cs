@@ -1,0 +1,335 @@
+using System.Linq;
+using Com.LuisPedroFonseca.ProCamera2D;
+using HutongGames.PlayMaker;
+using Solvorio.Gameplay;
+using UnityEngine;
+using Xunit;
+
+public class EnemyTests : World
+{
+    static FsmEvent E(string name) => new FsmEvent(name);
+
+    readonly FsmObject damage = new FsmObject();
+    readonly FsmVector3 damagePosition = new FsmVector3();
+    readonly FsmEnum direction = new FsmEnum { Value = Direction.NONE };
+
+    /// <summary>Frames of 1/60 s of real time (a hit-stop stops Engine.Run).</summary>
+    static void Steps(float seconds) { for (int i = 0; i < seconds * 60; i++) Engine.Step(); }
+
+    /// <summary>The hit that the FSM's hit-forward would store, then its event.</summary>
+    void Hit(Fsm fsm, DamageInfo dmg, float fromX, bool attackerFacingRight = true)
+    {
+        dmg.character = UnitBuilder.Unit("Attacker", new Vector3(fromX, 0, 0), false).characterAnim;
+        dmg.character.isFacingRight = attackerFacingRight;
+        damage.Value = dmg;
+        damagePosition.Value = new Vector3(fromX, 4, 0);
+        fsm.Event(E("HIT"));
+    }
+
+    [Fact]
+    public void ChecksChaseThenAttackWhenThePlayerComesNearAndTheCountdownHandsBack()
+    {
+        UnitBuilder.Floor(0);
+        var hero = UnitBuilder.Unit("Hero", new Vector3(40, 0, 0), true);
+        var enemy = UnitBuilder.Enemy("Enemy", Vector3.zero);
+        var fsm = UnitBuilder.Fsm(enemy);
+        fsm.AddState("Watch", new ChaseCheckAction { onChase = E("CHASE") }).AddTransition(E("CHASE"), "Chase");
+        fsm.AddState("Chase", new GroundAttackCheckAction { onGroundAttack = E("ATTACK") }).AddTransition(E("ATTACK"), "Attack");
+        fsm.AddState("Attack", new CountdownAction { countdownTime = new FsmFloat { Value = 1 }, onFinished = E("DONE") })
+            .AddTransition(E("DONE"), "Watch");
+
+        Engine.Run(1f);
+        Assert.Equal("Watch", fsm.ActiveStateName);
+        hero.transform.position = new Vector3(20, 0, 0);
+        Engine.Run(0.6f);
+        Assert.Equal("Chase", fsm.ActiveStateName);
+        hero.transform.position = new Vector3(4, 0, 0);
+        Engine.Run(0.6f);
+        Assert.Equal("Attack", fsm.ActiveStateName);
+        hero.transform.position = new Vector3(60, 0, 0);
+        Engine.Run(1.5f);
+        Assert.Equal("Watch", fsm.ActiveStateName);
+    }
+
+    [Fact]
+    public void TheGraphMarksPlatformEdgesAndTheJumpsBetweenThem()
+    {
+        UnitBuilder.Floor(0, 40);
+        UnitBuilder.Floor(5, 10).transform.position = new Vector3(30, 4, 0);
+        UnitBuilder.Graph();
+        Engine.Step();
+
+        PlatformerGridNode At(float x, float y) => (PlatformerGridNode)AstarPath.active.GetNearest(new Vector3(x, y, 0)).node;
+        Assert.True(At(-20, 0).isEdgeLeft);
+        Assert.False(At(-20, 0).isJump || At(-20, 0).isJumpable);
+        Assert.False(At(0, 0).isEdgeLeft || At(0, 0).isEdgeRight);
+        Assert.True(At(20, 0).isEdgeRight && At(20, 0).isJump);
+        Assert.True(At(25, 5).isEdgeLeft && At(25, 5).isJump);
+        Assert.True(At(16, 0).isJumpable && !At(16, 0).isJump);
+        Assert.False(At(5, 0).isJumpable);
+    }
+
+    [Fact]
+    public void PatrolTurnsAtTheEdgeAndChaseFollowsThePlayerUntilOutOfRange()
+    {
+        UnitBuilder.Floor(0, 100);
+        UnitBuilder.Graph();
+        var hero = UnitBuilder.Unit("Hero", new Vector3(30, 0, 0), true);
+        var enemy = UnitBuilder.Enemy("Enemy", new Vector3(49.8f, 0, 0));
+        Engine.Wire(enemy.GetComponent<EnemyPatrolData>(), "idleChance", 0f);
+        var fsm = UnitBuilder.Fsm(enemy);
+        fsm.AddState("Patrol", new EnemyPatrol { directionVar = direction, damage = damage, damagePosition = damagePosition, onFinished = E("DONE") })
+            .AddTransition(E("DONE"), "Chase");
+        fsm.AddState("Chase", new EnemyChaseGround { anim = AnimationNames.run, directionVar = direction, damage = damage, damagePosition = damagePosition, onPatrol = E("PATROL") })
+            .AddTransition(E("PATROL"), "Idle");
+        fsm.AddState("Idle");
+
+        Engine.Run(0.1f);
+        Assert.Equal(Direction.LEFT, (Direction)direction.Value);
+        Assert.False(enemy.characterAnim.isFacingRight);
+        Assert.Equal(0, enemy.movement.Velocity.x);
+        Engine.Run(2f);
+        Assert.Equal("Chase", fsm.ActiveStateName);
+        Engine.Run(1f);
+        Assert.InRange(enemy.movement.GetPositionX(), 35, 45);
+        hero.transform.position = new Vector3(-40, 0, 0);
+        Engine.Run(5f);
+        Assert.Equal("Idle", fsm.ActiveStateName);
+        Assert.Equal(0, enemy.movement.Velocity.x);
+    }
+
+    [Fact]
+    public void AHitStaggersWithAHitStopABlowLandsAndStandsUpAndAKillDies()
+    {
+        UnitBuilder.Floor(0);
+        new GameObject("TimeManager").AddComponent<TimeManager>();
+        var hero = UnitBuilder.Unit("Hero", Vector3.zero, true);
+        var enemy = UnitBuilder.Enemy("Enemy", new Vector3(3, 0, 0));
+        var punch = UnitBuilder.Attack(hero, "punch", UnitBuilder.Damage(15));
+        punch.damageInfo.staggerPushback = 2;
+        punch.damageInfo.staggerTime = 0.2f;
+        var fsm = UnitBuilder.Fsm(enemy);
+        fsm.AddState("Idle", new EnemyIdle { anim = AnimationNames.idle, damage = damage, damagePosition = damagePosition, onHit = E("HIT") })
+            .AddTransition(E("HIT"), "Hit");
+        fsm.AddState("Hit", new EnemyHit { anim = AnimationNames.hit, damage = damage, damagePosition = damagePosition, onBlown = E("BLOWN"), onDead = E("DEAD") })
+            .AddTransition(FsmEvent.Finished, "Idle").AddTransition(E("BLOWN"), "Blown").AddTransition(E("DEAD"), "Dead");
+        fsm.AddState("Blown", new EnemyBlown { damage = damage, damagePosition = damagePosition, onFinished = E("DONE") })
+            .AddTransition(E("DONE"), "Idle");
+        fsm.AddState("Dead");
+        Engine.Step();
+
+        hero.attackInfoHolder.ActivateAttack(punch);
+        Engine.Step();
+        hero.attackInfoHolder.DectivateAttack(punch);
+        Assert.Equal("Hit", fsm.ActiveStateName);
+        Assert.Equal(85, enemy.health.health.Value);
+        Assert.Equal(0, Time.timeScale);
+        Assert.Contains("hit", AudioController.Played);
+        Steps(0.7f);
+        Assert.Equal(5, enemy.transform.position.x, 1);
+        Assert.False(enemy.characterAnim.isFacingRight);
+        Assert.Equal("Idle", fsm.ActiveStateName);
+
+        var blow = UnitBuilder.Damage(10);
+        blow.blownForce = new Vector3(10, 5, 0);
+        Hit(fsm, blow, 0);
+        Assert.Equal("Blown", fsm.ActiveStateName);
+        Assert.False(enemy.health.GetComponent<GrabbableHitBox>().isGrabbable);
+        Steps(4.5f);
+        Assert.Equal("Idle", fsm.ActiveStateName);
+        Assert.True(enemy.transform.position.x > 6);
+        Assert.Contains("BlownGrounded", ProCamera2DShake.Shakes);
+
+        Hit(fsm, UnitBuilder.Damage(100), 0);
+        Assert.Equal("Dead", fsm.ActiveStateName);
+    }
+
+    [Fact]
+    public void PooledEnemiesRunTheirOwnFsmAndADeathDropsCoinsAndGoesBackToThePool()
+    {
+        UnitBuilder.Floor(0);
+        new GameObject("TimeManager").AddComponent<TimeManager>();
+        var hero = UnitBuilder.Unit("Hero", new Vector3(-3, 0, 0), true);
+        foreach (var coin in new[] { Pickable.Coin_Gold, Pickable.Coin_Silver })
+        {
+            var item = Engine.Prefab(new GameObject(coin.ToString())).AddComponent<CoinItem>();
+            item.isCollected = new UniRx.BoolReactiveProperty();
+            Engine.Wire(item, "coinAnimator", item.gameObject.AddComponent<Animator>());
+            Resources.Add("Pickable/" + coin, item);
+        }
+        var prefab = Engine.Prefab(UnitBuilder.Enemy("Enemy", Vector3.zero));
+        prefab.gameObject.AddComponent<PooledObject>();
+        var fsm = UnitBuilder.Fsm(prefab);
+        fsm.AddState("Idle", new EnemyIdle { anim = AnimationNames.idle, damage = damage, damagePosition = damagePosition, onHit = E("HIT") })
+            .AddTransition(E("HIT"), "Hit");
+        fsm.AddState("Hit", new EnemyHitNoBlown { anim = AnimationNames.hit, damage = damage, damagePosition = damagePosition, onDead = E("DEAD") })
+            .AddTransition(E("DEAD"), "Dead").AddTransition(FsmEvent.Finished, "Idle");
+        fsm.AddState("Dead", new EnemyDead { damage = damage, damagePosition = damagePosition });
+        int deaths = 0;
+        GameplayEventsManager.SingleEvent onDead = () => deaths++;
+        GameplayEventsManager.OnEnemyDeadE += onDead;
+        ObjectPool.CreatePool(prefab);
+        var first = prefab.Spawn(Vector3.zero);
+        var second = prefab.Spawn(new Vector3(20, 0, 0));
+        Engine.Step();
+
+        hero.attackInfoHolder.ActivateAttack(UnitBuilder.Attack(hero, "punch", UnitBuilder.Damage(100)));
+        Engine.Step();
+        GameplayEventsManager.OnEnemyDeadE -= onDead;
+        Assert.Equal(1, deaths);
+        Assert.Equal("Dead", first.GetComponent<PlayMakerFSM>().ActiveStateName);
+        Assert.Equal("Idle", second.GetComponent<PlayMakerFSM>().ActiveStateName);
+        Assert.Null(damage.Value);
+        Assert.NotNull(Object.FindObjectOfType<CoinItem>());
+        Steps(6f);
+        Assert.Contains("EnemyDead", ProCamera2DShake.Shakes);
+        Assert.False(first.gameObject.activeSelf);
+
+        Assert.Same(first, prefab.Spawn(new Vector3(5, 0, 0)));
+        Engine.Step();
+        Assert.Equal("Idle", first.GetComponent<PlayMakerFSM>().ActiveStateName);
+    }
+
+    [Fact]
+    public void AShieldBlocksFrontalHitsHurtsFromBehindAndBreaksOnExplosions()
+    {
+        UnitBuilder.Floor(0);
+        new GameObject("TimeManager").AddComponent<TimeManager>();
+        UnitBuilder.Unit("Hero", Vector3.zero, true);
+        var enemy = UnitBuilder.Enemy("Enemy", new Vector3(3, 0, 0), shield: true);
+        enemy.characterAnim.SetFacing(false);
+        var fsm = UnitBuilder.Fsm(enemy);
+        fsm.AddState("Idle").AddTransition(E("HIT"), "Hit");
+        fsm.AddState("Hit", new EnemyHitShield { anim = AnimationNames.hit, damage = damage, damagePosition = damagePosition, onShieldBreak = E("BREAK") })
+            .AddTransition(FsmEvent.Finished, "Idle").AddTransition(E("BREAK"), "Break");
+        fsm.AddState("Break", new EnemyShieldBreak { anim = "shield_break", onFinished = E("DONE") }).AddTransition(E("DONE"), "Idle");
+        Engine.Step();
+
+        Hit(fsm, UnitBuilder.Damage(10), 0);
+        Steps(0.3f);
+        Assert.Equal(100, enemy.health.health.Value);
+        Assert.Equal(new[] { "hitShield" }, AudioController.Played);
+        Assert.Equal("Idle", fsm.ActiveStateName);
+        Hit(fsm, UnitBuilder.Damage(10), 6, false);
+        Steps(0.3f);
+        Assert.Equal(90, enemy.health.health.Value);
+        Assert.Equal("hit_shield", enemy.characterAnim.skeletonAnimation.state.GetCurrent(0).Animation.Name);
+        Assert.Equal("Idle", fsm.ActiveStateName);
+
+        var blast = UnitBuilder.Damage(30);
+        blast.damageType = DamageType.Explosion;
+        Hit(fsm, blast, 0);
+        Assert.Equal("Break", fsm.ActiveStateName);
+        Assert.False(enemy.GetComponent<IEnemyShield>().IsShield());
+        Assert.Equal(20, enemy.movement.GetSpeed());
+        Assert.Equal(90, enemy.health.health.Value);
+        Steps(1.3f);
+        Assert.Equal("Idle", fsm.ActiveStateName);
+        Hit(fsm, UnitBuilder.Damage(10), 0);
+        Assert.Equal(80, enemy.health.health.Value);
+    }
+
+    [Fact]
+    public void ATankWindsUpStrikesAndRecoversWhateverHitsIt()
+    {
+        UnitBuilder.Floor(0);
+        var hero = UnitBuilder.Unit("Hero", Vector3.zero, true);
+        var punch = UnitBuilder.Attack(hero, "punch", UnitBuilder.Damage(15));
+        var enemy = UnitBuilder.Enemy("Tank", new Vector3(3, 0, 0));
+        enemy.attackInfoHolder.groundAttacks = new[] { UnitBuilder.Attack(enemy, "claw", UnitBuilder.Damage(10)) };
+        var time = new FsmFloat();
+        var fsm = UnitBuilder.Fsm(enemy);
+        fsm.AddState("Pre", new EnemyPreAttackTank { anim = AnimationNames.idle, directionVar = direction, damage = damage, damagePosition = damagePosition, actionTime = time, onHit = E("HIT") },
+            new CountdownAction { countdownTime = time, onFinished = E("GO") }).AddTransition(E("GO"), "Attack").AddTransition(E("HIT"), "Hurt");
+        fsm.AddState("Attack", new EnemyGroundAttackTank { damage = damage, damagePosition = damagePosition, onFinished = E("DONE"), onHit = E("HIT") })
+            .AddTransition(E("DONE"), "Post").AddTransition(E("HIT"), "Hurt");
+        fsm.AddState("Post", new EnemyPostAttackTank { anim = AnimationNames.idle, damage = damage, damagePosition = damagePosition, actionTime = time, onHit = E("HIT") },
+            new CountdownAction { countdownTime = time, onFinished = E("GO") }).AddTransition(E("GO"), "Pre").AddTransition(E("HIT"), "Hurt");
+        fsm.AddState("Hurt");
+        int heroHits = 0;
+        hero.health.onHitE += (dmg, position) => heroHits++;
+
+        void Punch() { hero.attackInfoHolder.ActivateAttack(punch); Engine.Step(); hero.attackInfoHolder.DectivateAttack(punch); Engine.Step(); }
+        Engine.Run(0.2f);
+        Punch();
+        Assert.Equal("Pre", fsm.ActiveStateName);
+        Assert.Equal(Direction.LEFT, (Direction)direction.Value);
+        Engine.Run(0.5f);
+        Punch();
+        Assert.Equal("Attack", fsm.ActiveStateName);
+        Engine.Run(1f);
+        Assert.Equal(1, heroHits);
+        Assert.Equal("Post", fsm.ActiveStateName);
+        Punch();
+        Engine.Run(0.5f);
+        Assert.Equal("Pre", fsm.ActiveStateName);
+    }
+
+    [Fact]
+    public void AFlyerDriftsWithinItsHeightsWhenThePlayerIsInSightThenFallsDead()
+    {
+        UnitBuilder.Floor(0);
+        new GameObject("TimeManager").AddComponent<TimeManager>();
+        var hero = UnitBuilder.Unit("Hero", new Vector3(40, 0, 0), true);
+        var flyer = UnitBuilder.Unit("Flyer", new Vector3(0, 10, 0), false);
+        flyer.gameObject.AddComponent<EnemyFlyingBehaviour>();
+        flyer.gameObject.AddComponent<PooledObject>();
+        flyer.characterAnim.skeletonAnimation.gameObject.AddComponent<MeshRenderer>();
+        var fsm = UnitBuilder.Fsm(flyer);
+        fsm.AddState("Hover", new RandomMovementCheckAction { countdownTime = new FsmFloat { Value = 1 }, offsetTime = new FsmFloat(), onRandomMovement = E("MOVE") })
+            .AddTransition(E("MOVE"), "Move").AddTransition(E("HIT"), "Hit");
+        fsm.AddState("Move", new EnemyRandomMovement { anim = "fly", moveTime = 3, directionVar = direction, damage = damage, damagePosition = damagePosition, onFinished = E("DONE") })
+            .AddTransition(E("DONE"), "Hover");
+        fsm.AddState("Hit", new EnemyFlyingHit { anim = AnimationNames.hit, damage = damage, damagePosition = damagePosition, onDead = E("DEAD") })
+            .AddTransition(FsmEvent.Finished, "Hover").AddTransition(E("DEAD"), "Dead");
+        fsm.AddState("Dead", new EnemyFlyingDead { damage = damage, damagePosition = damagePosition });
+
+        Engine.Run(2.5f);
+        Assert.Equal("Hover", fsm.ActiveStateName);
+        Assert.Equal(10, flyer.movement.GetPositionY(), 3);
+        hero.transform.position = new Vector3(5, 0, 0);
+        Engine.Run(1f);
+        Assert.Equal("Move", fsm.ActiveStateName);
+        for (int i = 0; i < 180; i++)
+        {
+            Engine.Step();
+            Assert.InRange(flyer.movement.GetPositionY(), 4.5f, 15.5f);
+        }
+        Engine.Step();
+        Assert.Equal("Hover", fsm.ActiveStateName);
+
+        Hit(fsm, UnitBuilder.Damage(40), 0);
+        Assert.Equal(new[] { "hitFlying" }, AudioController.Played);
+        Steps(0.3f);
+        Assert.Equal("Hover", fsm.ActiveStateName);
+        Hit(fsm, UnitBuilder.Damage(100), 0);
+        Assert.Equal("Dead", fsm.ActiveStateName);
+        Steps(3f);
+        Assert.True(flyer.movement.IsGrounded);
+        Steps(4f);
+        Assert.True(flyer == null);
+    }
+
+    [Fact]
+    public void ARollGoesAtItsSpeedForItsTimeTurningAtTheEdge()
+    {
+        UnitBuilder.Floor(0, 40);
+        UnitBuilder.Graph();
+        UnitBuilder.Unit("Hero", new Vector3(-60, 0, 0), true);
+        var enemy = UnitBuilder.Enemy("Roller", Vector3.zero);
+        var fsm = UnitBuilder.Fsm(enemy);
+        fsm.AddState("Roll", new EnemyRoll { directionVar = direction, onPatrol = E("PATROL") }).AddTransition(E("PATROL"), "Patrol");
+        fsm.AddState("Patrol");
+
+        Engine.Run(1.5f);
+        Assert.Equal(new[] { "enemyRoll" }, AudioController.Played);
+        Assert.Equal(15, enemy.movement.GetPositionX(), 0);
+        Engine.Run(0.5f);
+        Assert.False(enemy.characterAnim.isFacingRight);
+        Engine.Run(0.5f);
+        Assert.Equal(-5, enemy.movement.GetPositionX(), 0);
+        Assert.Equal("Roll", fsm.ActiveStateName);
+        Engine.Run(1.1f);
+        Assert.Equal("Patrol", fsm.ActiveStateName);
+    }
+}
