@@ -1,6 +1,6 @@
 using System;
 using System.Diagnostics;
-using Solvorio.Analytic;
+using Solvorio.Gameplay;
 using Fentaza.Ads;
 using UniRx;
 using UnityEngine;
@@ -99,13 +99,10 @@ public class AdsController : MonoBehaviour{
 						});
 				}
 			},(object sender,AdsResult e)=>{
-				// On an error, onClose can run twice: once from the close handler and once from
-				// the alert.
+				// On an error the alert only tells the player; onClose has run from the close handler.
 				callback?.Invoke(e.IsSuccess);
 				if(e.Error != null)
-					UIEvent.ShowAlert(UITextController.Instance.GetText(UITextType.VideoNotFound),()=>{
-						onClose?.Invoke();
-					});
+					UIEvent.ShowAlert(UITextController.Instance.GetText(UITextType.VideoNotFound));
 			});
 		}else{
 			Debug.LogWarning("Ads not ready");

@@ -7,6 +7,6 @@ public class GPGSAchievement : MonoBehaviour
     /// </summary>
     public void ShowAchievement()
     {
-        GPGSController.Instance.ShowGPGSAchievement();        
+        GPGSController.Instance.ShowGPGSAchievement(null);        
     }
 }

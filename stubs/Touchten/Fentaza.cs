@@ -35,24 +35,31 @@ namespace Fentaza.Ads
     public class AdUnit
     {
         bool ready;
-        /// <summary>Every Show the game made, for the tests to read.</summary>
+        Exception playError;
+        /// <summary>Every Show and Cache the game asked, for the tests to read.</summary>
         public int Shown { get; private set; }
+        public int Cached { get; private set; }
 
-        /// <summary>Stub-only: a test's own call makes an ad ready (or not).</summary>
-        public void SetReady(bool value) => ready = value;
-        internal void Reset() { ready = false; Shown = 0; }
+        /// <summary>Stub-only: a test's own call makes an ad ready (or not); with an error, the ad
+        /// then fails to play.</summary>
+        public void SetReady(bool value, Exception playError = null) { ready = value; this.playError = playError; }
+        internal void Reset() { ready = false; playError = null; Shown = Cached = 0; }
 
         protected bool IsReady => ready;
 
         /// <summary>Asks the network for an ad; none comes unless a test made one ready.</summary>
-        public void Cache(EventHandler<AdsResult> onCached) =>
+        public void Cache(EventHandler<AdsResult> onCached)
+        {
+            Cached++;
             onCached?.Invoke(this, new AdsResult { IsSuccess = ready, Error = ready ? null : new Exception("No fill") });
+        }
 
         protected void Play(Action onClose, EventHandler<AdsResult> onResult)
         {
             Shown++;
             ready = false;
-            onResult?.Invoke(this, new AdsResult { IsSuccess = true });
+            onResult?.Invoke(this, new AdsResult { IsSuccess = playError == null, Error = playError });
+            playError = null;
             onClose?.Invoke();
         }
     }

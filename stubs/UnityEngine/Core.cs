@@ -71,11 +71,12 @@ namespace UnityEngine
         public static readonly List<string> OpenedUrls = new List<string>();
         public static bool QuitRequested;
 
-        static Application() => Engine.OnReset(() => { OpenedUrls.Clear(); QuitRequested = false; });
+        static Application() => Engine.OnReset(() => { OpenedUrls.Clear(); QuitRequested = false; internetReachability = NetworkReachability.NotReachable; });
 
         public static RuntimePlatform platform => RuntimePlatform.Android;
         public static SystemLanguage systemLanguage => SystemLanguage.English;
-        public static NetworkReachability internetReachability => NetworkReachability.NotReachable;
+        /// <summary>No network unless a test's own call says so (set is stub-only).</summary>
+        public static NetworkReachability internetReachability { get; set; }
         public static string persistentDataPath => Engine.DataPath;
         public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
         public static void Quit() => QuitRequested = true;

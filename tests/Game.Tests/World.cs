@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -12,14 +14,29 @@ public abstract class World : IDisposable
 {
     readonly string dataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 
+    /// <summary>The alerts the game asked for (UIEvent.ShowAlert), with their close callbacks.</summary>
+    protected readonly List<(string message, Action onClose)> Alerts = new List<(string, Action)>();
+
     protected World()
     {
         Engine.Reset();
         Engine.DataPath = dataPath;
+        UIEvent.showAlertE += OnAlert;
+    }
+
+    void OnAlert(string message, Action onClose) => Alerts.Add((message, onClose));
+
+    /// <summary>The UI text controller with its asset, each text in English being its type's name.</summary>
+    protected static UITextController UIText(params UITextType[] types)
+    {
+        var ui = new GameObject("UITextController").AddComponent<UITextController>();
+        ui.uiTextAsset = new TextAsset("[" + string.Join(",", types.Select(t => $"{{\"ID\":\"{t}\",\"En\":\"{t}\",\"Id\":\"{t}\"}}")) + "]");
+        return ui;
     }
 
     public void Dispose()
     {
+        UIEvent.showAlertE -= OnAlert;
         Engine.Reset();
         if (Directory.Exists(dataPath)) Directory.Delete(dataPath, true);
     }
