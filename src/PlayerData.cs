@@ -136,10 +136,8 @@ public class PlayerData
     {
         get
         {
-            // Every read subtracts the time elapsed since _waitDateTime and keeps the result.
-            // Example: 60 left and 10 s elapsed gives 50, and the next read gives 40.
-            _waitTimeLeft -= (float)(DateTime.Now - _waitDateTime).TotalSeconds;
-            return _waitTimeLeft;
+            // The wait set at _waitDateTime less the time elapsed since: 60 set and 10 s elapsed gives 50.
+            return _waitTimeLeft - (float)(DateTime.Now - _waitDateTime).TotalSeconds;
         }
         set
         {

@@ -6,7 +6,7 @@ public class RestorePurchase : MonoBehaviour
 {
 
     /// <summary>
-    /// 1 once premium has been restored; written back to PlayerPrefs on destroy.
+    /// 1 once premium has been restored or bought; then written back to PlayerPrefs on destroy.
     /// </summary>
     public static int isPremiumRestored = 0;
 
@@ -19,7 +19,7 @@ public class RestorePurchase : MonoBehaviour
 
     private void OnDestroy()
     {
-        PlayerPrefs.SetInt("premiumRestored", isPremiumRestored);
+        if (isPremiumRestored == 1) PlayerPrefs.SetInt("premiumRestored", isPremiumRestored);
     }
 
     private void RestoreItems(IAPRestoreResult result)
