@@ -42,6 +42,7 @@ public class FrameworkInstaller : MonoBehaviour {
                     // Splash never loads.
                     UIEvent.CloseLoading();
                     LocalNotificationController.CancelNotification();
+                    AnalyticsController.Initialize();
                     SceneManager.LoadScene("Splash");
                 });
     }
