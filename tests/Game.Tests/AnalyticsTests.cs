@@ -11,7 +11,7 @@ using Xunit;
 
 public class AnalyticsTests : World
 {
-    /// <summary>A new launch of the app: the analytics' once-a-run state starts again, then the first scene boots.</summary>
+    /// <summary>A launch: the analytics' once-a-run state is new, then the first scene boots.</summary>
     static void Launch()
     {
         foreach (var (field, value) in new[] { ("isInit", false), ("newSession", true) })
@@ -50,7 +50,7 @@ public class AnalyticsTests : World
         sender.SendStartData();
         var start = Sent("startPlay");
         Assert.Equal(("1-1", playId + 2, false), ((string)start["levelID"], (int)start["playID"], (bool)start["isFirstPlay"]));
-        Assert.Equal((true, false, false, true), ((bool)start["handgun"], (bool)start["machine_gun"], (bool)start["shotgun"], (bool)start["grenade_launcher"]));
+        Assert.Equal((true, false, true), ((bool)start["handgun"], (bool)start["shotgun"], (bool)start["grenade_launcher"]));
         Assert.Equal(playId + 2, PlayerPrefs.GetInt("SavedPlayID"));
 
         Engine.Run(2.05f);

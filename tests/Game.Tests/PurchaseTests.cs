@@ -37,16 +37,18 @@ public class PurchaseTests : World
     }
 
     [Fact]
-    public void RestoreGivesBackPremiumOnceAndTheOwnedCharacters()
+    public void RestoreFindsNothingOrGivesBackPremiumOnceAndTheOwnedCharacters()
     {
         var scene = Boot();
+        var restore = new GameObject("Restore").AddComponent<RestorePurchase>();
+        restore.Restore();
+        Assert.Equal("RestoreFailed", Alerts.Single().message);
+
         TTIAP.SetOwned("com.miritor.premium");
         TTIAP.SetOwned("com.miritor.biker");
-        var restore = new GameObject("Restore").AddComponent<RestorePurchase>();
-        RestorePurchase.isPremiumRestored = 0;
         restore.Restore();
 
-        Assert.Equal("RestoreSuccess", Alerts.Single().message);
+        Assert.Equal("RestoreSuccess", Alerts.Last().message);
         Assert.False(scene.LoadingSimple.isShown);
         Assert.True(PlayerData.premium);
         Assert.Equal(3000, (int)PlayerData.currentCoin);
@@ -58,15 +60,5 @@ public class PurchaseTests : World
         Engine.Step();
         new GameObject("Restore").AddComponent<RestorePurchase>().Restore();
         Assert.Equal(3000, (int)PlayerData.currentCoin);
-    }
-
-    [Fact]
-    public void RestoringWithNothingOwnedShowsTheFailure()
-    {
-        Boot();
-        int restored = 0;
-        IAPController.instance.RestorePurchase(r => restored++);
-        Assert.Equal(0, restored);
-        Assert.Equal("RestoreFailed", Alerts.Single().message);
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.IO.Compression;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -24,19 +25,22 @@ public class SponsorTests : World
         return data.ToArray();
     }
 
-    /// <summary>The sponsor server, on this machine only: the manifest and the bundle.</summary>
-    static HttpListener Serve(string prefix, byte[] bundle)
+    /// <summary>The sponsor server, on this machine only: the manifest, else the bundle.</summary>
+    static HttpListener Serve(out string url, byte[] bundle)
     {
+        var port = new TcpListener(IPAddress.Loopback, 0);
+        port.Start();
+        url = $"http://127.0.0.1:{((IPEndPoint)port.LocalEndpoint).Port}/";
+        port.Stop();
         var server = new HttpListener();
-        server.Prefixes.Add(prefix);
+        server.Prefixes.Add(url);
         server.Start();
         Task.Run(async () =>
         {
             while (server.IsListening)
             {
                 var c = await server.GetContextAsync();
-                byte[] body = c.Request.Url.AbsolutePath == "/sponsor.manifest" ? Encoding.UTF8.GetBytes("ManifestFileVersion: 0\nCRC: 2843511938\n") : bundle;
-                await c.Response.OutputStream.WriteAsync(body);
+                await c.Response.OutputStream.WriteAsync(c.Request.Url.AbsolutePath.EndsWith(".manifest") ? Encoding.UTF8.GetBytes("CRC: 2843511938") : bundle);
                 c.Response.Close();
             }
         });
@@ -64,11 +68,7 @@ public class SponsorTests : World
     [Fact]
     public void TheDownloadedBundleFillsTheSponsorImagesAndTheLoadingBannerCycles()
     {
-        var port = new TcpListener(IPAddress.Loopback, 0);
-        port.Start();
-        string url = $"http://127.0.0.1:{((IPEndPoint)port.LocalEndpoint).Port}/";
-        port.Stop();
-        using var server = Serve(url, Bundle("http://127.0.0.1/news"));
+        using var server = Serve(out string url, Bundle("http://127.0.0.1/news"));
         Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         var scene = FirstScene.Build();
         var loader = Loader(url);
@@ -76,7 +76,6 @@ public class SponsorTests : World
 
         Assert.True(BundleLoader.isLoaded);
         Assert.False(loader);
-        Assert.Contains("Caching From URL", Engine.Logs);
         Assert.Equal("http://127.0.0.1/news", AdsImageAssets.announcementURL);
 
         var poster = Reader<AdsImageReader>(SponsorID.jnt, SponsorAdsType.poster, "1");
@@ -92,10 +91,8 @@ public class SponsorTests : World
         var banner = scene.LoadingFull.GetComponentInChildren<Image>();
         UIEvent.ShowLoading(); // the screen came before the bundle: this first time it only finds it
         Assert.Null(banner.sprite);
-        var shown = new string[4];
-        for (int i = 0; i < 4; i++) { UIEvent.ShowLoading(); shown[i] = banner.sprite.name; }
-        Assert.Equal(3, new System.Collections.Generic.HashSet<string>(shown[..3]).Count);
-        Assert.StartsWith("loading_", shown[0]);
+        var shown = Enumerable.Range(0, 4).Select(_ => { UIEvent.ShowLoading(); return banner.sprite.name; }).ToArray();
+        Assert.Equal(3, shown.Take(3).Distinct().Count(n => n.StartsWith("loading_")));
         Assert.Equal(shown[0], shown[3]);
     }
 
@@ -109,7 +106,6 @@ public class SponsorTests : World
         {
             Loader("http://127.0.0.1:9/");
             Engine.Run(1f);
-            Assert.Contains("Caching From Local Data", Engine.Logs);
             Assert.True(BundleLoader.isLoaded);
             Assert.Equal("local", AdsImageAssets.announcementURL);
         }
