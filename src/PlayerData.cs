@@ -136,10 +136,8 @@ public class PlayerData
     {
         get
         {
-            // Every read subtracts the time elapsed since _waitDateTime from the stored wait.
-            // Example: 60 stored and 10 s elapsed gives 50, and a read 10 s later gives 40.
-            float elapsed = (float)(DateTime.Now - _waitDateTime).TotalSeconds;
-            return _waitTimeLeft - elapsed;
+            // The wait set at _waitDateTime less the time elapsed since: 60 set and 10 s elapsed gives 50.
+            return _waitTimeLeft - (float)(DateTime.Now - _waitDateTime).TotalSeconds;
         }
         set
         {
