@@ -2,5 +2,6 @@ using UnityEngine;
 
 public enum HitObjType {
     Human,
+    Enemy = Human,
     Props
 }

@@ -1,6 +1,7 @@
 using HutongGames.PlayMaker;
 using Solvorio.Gameplay;
 using Solvorio.Physics;
+using DigitalRuby.Pooling;
 using Spine.Unity;
 using UnityEngine;
 
@@ -79,6 +80,36 @@ public static class UnitBuilder
         go.transform.position = center;
         go.AddComponent<BoxCollider>().size = size;
         return go;
+    }
+
+    /// <summary>A bullet prefab (a pooled shot with its box) where a weapon of that type loads it.</summary>
+    public static T Bullet<T>(string type, Vector3 size = default) where T : Bullet
+    {
+        var go = Engine.Prefab(new GameObject("Bullet_" + type));
+        go.AddComponent<BoxCollider>().size = size == default ? Vector3.one : size;
+        go.AddComponent<PooledObject>();
+        var bullet = go.AddComponent<T>();
+        Resources.Add("Bullet/Bullet_" + type, bullet);
+        return bullet;
+    }
+
+    /// <summary>A pickup as its prefab holds it: the item on a 2D trigger box.</summary>
+    public static T Pickup<T>(string name, Vector3 position) where T : BasePickable
+    {
+        var go = new GameObject(name);
+        go.transform.position = position;
+        go.AddComponent<BoxCollider2D>().isTrigger = true;
+        var item = go.AddComponent<T>();
+        Engine.Wire(item, "isCollected", new UniRx.BoolReactiveProperty());
+        return item;
+    }
+
+    /// <summary>The effects pool of a level: a blank prefab under each key.</summary>
+    public static SpawningPoolScript EffectPool(params string[] keys)
+    {
+        var pool = new GameObject("SpawningPool").AddComponent<SpawningPoolScript>();
+        pool.Prefabs = System.Array.ConvertAll(keys, key => new SpawningPoolEntry { Key = key, Prefab = Engine.Prefab(new GameObject(key)) });
+        return pool;
     }
 
     public static GameObject Child(GameObject parent, string name, Vector3 localPosition)

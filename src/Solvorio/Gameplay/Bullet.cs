@@ -3,8 +3,9 @@ using UnityEngine;
 namespace Solvorio.Gameplay
 {
 	/// <summary>
-	/// A shot: it flies straight along x at its speed and carries the damage of the weapon that
-	/// fired it.
+	/// A shot: it flies at its speed along its angle, mirrored by its direction, and carries the
+	/// damage of the weapon that fired it. It goes back to its pool when it hits what its tag may
+	/// hurt.
 	/// </summary>
 	public class Bullet : MonoBehaviour
 	{
@@ -12,10 +13,20 @@ namespace Solvorio.Gameplay
 		public float speed = 100f;
 
 		private float direction = 1f;
+		private float angle;
+		protected float spread;
 
 		public void SetDirection(bool isFacingRight)
 		{
 			direction = isFacingRight ? 1f : -1f;
+		}
+
+		/// <summary>
+		/// The angle in degrees: 0 flies along the direction, 90 up, -90 down.
+		/// </summary>
+		public void SetAngle(float degrees)
+		{
+			angle = degrees;
 		}
 
 		/// <summary>
@@ -26,9 +37,24 @@ namespace Solvorio.Gameplay
 			target.tag = tag;
 		}
 
-		private void Update()
+		protected virtual void Update()
 		{
-			transform.position += Vector3.right * (direction * speed * Time.deltaTime);
+			float radians = (angle + spread) * Mathf.Deg2Rad;
+			transform.position += new Vector3(direction * Mathf.Cos(radians), Mathf.Sin(radians), 0) * (speed * Time.deltaTime);
+		}
+
+		private void OnTriggerEnter(Collider other)
+		{
+			CollisionType collisionType = other.gameObject.GetCollisionType(GetComponent<Collider>());
+			if (collisionType == CollisionType.Damage || collisionType == CollisionType.Hitable)
+			{
+				OnHit();
+			}
+		}
+
+		protected virtual void OnHit()
+		{
+			ObjectPool.Recycle(this);
 		}
 	}
 }
