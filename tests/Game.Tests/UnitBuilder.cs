@@ -107,9 +107,18 @@ public static class UnitBuilder
     /// <summary>The effects pool of a level: a blank prefab under each key.</summary>
     public static SpawningPoolScript EffectPool(params string[] keys)
     {
+        Spawned.At.Clear();
         var pool = new GameObject("SpawningPool").AddComponent<SpawningPoolScript>();
         pool.Prefabs = System.Array.ConvertAll(keys, key => new SpawningPoolEntry { Key = key, Prefab = Engine.Prefab(new GameObject(key)) });
+        foreach (var entry in pool.Prefabs) entry.Prefab.AddComponent<Spawned>();
         return pool;
+    }
+
+    /// <summary>Tells where each pooled effect showed.</summary>
+    public class Spawned : MonoBehaviour
+    {
+        public static readonly System.Collections.Generic.List<(string, Vector3)> At = new System.Collections.Generic.List<(string, Vector3)>();
+        void OnEnable() => At.Add((name.Replace("(Clone)", ""), transform.position));
     }
 
     public static GameObject Child(GameObject parent, string name, Vector3 localPosition)
