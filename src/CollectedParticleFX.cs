@@ -30,7 +30,7 @@ public class CollectedParticleFX : MonoBehaviour {
 
 		// The particle spawns even when HideObject is false; the pool is looked up by the prefab's
 		// name.
-		if (CollisionParticle != null) {
+		if (value && CollisionParticle != null) {
 			SpawningPool.CreateFromCache(CollisionParticle.name, thisTransform.position, CollisionParticle.transform.rotation);
 		}
 	}

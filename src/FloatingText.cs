@@ -7,9 +7,11 @@ public class FloatingText : MonoBehaviour {
 
 	private TextMeshPro textMeshPro;
     private float scaleMultiplier = 2f;
+    private Vector3 baseScale;
         
 	private void Awake() {
 		textMeshPro = GetComponent<TextMeshPro>();
+		baseScale = transform.localScale;
     }
 
 	/// <summary>
@@ -17,6 +19,7 @@ public class FloatingText : MonoBehaviour {
 	/// returns itself to the pool.
 	/// </summary>
 	private void OnEnable() {
+		transform.localScale = baseScale;
 		Sequence sequence = DOTween.Sequence();
 		sequence.Append(transform.DOLocalMoveY(5f, 0.3f).SetRelative(true));
 		sequence.Join(transform.DOScale(new Vector3(scaleMultiplier, scaleMultiplier, scaleMultiplier), 0.3f));

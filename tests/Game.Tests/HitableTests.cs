@@ -55,7 +55,7 @@ public class HitableTests : World
         Assert.Equal(new[] { "Hit", "HeavyDamage", "Hit", "LightDamage", "Hit", "Destroyed" }, prop.GetComponent<Animator>().Triggers);
         Assert.Equal(new[] { "crateHit", "crateHit", "crateHit", "crateBreak" }, AudioController.Played);
         Assert.Equal(4, UnitBuilder.Spawned.At.Count);
-        Assert.All(UnitBuilder.Spawned.At, fx => Assert.InRange(fx.Item2.y, 7.5f, 9f));
+        Assert.All(UnitBuilder.Spawned.At, fx => Assert.InRange(fx.at.y, 7.5f, 9f));
         Assert.False(prop.GetComponent<BoxCollider>().enabled);
         Engine.Run(0.3f);
         var drop = UnityEngine.Object.FindObjectOfType<HealthItem>();

@@ -6,17 +6,6 @@ using Xunit;
 
 public class PickupTests : World
 {
-    /// <summary>The player's body steps onto the item and off again.</summary>
-    static void Touch(Component item, float size = 1)
-    {
-        var body = new GameObject("PlayerBody");
-        body.transform.position = item.transform.position;
-        body.AddComponent<BoxCollider2D>().size = new Vector2(size, size);
-        Engine.Step();
-        Object.Destroy(body);
-        Engine.Step();
-    }
-
     [Fact]
     public void ACoinShowsItsTierAndPaysOncePerEnable()
     {
@@ -30,11 +19,11 @@ public class PickupTests : World
         Engine.Step();
 
         Assert.Equal(new[] { "Gold" }, animator.Triggers);
-        Touch(coin);
-        Touch(coin);
+        UnitBuilder.Touch(coin);
+        UnitBuilder.Touch(coin);
         coin.gameObject.SetActive(false);
         coin.gameObject.SetActive(true);
-        Touch(coin);
+        UnitBuilder.Touch(coin);
         BasePickable.coinE -= onCoin;
         Assert.Equal(new[] { 10, 10 }, paid);
         Assert.Equal(new[] { "coinGold", "coinGold" }, AudioController.Played);
@@ -56,9 +45,9 @@ public class PickupTests : World
         Engine.Step();
 
         hero.health.Damage(50);
-        Touch(aid);
-        Touch(aid);
-        Touch(ammo);
+        UnitBuilder.Touch(aid);
+        UnitBuilder.Touch(aid);
+        UnitBuilder.Touch(ammo);
         Assert.Equal(70, hero.health.health.Value);
         Assert.Equal(WeaponType.UZI, gun.type);
         Assert.Equal(10, gun.ammo);
@@ -81,12 +70,12 @@ public class PickupTests : World
         Engine.Step();
 
         Assert.False(ghost.ghostingEnabled);
-        Touch(power);
+        UnitBuilder.Touch(power);
         Assert.True(ghost.ghostingEnabled);
         Engine.Run(2f);
         Assert.False(ghost.ghostingEnabled);
-        Touch(checkpoint);
-        Touch(checkpoint);
+        UnitBuilder.Touch(checkpoint);
+        UnitBuilder.Touch(checkpoint);
         GameplayEventsManager.OnCheckpointE -= onCheckpoint;
         Assert.Equal(1, checkpoints);
         Assert.True(Player.Instance.spawnPosition == new Vector3(30, 5, 0));
@@ -107,10 +96,10 @@ public class PickupTests : World
         Engine.Step();
 
         Assert.False(animator.GetBool("IsCollected"));
-        Touch(intel);
-        Touch(intel);
-        Touch(melriTec);
-        Touch(melriTec);
+        UnitBuilder.Touch(intel);
+        UnitBuilder.Touch(intel);
+        UnitBuilder.Touch(melriTec);
+        UnitBuilder.Touch(melriTec);
         BasePickable.melriTecE -= onMelriTec;
         Assert.Equal(1, mission.GainnedIntel);
         Assert.True(animator.GetBool("IsCollected"));
@@ -134,7 +123,7 @@ public class PickupTests : World
         var item = PickableSpawner.SpawnPickable(Pickable.Health_Small, new Vector3(50, 10, 0), false, true);
         Engine.Step(0.1f);
         Assert.True(item.transform.position.x > 50 && item.transform.position.y > 10);
-        Touch(item.GetComponentInChildren<PickableTrigger>(), 10);
+        UnitBuilder.Touch(item.GetComponentInChildren<PickableTrigger>(), 10);
         BasePickable.healthItemE -= onHealth;
         Assert.Equal(new[] { 20 }, healed);
     }

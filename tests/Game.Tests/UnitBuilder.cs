@@ -117,8 +117,19 @@ public static class UnitBuilder
     /// <summary>Tells where each pooled effect showed.</summary>
     public class Spawned : MonoBehaviour
     {
-        public static readonly System.Collections.Generic.List<(string, Vector3)> At = new System.Collections.Generic.List<(string, Vector3)>();
-        void OnEnable() => At.Add((name.Replace("(Clone)", ""), transform.position));
+        public static readonly System.Collections.Generic.List<(GameObject obj, Vector3 at)> At = new System.Collections.Generic.List<(GameObject, Vector3)>();
+        void OnEnable() => At.Add((gameObject, transform.position));
+    }
+
+    /// <summary>The player's body steps onto a pickup or trigger and off again.</summary>
+    public static void Touch(Component item, float size = 1)
+    {
+        var body = new GameObject("PlayerBody");
+        body.transform.position = item.transform.position;
+        body.AddComponent<BoxCollider2D>().size = new Vector2(size, size);
+        Engine.Step();
+        Object.Destroy(body);
+        Engine.Step();
     }
 
     public static GameObject Child(GameObject parent, string name, Vector3 localPosition)
