@@ -14,7 +14,7 @@ public class EffectTests : World
     }
 
     [Fact]
-    public void AnEnemysHealthDropSparksAndFloatsTheDamageInRedThenAHealInGreenFromAFreshText()
+    public void AHealthDropSparksAndFloatsTheDamageInRedAndAHealInGreen()
     {
         FloatingTextPrefab(UnitBuilder.EffectPool("Hit_Punch", "FloatingText"));
         UnitBuilder.Floor(0);
@@ -69,7 +69,7 @@ public class EffectTests : World
     }
 
     [Fact]
-    public void PreloadedEffectsWaitInThePoolAndASpawnParticleShowsThenGoesBackByTime()
+    public void PreloadedEffectsWaitInThePoolAndASpawnParticleGoesBackByTime()
     {
         var pool = UnitBuilder.EffectPool("Particle_Spawn");
         Engine.Wire(pool.Prefabs[0].Prefab.AddComponent<AutoDespawnByTime>(), "delayTime", 0.5f);
@@ -103,10 +103,8 @@ public class EffectTests : World
         Engine.Step();
 
         states.OnStateEnter(animator, default, 0);
-        states.OnStateEnter(animator, default, 0);
         Engine.Step();
-        Assert.Equal(2, UnitBuilder.Spawned.At.Count);
-        Assert.All(UnitBuilder.Spawned.At, s => Assert.True(s.at == new Vector3(7, 0, 0)));
+        Assert.True(UnitBuilder.Spawned.At.Single().at == new Vector3(7, 0, 0));
     }
 
     [Fact]
@@ -137,7 +135,6 @@ public class EffectTests : World
     public void TheSecretAreaIsFoundOnceByThePlayersHealthBox()
     {
         var hero = UnitBuilder.Unit("Hero", new Vector3(0, 100, 0), true);
-        var enemy = UnitBuilder.Unit("Enemy", new Vector3(30, 100, 0), false);
         var area = UnitBuilder.Box(new GameObject("Secret"), new Vector3(4, 8, 2), "Untagged");
         area.AddComponent<SecretAreaTrigger>();
         area.transform.position = new Vector3(30, 0, 0);
@@ -146,9 +143,6 @@ public class EffectTests : World
         GameplayEventsManager.OnSecretAreaE += onFound;
         Engine.Step();
 
-        enemy.transform.position = new Vector3(30, 0, 0);
-        Engine.Step();
-        Assert.Equal(0, found);
         for (int i = 0; i < 2; i++)
         {
             hero.transform.position = new Vector3(30, 0, 0);

@@ -65,7 +65,7 @@ public class HitableTests : World
     }
 
     [Fact]
-    public void AVendingPropAsksFirstAndBreaksAfterTheAdWhileAPremiumPlayerBreaksItAtOnce()
+    public void AVendingPropAsksAndBreaksAfterTheAdButAtOnceForPremium()
     {
         new PlayerData();
         new UpgradeController();

@@ -51,7 +51,7 @@ public class WeaponTests : World
     }
 
     [Fact]
-    public void AnExplodingShotBlastsTheEnemyBehindWithTheExplosionsDamageAndAlwaysUsesAmmo()
+    public void AnExplodingShotBlastsTheEnemyBehindAndAlwaysUsesAmmo()
     {
         UnitBuilder.Bullet<ExplodingBullet>("LAUNCHER").blastSize = 12;
         UnitBuilder.Floor(0);
@@ -145,7 +145,7 @@ public class WeaponTests : World
     }
 
     [Fact]
-    public void TheFurnitureWeaponRainsNineToElevenPiecesAndDropsAnItemAfterThreeSeconds()
+    public void FurnitureRainsNineToElevenPiecesThenAnItemAfterThreeSeconds()
     {
         for (int i = 0; i < 4; i++) UnitBuilder.Bullet<FurnitureBullet>("LAUNCHER_" + i).speed = 10;
         Resources.Add("Pickable/Health", Engine.Prefab(UnitBuilder.Pickup<HealthItem>("Health", Vector3.zero)));
