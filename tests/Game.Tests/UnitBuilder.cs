@@ -1,6 +1,7 @@
 using HutongGames.PlayMaker;
 using Solvorio.Gameplay;
 using Solvorio.Physics;
+using DigitalRuby.Pooling;
 using Spine.Unity;
 using UnityEngine;
 
@@ -99,6 +100,56 @@ public static class UnitBuilder
         go.transform.position = center;
         go.AddComponent<BoxCollider>().size = size;
         return go;
+    }
+
+    /// <summary>A bullet prefab (a pooled shot with its box) where a weapon of that type loads it.</summary>
+    public static T Bullet<T>(string type, Vector3 size = default) where T : Bullet
+    {
+        var go = Engine.Prefab(new GameObject("Bullet_" + type));
+        go.AddComponent<BoxCollider>().size = size == default ? Vector3.one : size;
+        go.AddComponent<PooledObject>();
+        var bullet = go.AddComponent<T>();
+        Resources.Add("Bullet/Bullet_" + type, bullet);
+        return bullet;
+    }
+
+    /// <summary>A pickup as its prefab holds it: the item on a 2D trigger box.</summary>
+    public static T Pickup<T>(string name, Vector3 position) where T : BasePickable
+    {
+        var go = new GameObject(name);
+        go.transform.position = position;
+        go.AddComponent<BoxCollider2D>().isTrigger = true;
+        var item = go.AddComponent<T>();
+        Engine.Wire(item, "isCollected", new UniRx.BoolReactiveProperty());
+        return item;
+    }
+
+    /// <summary>The effects pool of a level: a blank prefab under each key.</summary>
+    public static SpawningPoolScript EffectPool(params string[] keys)
+    {
+        Spawned.At.Clear();
+        var pool = new GameObject("SpawningPool").AddComponent<SpawningPoolScript>();
+        pool.Prefabs = System.Array.ConvertAll(keys, key => new SpawningPoolEntry { Key = key, Prefab = Engine.Prefab(new GameObject(key)) });
+        foreach (var entry in pool.Prefabs) entry.Prefab.AddComponent<Spawned>();
+        return pool;
+    }
+
+    /// <summary>Tells where each pooled effect showed.</summary>
+    public class Spawned : MonoBehaviour
+    {
+        public static readonly System.Collections.Generic.List<(GameObject obj, Vector3 at)> At = new System.Collections.Generic.List<(GameObject, Vector3)>();
+        void OnEnable() => At.Add((gameObject, transform.position));
+    }
+
+    /// <summary>The player's body steps onto a pickup or trigger and off again.</summary>
+    public static void Touch(Component item, float size = 1)
+    {
+        var body = new GameObject("PlayerBody");
+        body.transform.position = item.transform.position;
+        body.AddComponent<BoxCollider2D>().size = new Vector2(size, size);
+        Engine.Step();
+        Object.Destroy(body);
+        Engine.Step();
     }
 
     public static GameObject Child(GameObject parent, string name, Vector3 localPosition)
