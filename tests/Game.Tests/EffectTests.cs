@@ -153,4 +153,13 @@ public class EffectTests : World
         GameplayEventsManager.OnSecretAreaE -= onFound;
         Assert.Equal(1, found);
     }
+
+    [Fact]
+    public void TheMemoryCollectorCollectsOnEverySixtiethFrame()
+    {
+        new GameObject("Memory").AddComponent<MemoryCollector>();
+        int before = System.GC.CollectionCount(2);
+        Engine.Run(1f);
+        Assert.True(System.GC.CollectionCount(2) > before);
+    }
 }
