@@ -63,6 +63,20 @@ public static class UnitBuilder
     /// <summary>The unit's FSM, empty: the first state added is where it starts.</summary>
     public static Fsm Fsm(Unit unit) => unit.gameObject.AddComponent<PlayMakerFSM>().Fsm;
 
+    /// <summary>The unit's FSM with one state running the action; each named event leads to an
+    /// empty state of that name.</summary>
+    public static Fsm State(Unit unit, FsmStateAction action, params string[] events)
+    {
+        var fsm = Fsm(unit);
+        var state = fsm.AddState("Action", action);
+        foreach (var e in events)
+        {
+            state.AddTransition(new FsmEvent(e), e);
+            fsm.AddState(e);
+        }
+        return fsm;
+    }
+
     /// <summary>Ground the units stand on: a 2D box whose top is at the given height.</summary>
     public static GameObject Floor(float top, float width = 200)
     {

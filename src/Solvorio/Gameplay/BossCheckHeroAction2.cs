@@ -45,12 +45,12 @@ namespace Solvorio.Gameplay
             }
                     Boss2Attack currentPreviousAttack = (Boss2Attack) previousAttack.Value;
 
-                    // The roll runs from 0 to total minus one, and the first running total at or
-                    // above it wins. With 20, 50, 100, a roll of 20 picks the first event.
+                    // The roll runs from 0 to total minus one, and the first running total
+                    // above it wins. With 20, 50, 100, a roll of 20 picks the second event.
                     int probability = Random.Range(0, totalProbability);
                     for (int i = 0; i < actionType.Length; i++)
                     {
-                        if (probability <= actionProbability[i])
+                        if (probability < actionProbability[i])
                         {
                             Fsm.Event(actionType[i]);
                             break;

@@ -30,12 +30,12 @@ namespace Solvorio.Gameplay
         public override void OnEnter()
         {
             base.OnEnter();
-            // The roll runs from 0 to total minus one, and the first running total at or above it
+            // The roll runs from 0 to total minus one, and the first running total above it
             // wins.
             int probability = UnityEngine.Random.Range(0, totalProbability);
             for (int i = 0; i < actionType.Length; i++)
             {
-                if (probability <= actionProbability[i])
+                if (probability < actionProbability[i])
                 {
                     Fsm.Event(actionType[i]);
                     break;

@@ -91,7 +91,7 @@ namespace Solvorio.Gameplay
 			}
 			// Restores the speed read at the start, since the ramp overwrote it.
 			movement.SetSpeed(maxspeed);
-			movement.OverrideDirection(0, 0);
+			movement.OverrideDirection(0f, 0f);
 
 			// Stored in currentCoroutine so OnExit stops the facing loop.
 			currentCoroutine = Timing.RunCoroutine(Charge());
@@ -120,7 +120,7 @@ namespace Solvorio.Gameplay
 		public override void OnExit()
 		{
 			isCharging = false;
-			movement.OverrideDirection(0, 0);
+			movement.OverrideDirection(0f, 0f);
 			Timing.KillCoroutines(currentCoroutine);
 		}
 		/// <summary>

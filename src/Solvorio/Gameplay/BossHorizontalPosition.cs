@@ -98,7 +98,7 @@ namespace Solvorio.Gameplay
 			}
 			// Puts back the speed read at the start.
 			movement.SetSpeed(maxspeed);
-			movement.OverrideDirection(0, 0);
+			movement.OverrideDirection(0f, 0f);
 
 			currentCoroutine = Timing.RunCoroutine(Charge());
 			spineAnim.Complete += OnAnimationComplete;
@@ -125,7 +125,7 @@ namespace Solvorio.Gameplay
 		public override void OnExit()
 		{
 			isCharging = false;
-			movement.OverrideDirection(0, 0);
+			movement.OverrideDirection(0f, 0f);
 			Timing.KillCoroutines(currentCoroutine);
 		}
 		/// <summary>

@@ -29,7 +29,7 @@ namespace Solvorio.Gameplay
 
         public override void OnExit()
         {
-            previousAttack2 = Boss2Attack.Spit;
+            previousAttack2.Value = Boss2Attack.Spit;
             attacks.DeactivateAllAttacks();
         }
 

@@ -93,7 +93,7 @@ namespace Solvorio.Gameplay
 		/// Gravity is zeroed before the unit is parented, so it does not fall while it waits for
 		/// the delay.
 		/// </summary>
-		public void Grabbed(GrabberHitbox grabber, Transform targetParent, bool isFacing, float delay)
+		public void Grabbed(GrabberHitbox grabber, Transform targetParent, bool isFacing = false, float delay = 0)
 		{
 			unit.movement.SetGravity(0);
 			unit.health.isGrabbed = true;
