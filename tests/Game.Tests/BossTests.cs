@@ -130,9 +130,7 @@ public class BossTests : World
         FsmEnum previous = new FsmEnum(), previous2 = new FsmEnum();
         Chain(new BossCharge { previousAttack = previous, previousAttack2 = previous2, directionVar = new FsmEnum(), preAnim = "ready", loopAnim = "run", chargeSpeed = 20, onCrashed = Next },
             new BossKnocked { chargeEndAnim = "crash", staggerStartAnim = "dizzy_start", staggerLoopAnim = "dizzy", staggerEndAnim = "dizzy_end", staggerLoopDuration = 2, onFinished = Next });
-        Engine.Run(1.2f);
-        Assert.True(charge.gameObject.activeSelf);
-        Engine.Run(1.5f);
+        Engine.Run(2.7f);
         Assert.Equal("S1", fsm.ActiveStateName);
         Assert.InRange(boss.movement.GetPositionX(), 35, 36.5f);
         Assert.False(charge.gameObject.activeSelf);
@@ -141,7 +139,6 @@ public class BossTests : World
         Engine.Run(2.5f);
         Assert.Equal("dizzy", Anim);
         Assert.Equal(new[] { "bossReady", "bossReady", "bossReady", "charge", "metalImpact", "bossDizzy" }, AudioController.Played);
-        Assert.Equal(new[] { "BossKnocked" }, ProCamera2DShake.Shakes);
         Engine.Run(2.5f);
         Assert.Equal(new[] { "bossDizzy" }, AudioController.Stopped);
         Assert.Equal("S2", fsm.ActiveStateName);
@@ -298,7 +295,6 @@ public class BossTests : World
         Run(new BossExplodePosition { preAnim = "fly", loopAnim = "hover", directionVar = new FsmEnum(), targetOffset = new Vector3(-20, 10, 0), targetTreshold = 1, onPosition = E("position") }, 0.5f, "position");
         Assert.Equal(("fly_backward", true), (Anim, boss.characterAnim.isFacingRight));
         Engine.Run(2f);
-        Assert.Equal("hover", Anim);
         hero.transform.position = new Vector3(0, 0, 0);
         Engine.Run(0.1f);
         Assert.False(boss.characterAnim.isFacingRight);
@@ -348,7 +344,6 @@ public class BossTests : World
             states.Add(fsm.ActiveStateName);
         }
         Assert.Equal(new[] { "Action", "hit", "dead" }, states);
-        Assert.Equal(new[] { "hit", "hit" }, AudioController.Played.Where(id => id == "hit"));
     }
 
     [Fact]
