@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using HutongGames.PlayMaker;
+using Solvorio.Controller;
 using Solvorio.Gameplay;
 using Solvorio.Physics;
 using Spine.Unity;
@@ -97,5 +99,45 @@ public static class UnitBuilder
         box.center = new Vector3(0, size.y / 2, 0);
         box.isTrigger = true;
         return go;
+    }
+
+    /// <summary>A level's on-screen controls: the InputManager with an ActionButton for each action,
+    /// and the D-pad controller with its left and right buttons (dimmed when not pressed).</summary>
+    public static (Dictionary<InputActions, ActionButton> buttons, DPadButton left, DPadButton right) Controls()
+    {
+        var canvas = new GameObject("Controls");
+        var buttons = new Dictionary<InputActions, ActionButton>();
+        var codes = new List<ButtonCode>();
+        foreach (var action in new[] { InputActions.JUMP, InputActions.ATTACK, InputActions.SHOOT, InputActions.SWITCH })
+        {
+            buttons[action] = Child(canvas, action.ToString(), Vector3.zero).AddComponent<ActionButton>();
+            codes.Add(new ButtonCode { inputCode = action, button = buttons[action] });
+        }
+        Engine.Wire(canvas.AddComponent<InputManager>(), "buttons", codes.ToArray());
+        canvas.AddComponent<DPadController>();
+        return (buttons, DPad(canvas, DPadAxis.Left), DPad(canvas, DPadAxis.Right));
+    }
+
+    static DPadButton DPad(GameObject canvas, DPadAxis axis)
+    {
+        var go = Child(canvas, axis.ToString(), Vector3.zero);
+        var button = go.AddComponent<DPadButton>();
+        Engine.Wire(button, "axis", axis);
+        Engine.Wire(button, "isActiveOnHold", true);
+        Engine.Wire(button, "targetGraphic", go.AddComponent<CanvasGroup>());
+        return button;
+    }
+
+    /// <summary>A level's controllers: the GameplayController of that kind, the DialogController
+    /// with its dialog text, and the main camera.</summary>
+    public static GameplayController Level(GameplayController.LevelType type, string dialog = "[]")
+    {
+        var level = new GameObject("Level").AddComponent<GameplayController>();
+        level.levelType = type;
+        level.gameObject.AddComponent<DialogController>().dialogText = new TextAsset(dialog);
+        var camera = new GameObject("Main Camera");
+        camera.AddComponent<Camera>();
+        camera.AddComponent<MainCameraController>();
+        return level;
     }
 }

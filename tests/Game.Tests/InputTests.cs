@@ -1,0 +1,101 @@
+using Solvorio.Controller;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+
+public class InputTests : World
+{
+    [Fact]
+    public void ButtonsKeysAndTheDPadFeedThePlayerInputUntilReleased()
+    {
+        var (buttons, left, right) = UnitBuilder.Controls();
+        Engine.Step();
+
+        buttons[InputActions.ATTACK].OnPointerDown(null);
+        Assert.True(PlayerInput.GetKeyDown(InputActions.ATTACK));
+        Engine.Step();
+        Assert.False(PlayerInput.GetKeyDown(InputActions.ATTACK));
+        Assert.True(PlayerInput.GetKey(InputActions.ATTACK));
+        buttons[InputActions.ATTACK].OnPointerUp(null);
+        Assert.True(PlayerInput.GetKeyUp(InputActions.ATTACK));
+        Assert.False(PlayerInput.GetKey(InputActions.ATTACK));
+        Input.SetButton("Jump", true);
+        Assert.True(PlayerInput.GetKeyDown(InputActions.JUMP));
+
+        Input.SetAxis("Horizontal", 0.5f);
+        Assert.Equal(0.5f, PlayerInput.GetMovement());
+        Assert.Equal(0.3f, left.GetComponent<CanvasGroup>().alpha);
+        left.OnPointerDown(null);
+        Assert.Equal(-1, PlayerInput.GetMovement());
+        Assert.Equal(1, left.GetComponent<CanvasGroup>().alpha);
+        left.OnPointerExit(null);
+        right.OnPointerEnter(null);
+        Assert.Equal(1, PlayerInput.GetMovement());
+        Engine.SendMessageTo(right, "OnApplicationFocus", false);
+        Assert.Equal(0.5f, PlayerInput.GetMovement());
+        Assert.Equal(0.3f, right.GetComponent<CanvasGroup>().alpha);
+
+        Engine.Step();
+        buttons[InputActions.SHOOT].OnPointerDown(null);
+        right.OnPointerDown(null);
+        InputManager.instance.ForceRelease();
+        Assert.True(PlayerInput.GetKeyUp(InputActions.SHOOT));
+        Assert.False(PlayerInput.GetKey(InputActions.SHOOT));
+        Input.SetAxis("Horizontal", 0);
+        Assert.Equal(0, PlayerInput.GetMovement());
+    }
+
+    [Fact]
+    public void TheJoyStickFollowsADragWithinItsRange()
+    {
+        var panel = new GameObject("TouchPanel").AddComponent<RectTransform>();
+        var stick = panel.gameObject.AddComponent<JoyStick>();
+        var knob = UnitBuilder.Child(panel.gameObject, "Analog", Vector3.zero).AddComponent<RectTransform>();
+        var circle = UnitBuilder.Child(panel.gameObject, "AnalogCircle", Vector3.zero).AddComponent<RectTransform>();
+        Engine.Wire(stick, "touchPanel", panel);
+        Engine.Wire(stick, "analog", knob);
+        Engine.Wire(stick, "analogCircle", circle);
+        Engine.Step();
+
+        stick.OnPointerDown(new PointerEventData { position = new Vector2(100, 100) });
+        Assert.True(circle.gameObject.activeSelf);
+        stick.OnDrag(new PointerEventData { position = new Vector2(130, 60) });
+        Assert.Equal(0.6f, JoyStick.GetAxis(JoystickAxis.Horizontal), 3);
+        Assert.Equal(-0.8f, JoyStick.GetAxis(JoystickAxis.Vertical), 3);
+        Assert.True(knob.localPosition == new Vector3(124, 68, 0));
+        stick.OnPointerUp(null);
+        Assert.False(knob.gameObject.activeSelf);
+        Assert.Equal(0, JoyStick.GetAxis(JoystickAxis.Horizontal));
+    }
+
+    [Fact]
+    public void TheGoReminderShowsAfterFourIdleSecondsOffTheArenaAndHidesOnInput()
+    {
+        var (buttons, left, right) = UnitBuilder.Controls();
+        UnitBuilder.Level(GameplayController.LevelType.GAMEPLAY);
+        int shown = 0, hidden = 0;
+        GameplayEventsManager.SingleEvent onShow = () => shown++, onHide = () => hidden++;
+        GameplayEventsManager.OnShowGoReminderE += onShow;
+        GameplayEventsManager.OnHideGoReminderE += onHide;
+        Engine.Step();
+        MainCameraController.Instance.isOnBattleArena = true;
+        GameplayEventsManager.OnStartEnd();
+
+        Engine.Run(6f);
+        Assert.Equal(0, shown);
+        MainCameraController.Instance.isOnBattleArena = false;
+        Engine.Step();
+        Assert.Equal(1, shown);
+        buttons[InputActions.JUMP].OnPointerDown(null);
+        Engine.Step();
+        Engine.Step();
+        Assert.Equal(1, hidden);
+        buttons[InputActions.JUMP].OnPointerUp(null);
+        Engine.Run(3.9f);
+        GameplayEventsManager.OnFinish();
+        Engine.Run(5f);
+        GameplayEventsManager.OnShowGoReminderE -= onShow;
+        GameplayEventsManager.OnHideGoReminderE -= onHide;
+        Assert.Equal(1, shown);
+    }
+}
