@@ -140,4 +140,108 @@ public static class UnitBuilder
         camera.AddComponent<MainCameraController>();
         return level;
     }
+
+    /// <summary>The layer of the boxes a grabber reaches for.</summary>
+    public const int Grabbable = 9;
+
+    /// <summary>The player as its prefab holds it: the unit with a grabber and a hitable ray ahead,
+    /// an air, a special and two throw attacks, and the FSM of the player's states (each event is
+    /// named after the state it leads to). A hit in any state leads to Blown.</summary>
+    public static Fsm Hero(Vector3 position, out Unit hero, out PlayerVars v)
+    {
+        hero = Unit("Hero", position, true);
+        var boxes = hero.hitboxContainer.gameObject;
+        var grabber = Child(boxes, "Grabber", new Vector3(0, 4, 0)).AddComponent<GrabberHitbox>();
+        grabber.unit = hero;
+        grabber.flippable = grabber.gameObject.AddComponent<FlippableTransform>();
+        grabber.layerMask = 1 << Grabbable;
+        grabber.detectionDistance = 3;
+        var hitable = Child(boxes, "Hitable", new Vector3(0, 4, 0)).AddComponent<HitableHitbox>();
+        hitable.unit = hero;
+        hitable.flippable = hitable.gameObject.AddComponent<FlippableTransform>();
+        hitable.layerMask = EnvironmentMask;
+        hitable.detectionDistance = 3;
+        hitable.enabled = false;
+        var h = hero.attackInfoHolder;
+        h.airAttacks = new[] { Attack(hero, "kick", Damage(10)) };
+        h.airAttacks[0].impactForce = new Vector3(3, 8);
+        h.specialAttacks = new[] { Attack(hero, "special_1", Damage(30)) };
+        h.throwAttacks = new[] { Attack(hero, "throw", Damage(20)), Attack(hero, "throw_back", Damage(20)) };
+
+        v = new PlayerVars();
+        var fsm = Fsm(hero);
+        FsmEvent E(string state) => new FsmEvent(state);
+        State(fsm, "Idle", new PlayerIdle { anim = AnimationNames.idle, onDirection = E("Walk"), onJump = E("Jump"), onCharge = E("Charge"),
+            onHit = E("Blown"), ableToAirAttack = v.ableToAirAttack, damage = v.damage, damagePosition = v.damagePosition },
+            new PlayerOutroCheckAction { onOutro = E("Outro") });
+        State(fsm, "Walk", new DirectionalMovementAction { anim = AnimationNames.run, loopAnimation = true, directionVar = v.direction },
+            new PlayerWalk { onNoDirection = E("Idle"), onJump = E("Jump"), onGrabbing = E("Grab"), onHit = E("Blown"), grabDelay = 0.2f,
+                grabCombo = v.grabCombo, ableToAirAttack = v.ableToAirAttack, damage = v.damage, damagePosition = v.damagePosition,
+                directionVar = v.direction, grabbedUnit = v.grabbed });
+        State(fsm, "Jump", new PlayerJump { attackMinimum = 0.2f, onGrounded = E("Land"), onAttack = E("AirAttack"), onShoot = E("AirShoot"),
+            onJump = E("Jump"), onHit = E("Blown"), ableToAirAttack = v.ableToAirAttack, damage = v.damage, damagePosition = v.damagePosition },
+            new DirectionalMovementNoAnimationAction { directionVar = v.direction });
+        State(fsm, "Land", new PlayerLand { anim = AnimationNames.jump_land, onFinished = E("Idle"), onDirection = E("Walk"), onJump = E("Jump"),
+            onHit = E("Blown"), ableToAirAttack = v.ableToAirAttack, damage = v.damage, damagePosition = v.damagePosition });
+        State(fsm, "AirAttack", new PlayerAirAttack { directionVar = v.direction, onFinished = E("Land"), onCancel = E("PostAirAttack"),
+            onHit = E("Blown"), damage = v.damage, damagePosition = v.damagePosition });
+        State(fsm, "PostAirAttack", new PlayerPostAirAttack { anim = "jump_down", onGrounded = E("Land"), onHit = E("Blown"),
+            damage = v.damage, damagePosition = v.damagePosition });
+        State(fsm, "AirShoot", new PlayerAirShoot { onFinished = E("PostAirAttack"), onGrounded = E("Land"), onHit = E("Blown"),
+            damage = v.damage, damagePosition = v.damagePosition });
+        State(fsm, "Charge", new PlayerCharge { onSpecial = E("Special"), onCancel = E("Idle"), onHit = E("Blown"),
+            chargeLevel = v.chargeLevel, damage = v.damage, damagePosition = v.damagePosition });
+        State(fsm, "Special", new PlayerSpecialAttack { onFinished = E("Idle"), onCancel = E("Idle"), onHit = E("Blown"),
+            chargeLevel = v.chargeLevel, damage = v.damage, damagePosition = v.damagePosition });
+        fsm.AddState("Grab").AddTransition(E("Throw"), "Throw");
+        State(fsm, "Throw", new PlayerThrowAttack { directionVar = v.direction, onPostGrab = E("Idle"), onHit = E("Blown"),
+            grabbedUnit = v.grabbed, damage = v.damage, damagePosition = v.damagePosition });
+        State(fsm, "Blown", new PlayerBlown { onFinished = E("Idle"), onHit = E("Blown"), damage = v.damage, damagePosition = v.damagePosition });
+        State(fsm, "Intro", new PlayerIntro { onHit = E("Idle") },
+            new ForcedMovementAction { anim = AnimationNames.run, loopAnimation = true, directionVar = v.direction });
+        State(fsm, "Outro", new PlayerOutro { onHit = E("End") },
+            new ForcedMovementAction { anim = AnimationNames.run, loopAnimation = true, directionVar = v.direction });
+        fsm.AddState("End");
+        return fsm;
+    }
+
+    /// <summary>A state whose transitions are the events its actions raise.</summary>
+    static void State(Fsm fsm, string name, params FsmStateAction[] actions)
+    {
+        var state = fsm.AddState(name, actions);
+        foreach (var action in actions)
+            foreach (var field in action.GetType().GetFields())
+                if (field.GetValue(action) is FsmEvent e) state.AddTransition(e, e.Name);
+    }
+
+    /// <summary>A weapon on the unit's mount, with its bullet prefab under Resources.</summary>
+    public static WeaponHolder Weapon(Unit unit, WeaponType type, int maxAmmo)
+    {
+        string path = "Bullet/Bullet_" + type;
+        if (Resources.Load<Bullet>(path) == null)
+        {
+            var prefab = Engine.Prefab(new GameObject("Bullet_" + type));
+            prefab.AddComponent<PooledObject>();
+            Resources.Add(path, prefab.AddComponent<Bullet>());
+        }
+        var gun = Child(unit.gameObject, type.ToString(), new Vector3(1, 4, 0)).AddComponent<WeaponHolder>();
+        gun.type = type;
+        gun.maxAmmo = maxAmmo;
+        gun.charAnimation = unit.characterAnim;
+        gun.attack = Attack(unit, "shoot_" + type, Damage(5));
+        Engine.Wire(gun, "weaponTransform", gun.transform);
+        var h = unit.attackInfoHolder;
+        h.weapon = new List<WeaponHolder>(h.weapon) { gun }.ToArray();
+        return gun;
+    }
+}
+
+/// <summary>The FSM variables the player's states share, as the FSM asset holds them.</summary>
+public class PlayerVars
+{
+    public readonly FsmBool ableToAirAttack = new FsmBool();
+    public readonly FsmObject damage = new FsmObject(), grabbed = new FsmObject();
+    public readonly FsmVector3 damagePosition = new FsmVector3();
+    public readonly FsmEnum direction = Direction.NONE;
+    public readonly FsmInt chargeLevel = new FsmInt(), grabCombo = new FsmInt();
 }
