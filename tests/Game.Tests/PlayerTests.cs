@@ -69,4 +69,68 @@ public class PlayerTests : World
         Engine.Run(1f);
         Assert.Equal("Idle", fsm.ActiveStateName);
     }
+
+    [Fact]
+    public void ThePlayerJumpsLandsAndBouncesOffWhatItsAirAttackHits()
+    {
+        var fsm = Scene(out var hero, out var v);
+        Engine.Run(0.2f);
+        Tap(InputActions.JUMP);
+        Assert.Equal("Jump", fsm.ActiveStateName);
+        Assert.Contains("jump", AudioController.Played);
+        Engine.Run(0.7f);
+        Assert.Equal("Land", fsm.ActiveStateName);
+        Assert.Equal("jump_land", Clip(hero));
+        Engine.Run(1f);
+        Assert.Equal("Idle", fsm.ActiveStateName);
+
+        var flyer = UnitBuilder.Unit("Flyer", new Vector3(3, 8, 0), false);
+        int hits = 0;
+        flyer.health.onHitE += (dmg, at) => hits++;
+        Engine.Step();
+        flyer.movement.SetGravity(0);
+        Tap(InputActions.JUMP);
+        Engine.Run(0.25f);
+        Tap(InputActions.ATTACK);
+        Assert.Equal("AirAttack", fsm.ActiveStateName);
+        Assert.Equal("kick", Clip(hero));
+        Engine.Step();
+        Assert.Equal("PostAirAttack", fsm.ActiveStateName);
+        Assert.Equal(1, hits);
+        Tap(InputActions.ATTACK);
+        Assert.Equal("PostAirAttack", fsm.ActiveStateName);
+        Engine.Run(1f);
+        Assert.Equal("Land", fsm.ActiveStateName);
+        Assert.True(v.ableToAirAttack.Value);
+    }
+
+    [Fact]
+    public void AirShootFiresWhileShootIsHeldAndEndsOnReleaseOrLanding()
+    {
+        var fsm = Scene(out var hero, out var v);
+        var gun = UnitBuilder.Weapon(hero, WeaponType.GUN, 10);
+        Spine.Unity.SkeletonAnimation.SetAnimationLength("shoot_GUN_air", 0.05f);
+        Engine.Run(0.2f);
+        Tap(InputActions.JUMP);
+        Engine.Run(0.25f);
+        buttons[InputActions.SHOOT].OnPointerDown(null);
+        Engine.Run(0.12f);
+        Assert.Equal("AirShoot", fsm.ActiveStateName);
+        Assert.Equal("shoot_GUN_air", Clip(hero));
+        Assert.Equal(7, gun.ammo);
+        buttons[InputActions.SHOOT].OnPointerUp(null);
+        Engine.Run(0.05f);
+        Assert.Equal("PostAirAttack", fsm.ActiveStateName);
+        Assert.Equal(7, gun.ammo);
+        Engine.Run(0.5f);
+        Assert.Equal("Land", fsm.ActiveStateName);
+
+        Engine.Run(1f);
+        Tap(InputActions.JUMP);
+        Engine.Run(0.25f);
+        buttons[InputActions.SHOOT].OnPointerDown(null);
+        Engine.Run(0.5f);
+        Assert.Equal("Land", fsm.ActiveStateName);
+        Assert.Contains("land", AudioController.Played);
+    }
 }
