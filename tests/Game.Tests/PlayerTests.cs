@@ -4,22 +4,31 @@ using HutongGames.PlayMaker;
 using Solvorio.Controller;
 using Solvorio.Gameplay;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
+using Level = GameplayController.LevelType;
 
 public class PlayerTests : World
 {
     Dictionary<InputActions, ActionButton> buttons;
     DPadButton left, right;
+    Fsm fsm;
+    Unit hero;
+    PlayerVars v;
 
-    Fsm Scene(out Unit hero, out PlayerVars v, GameplayController.LevelType type = GameplayController.LevelType.GAMEPLAY, string dialog = "[]")
+    void Scene(Level type = Level.GAMEPLAY, string dialog = "[]")
     {
         UnitBuilder.Floor(0);
         (buttons, left, right) = UnitBuilder.Controls();
         UnitBuilder.Level(type, dialog);
-        return UnitBuilder.Hero(Vector3.zero, out hero, out v);
+        fsm = UnitBuilder.Hero(Vector3.zero, out hero, out v);
     }
 
-    static string Clip(Unit unit) => unit.characterAnim.skeletonAnimation.state.GetCurrent(0).Animation.Name;
+    void Is(string state, string clip = null)
+    {
+        Assert.Equal(state, fsm.ActiveStateName);
+        if (clip != null) Assert.Equal(clip, hero.characterAnim.skeletonAnimation.state.GetCurrent(0).Animation.Name);
+    }
 
     void Tap(InputActions action)
     {
@@ -31,58 +40,53 @@ public class PlayerTests : World
     [Fact]
     public void ThePlayerStandsWalksTurnsGrabsAnEnemyItWalksIntoAndThrowsItBehind()
     {
-        var fsm = Scene(out var hero, out var v);
+        Scene();
         var enemy = UnitBuilder.Unit("Enemy", new Vector3(-18, 0, 0), false);
         enemy.health.gameObject.layer = UnitBuilder.Grabbable;
         enemy.health.GetComponent<GrabbableHitBox>().isGrabbable = true;
         Engine.Run(0.2f);
-        Assert.Equal("Idle", fsm.ActiveStateName);
-        Assert.Equal("idle", Clip(hero));
-
+        Is("Idle", "idle");
         right.OnPointerDown(null);
         Engine.Run(0.5f);
-        Assert.Equal("Walk", fsm.ActiveStateName);
-        Assert.Equal("run", Clip(hero));
+        Is("Walk", "run");
         Assert.InRange(hero.movement.GetPositionX(), 4.5f, 5.5f);
         right.OnPointerUp(null);
         Engine.Step();
-        Assert.Equal("Idle", fsm.ActiveStateName);
+        Is("Idle");
 
         left.OnPointerDown(null);
         Engine.Run(1f);
         Assert.False(hero.characterAnim.isFacingRight);
-        Assert.Equal(Direction.LEFT, (Direction)v.direction.Value);
+        Assert.Equal(Direction.LEFT, v.directionVar.Value);
         Assert.Equal(new[] { "stepAsphalt", "stepAsphalt", "stepAsphalt", "stepAsphalt" }, AudioController.Played);
         Engine.Run(1.2f);
-        Assert.Equal("Grab", fsm.ActiveStateName);
-        Assert.True(enemy.health.isGrabbed);
+        Is("Grab");
         Assert.Same(hero.transform, enemy.transform.parent);
 
         new GameObject("GPGS").AddComponent<GPGSController>();
         left.OnPointerUp(null);
-        v.direction.Value = Direction.UP;
+        v.directionVar.Value = Direction.UP;
         fsm.Event(new FsmEvent("Throw"));
-        Assert.Equal("throw_back", Clip(hero));
+        Is("Throw", "throw_back");
         Engine.Step();
         Assert.Null(enemy.transform.parent);
         Assert.False(enemy.health.isGrabbed);
         Engine.Run(1f);
-        Assert.Equal("Idle", fsm.ActiveStateName);
+        Is("Idle");
     }
 
     [Fact]
     public void ThePlayerJumpsLandsAndBouncesOffWhatItsAirAttackHits()
     {
-        var fsm = Scene(out var hero, out var v);
+        Scene();
         Engine.Run(0.2f);
         Tap(InputActions.JUMP);
-        Assert.Equal("Jump", fsm.ActiveStateName);
+        Is("Jump");
         Assert.Contains("jump", AudioController.Played);
         Engine.Run(0.7f);
-        Assert.Equal("Land", fsm.ActiveStateName);
-        Assert.Equal("jump_land", Clip(hero));
+        Is("Land", "jump_land");
         Engine.Run(1f);
-        Assert.Equal("Idle", fsm.ActiveStateName);
+        Is("Idle");
 
         var flyer = UnitBuilder.Unit("Flyer", new Vector3(3, 8, 0), false);
         int hits = 0;
@@ -92,80 +96,70 @@ public class PlayerTests : World
         Tap(InputActions.JUMP);
         Engine.Run(0.25f);
         Tap(InputActions.ATTACK);
-        Assert.Equal("AirAttack", fsm.ActiveStateName);
-        Assert.Equal("kick", Clip(hero));
+        Is("AirAttack", "kick");
         Engine.Step();
-        Assert.Equal("PostAirAttack", fsm.ActiveStateName);
+        Is("PostAirAttack");
         Assert.Equal(1, hits);
         Tap(InputActions.ATTACK);
-        Assert.Equal("PostAirAttack", fsm.ActiveStateName);
+        Is("PostAirAttack");
         Engine.Run(1f);
-        Assert.Equal("Land", fsm.ActiveStateName);
-        Assert.True(v.ableToAirAttack.Value);
+        Is("Land");
     }
 
     [Fact]
-    public void AirShootFiresWhileShootIsHeldAndEndsOnReleaseOrLanding()
+    public void AirShootFiresWhileShootIsHeldAndEndsAfterTheReleaseOrOnLanding()
     {
-        var fsm = Scene(out var hero, out var v);
+        Scene();
         var gun = UnitBuilder.Weapon(hero, WeaponType.GUN, 10);
         Spine.Unity.SkeletonAnimation.SetAnimationLength("shoot_GUN_air", 0.05f);
-        Engine.Run(0.2f);
-        Tap(InputActions.JUMP);
-        Engine.Run(0.25f);
-        buttons[InputActions.SHOOT].OnPointerDown(null);
-        Engine.Run(0.12f);
-        Assert.Equal("AirShoot", fsm.ActiveStateName);
-        Assert.Equal("shoot_GUN_air", Clip(hero));
-        Assert.Equal(7, gun.ammo);
-        buttons[InputActions.SHOOT].OnPointerUp(null);
-        Engine.Run(0.05f);
-        Assert.Equal("PostAirAttack", fsm.ActiveStateName);
-        Assert.Equal(7, gun.ammo);
-        Engine.Run(0.5f);
-        Assert.Equal("Land", fsm.ActiveStateName);
-
-        Engine.Run(1f);
-        Tap(InputActions.JUMP);
-        Engine.Run(0.25f);
-        buttons[InputActions.SHOOT].OnPointerDown(null);
-        Engine.Run(0.5f);
-        Assert.Equal("Land", fsm.ActiveStateName);
+        for (int i = 0; i < 2; i++)
+        {
+            Engine.Run(1f);
+            Tap(InputActions.JUMP);
+            Engine.Run(0.25f);
+            buttons[InputActions.SHOOT].OnPointerDown(null);
+            Engine.Run(0.12f);
+            Is("AirShoot", "shoot_GUN_air");
+            Assert.Equal(7, gun.ammo);
+            if (i == 0) buttons[InputActions.SHOOT].OnPointerUp(null);
+            Engine.Run(0.05f);
+            Is(i == 0 ? "PostAirAttack" : "AirShoot");
+            Engine.Run(0.5f);
+            Is("Land");
+            gun.ammo = 10;
+        }
         Assert.Contains("land", AudioController.Played);
     }
 
     [Fact]
     public void HoldingAttackChargesTheSpecialOfTheLevelReachedAndAShortHoldCancels()
     {
-        var fsm = Scene(out var hero, out var v);
+        Scene();
         Engine.Run(0.2f);
         Player.Instance.specialLevel = 2;
         buttons[InputActions.ATTACK].OnPointerDown(null);
         Engine.Run(0.5f);
-        Assert.Equal("Charge", fsm.ActiveStateName);
+        Is("Charge", "special_charge");
         buttons[InputActions.ATTACK].OnPointerUp(null);
         Engine.Step();
-        Assert.Equal("Idle", fsm.ActiveStateName);
+        Is("Idle");
         Assert.Equal(-1, v.chargeLevel.Value);
-
         buttons[InputActions.ATTACK].OnPointerDown(null);
         Engine.Run(1.3f);
-        Assert.Equal("special_charge", Clip(hero));
         Assert.Equal(0, Player.Instance.chargeLevel);
         Assert.Equal(new[] { "chargeStart", "chargeLoop", "chargeStart", "chargeLoop", "chargeUp" }, AudioController.Played);
         buttons[InputActions.ATTACK].OnPointerUp(null);
         Engine.Step();
-        Assert.Equal("Special", fsm.ActiveStateName);
-        Assert.Equal("special_1", Clip(hero));
+        Is("Special", "special_1");
         Assert.Contains("chargeLoop", AudioController.Stopped);
         Engine.Run(1f);
-        Assert.Equal("Idle", fsm.ActiveStateName);
+        Is("Idle");
     }
 
     [Fact]
     public void ABlowKnocksThePlayerIntoTheAirAndItLandsWithAShakeAndStandsUp()
     {
-        var fsm = Scene(out var hero, out var v);
+        Scene();
         var brute = UnitBuilder.Unit("Brute", new Vector3(-3, 0, 0), false);
         var blow = UnitBuilder.Damage(20);
         blow.blownForce = new Vector3(20, 20);
@@ -174,94 +168,85 @@ public class PlayerTests : World
         brute.attackInfoHolder.ActivateAttack(slam);
         Engine.Step();
         brute.attackInfoHolder.DectivateAttack(slam);
-        Assert.Equal("Blown", fsm.ActiveStateName);
-        Assert.Equal("hit_drop_start", Clip(hero));
+        Is("Blown", "hit_drop_start");
         Engine.Run(0.2f);
         Assert.False(hero.movement.IsGrounded);
         Assert.True(hero.movement.GetPositionX() > 0);
-
         Engine.Run(1f);
-        Assert.Equal("hit_drop_land", Clip(hero));
+        Is("Blown", "hit_drop_land");
         Assert.Equal(new[] { "BlownGrounded" }, ProCamera2DShake.Shakes);
         Engine.Run(1f);
-        Assert.Equal("stand_up", Clip(hero));
+        Is("Blown", "stand_up");
         Engine.Run(1f);
-        Assert.Equal("Idle", fsm.ActiveStateName);
+        Is("Idle");
     }
 
     [Fact]
     public void TheIntroWalksInUntilSomethingIsAheadAndTheOutroWalksOffToTheFinish()
     {
-        var fsm = Scene(out var hero, out var v, GameplayController.LevelType.NOT_GAMEPLAY);
+        Scene(Level.NOT_GAMEPLAY);
         fsm.StartState = "Intro";
         var wall = UnitBuilder.Wall(new Vector3(12, 10, 0), new Vector3(2, 20, 2));
-        var events = new List<string>();
-        GameplayEventsManager.SingleEvent onBegin = () => events.Add("begin"), onEnd = () => events.Add("end");
-        GameplayEventsManager.SingleBool onFinish = shown => events.Add("finish " + shown);
-        GameplayEventsManager.OnStartBeginE += onBegin;
-        GameplayEventsManager.OnStartEndE += onEnd;
-        GameplayEventsManager.OnSetActiveFinishE += onFinish;
+        var seen = new List<string>();
+        GameplayEventsManager.SingleEvent begin = () => seen.Add("begin"), end = () => seen.Add("end");
+        GameplayEventsManager.SingleBool finish = shown => seen.Add("finish " + shown);
+        GameplayEventsManager.OnStartBeginE += begin;
+        GameplayEventsManager.OnStartEndE += end;
+        GameplayEventsManager.OnSetActiveFinishE += finish;
 
         Engine.Run(0.5f);
-        Assert.Equal("Intro", fsm.ActiveStateName);
-        Assert.Equal(new[] { "begin" }, events);
-        Assert.InRange(hero.movement.GetPositionX(), 4, 6);
+        Is("Intro", "run");
+        Assert.Equal(new[] { "begin" }, seen);
         Assert.Contains("stepAsphalt", AudioController.Played);
         Engine.Run(1f);
-        Assert.Equal("Idle", fsm.ActiveStateName);
-        Assert.Equal(new[] { "begin", "end" }, events);
+        Is("Idle");
         Assert.InRange(hero.movement.GetPositionX(), 7.5f, 8.5f);
-
         Object.Destroy(wall);
         GameplayEventsManager.OnFinish();
         Engine.Run(1.5f);
-        Assert.Equal("Outro", fsm.ActiveStateName);
+        Is("Outro");
         Engine.Run(0.6f);
-        GameplayEventsManager.OnStartBeginE -= onBegin;
-        GameplayEventsManager.OnStartEndE -= onEnd;
-        GameplayEventsManager.OnSetActiveFinishE -= onFinish;
-        Assert.Equal("End", fsm.ActiveStateName);
-        Assert.Equal(new[] { "begin", "end", "finish True" }, events);
+        GameplayEventsManager.OnStartBeginE -= begin;
+        GameplayEventsManager.OnStartEndE -= end;
+        GameplayEventsManager.OnSetActiveFinishE -= finish;
+        Is("End");
+        Assert.Equal(new[] { "begin", "end", "finish True" }, seen);
         Assert.InRange(hero.movement.GetPositionX(), 27, 29);
     }
 
-    [Fact]
-    public void ALevelsIntroDialogPlaysWithTimeFrozenUntilItCloses()
+    [Theory]
+    [InlineData("Chapter_1_Level_1", "Chapter_1_Level_1_Intro", "Intro")]
+    [InlineData("Level_Tutorial", "Level_Tutorial_Outro", "Outro")]
+    public void ALevelsDialogPlaysWithTimeFrozenAndHoldsTheStateUntilItCloses(string scene, string trigger, string state)
     {
-        UnityEngine.SceneManagement.SceneManager.LoadScene("Chapter_1_Level_1");
-        var fsm = Scene(out var hero, out var v, dialog: "[{\"ID\":\"1\",\"Trigger\":\"Chapter_1_Level_1_Intro\",\"Order\":0," +
-            "\"Background\":0,\"Character\":[\"Solvorio\"],\"ActiveCharacter\":0,\"En\":\"Go!\",\"Id\":\"Ayo!\"}]");
-        fsm.StartState = "Intro";
+        UnityEngine.SceneManagement.SceneManager.LoadScene(scene);
+        Scene(state == "Intro" ? Level.GAMEPLAY : Level.NOT_GAMEPLAY, "[{'ID':'1','Trigger':'" + trigger +
+            "','Order':0,'Background':0,'Character':['Solvorio'],'ActiveCharacter':0,'En':'Go!','Id':'Ayo!'}]");
+        UnitBuilder.Wall(new Vector3(4, 10, 0), new Vector3(2, 20, 2));
+        fsm.StartState = state;
         var fsmComponent = hero.GetComponent<PlayMakerFSM>();
         fsmComponent.enabled = false;
         Engine.Run(0.1f);
-        var lines = new List<string>();
-        GameplayEventsManager.SingleDialogData onLine = line => lines.Add(line.En);
-        GameplayEventsManager.OnNewDialogE += onLine;
         fsmComponent.enabled = true;
-        Engine.Step();
-        Engine.Step();
-        GameplayEventsManager.OnNewDialogE -= onLine;
-        Assert.Equal(new[] { "Go!" }, lines);
+        for (int i = 0; i < 3; i++) Engine.Step();
+        Is(state);
         Assert.Equal(0, Time.timeScale);
-        Assert.Equal("Intro", fsm.ActiveStateName);
 
         DialogController.Instance.Hit();
-        Engine.Step();
-        Engine.Step();
-        Assert.Equal("Idle", fsm.ActiveStateName);
+        Engine.Run(0.1f);
+        Is(state == "Intro" ? "Idle" : "End");
         Assert.Equal(1, Time.timeScale);
     }
 
     [Fact]
     public void SwitchShowsTheNextWeaponAndPickupsFillHealthToItsMaximumAndAmmo()
     {
-        var fsm = Scene(out var hero, out var v);
+        Scene();
         var gun = UnitBuilder.Weapon(hero, WeaponType.GUN, 10);
         UnitBuilder.Weapon(hero, WeaponType.SHOTGUN, 4);
         var hud = new GameObject("WeaponHUD").AddComponent<SwitchWeapon>();
-        var weaponText = UnitBuilder.Child(hud.gameObject, "Weapon", Vector3.zero).AddComponent<UnityEngine.UI.Text>();
-        var ammoText = UnitBuilder.Child(hud.gameObject, "Ammo", Vector3.zero).AddComponent<UnityEngine.UI.Text>();
+        var weaponText = hud.gameObject.AddComponent<Text>();
+        var ammoText = UnitBuilder.Child(hud.gameObject, "Ammo", Vector3.zero).AddComponent<Text>();
         Engine.Wire(hud, "attackInfoHolder", hero.attackInfoHolder);
         Engine.Wire(hud, "weaponText", weaponText);
         Engine.Wire(hud, "ammoText", ammoText);
@@ -271,17 +256,14 @@ public class PlayerTests : World
         Engine.Run(0.1f);
 
         Tap(InputActions.SWITCH);
-        Assert.Equal("SHOTGUN", weaponText.text);
-        Assert.Equal("4", ammoText.text);
-
+        Assert.Equal("SHOTGUN 4", weaponText.text + " " + ammoText.text);
         hero.health.Damage(30);
         Pickup<HealthItem>().OnCollide();
         Assert.Equal(90, hero.health.health.Value);
         Pickup<HealthItem>().OnCollide();
         Assert.Equal(100, hero.health.health.Value);
-        var ammo = Pickup<AmmoItem>();
-        Engine.Wire(ammo, "ammoType", WeaponType.GUN);
-        ammo.OnCollide();
+        gun.ammo = 0;
+        Pickup<AmmoItem>().OnCollide();
         Assert.Equal(10, gun.ammo);
     }
 

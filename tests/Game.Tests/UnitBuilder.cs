@@ -171,47 +171,40 @@ public static class UnitBuilder
         v = new PlayerVars();
         var fsm = Fsm(hero);
         FsmEvent E(string state) => new FsmEvent(state);
-        State(fsm, "Idle", new PlayerIdle { anim = AnimationNames.idle, onDirection = E("Walk"), onJump = E("Jump"), onCharge = E("Charge"),
-            onHit = E("Blown"), ableToAirAttack = v.ableToAirAttack, damage = v.damage, damagePosition = v.damagePosition },
+        State(fsm, v, "Idle", new PlayerIdle { anim = AnimationNames.idle, onDirection = E("Walk"), onJump = E("Jump"), onCharge = E("Charge") },
             new PlayerOutroCheckAction { onOutro = E("Outro") });
-        State(fsm, "Walk", new DirectionalMovementAction { anim = AnimationNames.run, loopAnimation = true, directionVar = v.direction },
-            new PlayerWalk { onNoDirection = E("Idle"), onJump = E("Jump"), onGrabbing = E("Grab"), onHit = E("Blown"), grabDelay = 0.2f,
-                grabCombo = v.grabCombo, ableToAirAttack = v.ableToAirAttack, damage = v.damage, damagePosition = v.damagePosition,
-                directionVar = v.direction, grabbedUnit = v.grabbed });
-        State(fsm, "Jump", new PlayerJump { attackMinimum = 0.2f, onGrounded = E("Land"), onAttack = E("AirAttack"), onShoot = E("AirShoot"),
-            onJump = E("Jump"), onHit = E("Blown"), ableToAirAttack = v.ableToAirAttack, damage = v.damage, damagePosition = v.damagePosition },
-            new DirectionalMovementNoAnimationAction { directionVar = v.direction });
-        State(fsm, "Land", new PlayerLand { anim = AnimationNames.jump_land, onFinished = E("Idle"), onDirection = E("Walk"), onJump = E("Jump"),
-            onHit = E("Blown"), ableToAirAttack = v.ableToAirAttack, damage = v.damage, damagePosition = v.damagePosition });
-        State(fsm, "AirAttack", new PlayerAirAttack { directionVar = v.direction, onFinished = E("Land"), onCancel = E("PostAirAttack"),
-            onHit = E("Blown"), damage = v.damage, damagePosition = v.damagePosition });
-        State(fsm, "PostAirAttack", new PlayerPostAirAttack { anim = "jump_down", onGrounded = E("Land"), onHit = E("Blown"),
-            damage = v.damage, damagePosition = v.damagePosition });
-        State(fsm, "AirShoot", new PlayerAirShoot { onFinished = E("PostAirAttack"), onGrounded = E("Land"), onHit = E("Blown"),
-            damage = v.damage, damagePosition = v.damagePosition });
-        State(fsm, "Charge", new PlayerCharge { onSpecial = E("Special"), onCancel = E("Idle"), onHit = E("Blown"),
-            chargeLevel = v.chargeLevel, damage = v.damage, damagePosition = v.damagePosition });
-        State(fsm, "Special", new PlayerSpecialAttack { onFinished = E("Idle"), onCancel = E("Idle"), onHit = E("Blown"),
-            chargeLevel = v.chargeLevel, damage = v.damage, damagePosition = v.damagePosition });
+        State(fsm, v, "Walk", new DirectionalMovementAction { anim = AnimationNames.run, loopAnimation = true },
+            new PlayerWalk { onNoDirection = E("Idle"), onJump = E("Jump"), onGrabbing = E("Grab"), grabDelay = 0.2f });
+        State(fsm, v, "Jump", new PlayerJump { attackMinimum = 0.2f, onGrounded = E("Land"), onAttack = E("AirAttack"), onShoot = E("AirShoot"),
+            onJump = E("Jump") }, new DirectionalMovementNoAnimationAction());
+        State(fsm, v, "Land", new PlayerLand { anim = AnimationNames.jump_land, onFinished = E("Idle"), onDirection = E("Walk"), onJump = E("Jump") });
+        State(fsm, v, "AirAttack", new PlayerAirAttack { onFinished = E("Land"), onCancel = E("PostAirAttack") });
+        State(fsm, v, "PostAirAttack", new PlayerPostAirAttack { anim = "jump_down", onGrounded = E("Land") });
+        State(fsm, v, "AirShoot", new PlayerAirShoot { onFinished = E("PostAirAttack"), onGrounded = E("Land") });
+        State(fsm, v, "Charge", new PlayerCharge { onSpecial = E("Special"), onCancel = E("Idle") });
+        State(fsm, v, "Special", new PlayerSpecialAttack { onFinished = E("Idle"), onCancel = E("Idle") });
         fsm.AddState("Grab").AddTransition(E("Throw"), "Throw");
-        State(fsm, "Throw", new PlayerThrowAttack { directionVar = v.direction, onPostGrab = E("Idle"), onHit = E("Blown"),
-            grabbedUnit = v.grabbed, damage = v.damage, damagePosition = v.damagePosition });
-        State(fsm, "Blown", new PlayerBlown { onFinished = E("Idle"), onHit = E("Blown"), damage = v.damage, damagePosition = v.damagePosition });
-        State(fsm, "Intro", new PlayerIntro { onHit = E("Idle") },
-            new ForcedMovementAction { anim = AnimationNames.run, loopAnimation = true, directionVar = v.direction });
-        State(fsm, "Outro", new PlayerOutro { onHit = E("End") },
-            new ForcedMovementAction { anim = AnimationNames.run, loopAnimation = true, directionVar = v.direction });
+        State(fsm, v, "Throw", new PlayerThrowAttack { onPostGrab = E("Idle") });
+        State(fsm, v, "Blown", new PlayerBlown { onFinished = E("Idle") });
+        State(fsm, v, "Intro", new PlayerIntro { onHit = E("Idle") }, new ForcedMovementAction { anim = AnimationNames.run, loopAnimation = true });
+        State(fsm, v, "Outro", new PlayerOutro { onHit = E("End") }, new ForcedMovementAction { anim = AnimationNames.run, loopAnimation = true });
         fsm.AddState("End");
         return fsm;
     }
 
-    /// <summary>A state whose transitions are the events its actions raise.</summary>
-    static void State(Fsm fsm, string name, params FsmStateAction[] actions)
+    /// <summary>A state whose transitions are the events its actions raise (onHit, unless given, to
+    /// Blown); each action's FSM variables are the player's variables of the same name.</summary>
+    static void State(Fsm fsm, PlayerVars v, string name, params FsmStateAction[] actions)
     {
         var state = fsm.AddState(name, actions);
         foreach (var action in actions)
             foreach (var field in action.GetType().GetFields())
+            {
+                if (field.Name == "onHit" && field.GetValue(action) == null) field.SetValue(action, new FsmEvent("Blown"));
+                var shared = typeof(PlayerVars).GetField(field.Name);
+                if (shared != null && field.GetValue(action) == null) field.SetValue(action, shared.GetValue(v));
                 if (field.GetValue(action) is FsmEvent e) state.AddTransition(e, e.Name);
+            }
     }
 
     /// <summary>A weapon on the unit's mount, with its bullet prefab under Resources.</summary>
@@ -240,8 +233,8 @@ public static class UnitBuilder
 public class PlayerVars
 {
     public readonly FsmBool ableToAirAttack = new FsmBool();
-    public readonly FsmObject damage = new FsmObject(), grabbed = new FsmObject();
+    public readonly FsmObject damage = new FsmObject(), grabbedUnit = new FsmObject();
     public readonly FsmVector3 damagePosition = new FsmVector3();
-    public readonly FsmEnum direction = Direction.NONE;
+    public readonly FsmEnum directionVar = Direction.NONE;
     public readonly FsmInt chargeLevel = new FsmInt(), grabCombo = new FsmInt();
 }

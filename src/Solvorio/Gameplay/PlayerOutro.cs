@@ -78,7 +78,7 @@ namespace Solvorio.Gameplay{
 		}
 
 		public override void OnUpdate(){
-			if(hitableHitbox.IsHit()){
+			if(hitableHitbox.enabled && hitableHitbox.IsHit()){
 				Fsm.Event(onHit);
 			}
 		}
