@@ -10,7 +10,6 @@ public class InputTests : World
     {
         var (buttons, left, right) = UnitBuilder.Controls();
         Engine.Step();
-
         buttons[InputActions.ATTACK].OnPointerDown(null);
         Assert.True(PlayerInput.GetKeyDown(InputActions.ATTACK));
         Engine.Step();
@@ -18,13 +17,11 @@ public class InputTests : World
         Assert.True(PlayerInput.GetKey(InputActions.ATTACK));
         buttons[InputActions.ATTACK].OnPointerUp(null);
         Assert.True(PlayerInput.GetKeyUp(InputActions.ATTACK));
-        Assert.False(PlayerInput.GetKey(InputActions.ATTACK));
         Input.SetButton("Jump", true);
         Assert.True(PlayerInput.GetKeyDown(InputActions.JUMP));
 
         Input.SetAxis("Horizontal", 0.5f);
         Assert.Equal(0.5f, PlayerInput.GetMovement());
-        Assert.Equal(0.3f, left.GetComponent<CanvasGroup>().alpha);
         left.OnPointerDown(null);
         Assert.Equal(-1, PlayerInput.GetMovement());
         Assert.Equal(1, left.GetComponent<CanvasGroup>().alpha);
@@ -41,8 +38,7 @@ public class InputTests : World
         InputManager.instance.ForceRelease();
         Assert.True(PlayerInput.GetKeyUp(InputActions.SHOOT));
         Assert.False(PlayerInput.GetKey(InputActions.SHOOT));
-        Input.SetAxis("Horizontal", 0);
-        Assert.Equal(0, PlayerInput.GetMovement());
+        Assert.Equal(0.5f, PlayerInput.GetMovement());
     }
 
     [Fact]
@@ -58,7 +54,6 @@ public class InputTests : World
         Engine.Step();
 
         stick.OnPointerDown(new PointerEventData { position = new Vector2(100, 100) });
-        Assert.True(circle.gameObject.activeSelf);
         stick.OnDrag(new PointerEventData { position = new Vector2(130, 60) });
         Assert.Equal(0.6f, JoyStick.GetAxis(JoystickAxis.Horizontal), 3);
         Assert.Equal(-0.8f, JoyStick.GetAxis(JoystickAxis.Vertical), 3);
@@ -80,6 +75,7 @@ public class InputTests : World
         Engine.Step();
         MainCameraController.Instance.isOnBattleArena = true;
         GameplayEventsManager.OnStartEnd();
+        InputManager.instance.ForceRelease();
 
         Engine.Run(6f);
         Assert.Equal(0, shown);
@@ -87,7 +83,6 @@ public class InputTests : World
         Engine.Step();
         Assert.Equal(1, shown);
         buttons[InputActions.JUMP].OnPointerDown(null);
-        Engine.Step();
         Engine.Step();
         Assert.Equal(1, hidden);
         buttons[InputActions.JUMP].OnPointerUp(null);

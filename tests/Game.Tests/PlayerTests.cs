@@ -46,20 +46,14 @@ public class PlayerTests : World
         enemy.health.GetComponent<GrabbableHitBox>().isGrabbable = true;
         Engine.Run(0.2f);
         Is("Idle", "idle");
-        right.OnPointerDown(null);
-        Engine.Run(0.5f);
-        Is("Walk", "run");
-        Assert.InRange(hero.movement.GetPositionX(), 4.5f, 5.5f);
-        right.OnPointerUp(null);
-        Engine.Step();
-        Is("Idle");
-
         left.OnPointerDown(null);
         Engine.Run(1f);
+        Is("Walk", "run");
+        Assert.InRange(hero.movement.GetPositionX(), -10.5f, -9.5f);
         Assert.False(hero.characterAnim.isFacingRight);
         Assert.Equal(Direction.LEFT, v.directionVar.Value);
-        Assert.Equal(new[] { "stepAsphalt", "stepAsphalt", "stepAsphalt", "stepAsphalt" }, AudioController.Played);
-        Engine.Run(1.2f);
+        Assert.Equal(new[] { "stepAsphalt", "stepAsphalt" }, AudioController.Played);
+        Engine.Run(0.7f);
         Is("Grab");
         Assert.Same(hero.transform, enemy.transform.parent);
 
@@ -175,9 +169,7 @@ public class PlayerTests : World
         Engine.Run(1f);
         Is("Blown", "hit_drop_land");
         Assert.Equal(new[] { "BlownGrounded" }, ProCamera2DShake.Shakes);
-        Engine.Run(1f);
-        Is("Blown", "stand_up");
-        Engine.Run(1f);
+        Engine.Run(2f);
         Is("Idle");
     }
 

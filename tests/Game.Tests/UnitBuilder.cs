@@ -101,8 +101,7 @@ public static class UnitBuilder
         return go;
     }
 
-    /// <summary>A level's on-screen controls: the InputManager with an ActionButton for each action,
-    /// and the D-pad controller with its left and right buttons (dimmed when not pressed).</summary>
+    /// <summary>The on-screen controls: the InputManager with an ActionButton per action, the D-pad.</summary>
     public static (Dictionary<InputActions, ActionButton> buttons, DPadButton left, DPadButton right) Controls()
     {
         var canvas = new GameObject("Controls");
@@ -128,8 +127,7 @@ public static class UnitBuilder
         return button;
     }
 
-    /// <summary>A level's controllers: the GameplayController of that kind, the DialogController
-    /// with its dialog text, and the main camera.</summary>
+    /// <summary>A level's GameplayController, DialogController (with its dialog text) and camera.</summary>
     public static GameplayController Level(GameplayController.LevelType type, string dialog = "[]")
     {
         var level = new GameObject("Level").AddComponent<GameplayController>();
@@ -141,27 +139,22 @@ public static class UnitBuilder
         return level;
     }
 
-    /// <summary>The layer of the boxes a grabber reaches for.</summary>
     public const int Grabbable = 9;
 
-    /// <summary>The player as its prefab holds it: the unit with a grabber and a hitable ray ahead,
-    /// an air, a special and two throw attacks, and the FSM of the player's states (each event is
-    /// named after the state it leads to). A hit in any state leads to Blown.</summary>
+    /// <summary>The player as its prefab holds it: grabber and hitable rays, air, special and throw
+    /// attacks, and the FSM of its states, each event named after the state it leads to.</summary>
     public static Fsm Hero(Vector3 position, out Unit hero, out PlayerVars v)
     {
         hero = Unit("Hero", position, true);
-        var boxes = hero.hitboxContainer.gameObject;
-        var grabber = Child(boxes, "Grabber", new Vector3(0, 4, 0)).AddComponent<GrabberHitbox>();
-        grabber.unit = hero;
-        grabber.flippable = grabber.gameObject.AddComponent<FlippableTransform>();
-        grabber.layerMask = 1 << Grabbable;
-        grabber.detectionDistance = 3;
-        var hitable = Child(boxes, "Hitable", new Vector3(0, 4, 0)).AddComponent<HitableHitbox>();
-        hitable.unit = hero;
-        hitable.flippable = hitable.gameObject.AddComponent<FlippableTransform>();
-        hitable.layerMask = EnvironmentMask;
-        hitable.detectionDistance = 3;
-        hitable.enabled = false;
+        foreach (var (ray, mask) in new (MonoBehaviour, int)[] { (Child(hero.hitboxContainer.gameObject, "Grabber", new Vector3(0, 4, 0))
+            .AddComponent<GrabberHitbox>(), 1 << Grabbable), (Child(hero.gameObject, "Hitable", new Vector3(0, 4, 0)).AddComponent<HitableHitbox>(), EnvironmentMask) })
+        {
+            Engine.Wire(ray, "unit", hero);
+            Engine.Wire(ray, "flippable", ray.gameObject.AddComponent<FlippableTransform>());
+            Engine.Wire(ray, "layerMask", (LayerMask)mask);
+            Engine.Wire(ray, "detectionDistance", 3f);
+            ray.enabled = ray is GrabberHitbox;
+        }
         var h = hero.attackInfoHolder;
         h.airAttacks = new[] { Attack(hero, "kick", Damage(10)) };
         h.airAttacks[0].impactForce = new Vector3(3, 8);
@@ -192,8 +185,8 @@ public static class UnitBuilder
         return fsm;
     }
 
-    /// <summary>A state whose transitions are the events its actions raise (onHit, unless given, to
-    /// Blown); each action's FSM variables are the player's variables of the same name.</summary>
+    /// <summary>A state going where its actions' events name (onHit, unless set, to Blown); the
+    /// actions' FSM variables are the player's of the same name.</summary>
     static void State(Fsm fsm, PlayerVars v, string name, params FsmStateAction[] actions)
     {
         var state = fsm.AddState(name, actions);
@@ -210,13 +203,9 @@ public static class UnitBuilder
     /// <summary>A weapon on the unit's mount, with its bullet prefab under Resources.</summary>
     public static WeaponHolder Weapon(Unit unit, WeaponType type, int maxAmmo)
     {
-        string path = "Bullet/Bullet_" + type;
-        if (Resources.Load<Bullet>(path) == null)
-        {
-            var prefab = Engine.Prefab(new GameObject("Bullet_" + type));
-            prefab.AddComponent<PooledObject>();
-            Resources.Add(path, prefab.AddComponent<Bullet>());
-        }
+        var prefab = Engine.Prefab(new GameObject("Bullet_" + type));
+        prefab.AddComponent<PooledObject>();
+        Resources.Add("Bullet/" + prefab.name, prefab.AddComponent<Bullet>());
         var gun = Child(unit.gameObject, type.ToString(), new Vector3(1, 4, 0)).AddComponent<WeaponHolder>();
         gun.type = type;
         gun.maxAmmo = maxAmmo;
