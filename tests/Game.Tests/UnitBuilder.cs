@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using HutongGames.PlayMaker;
+using Solvorio.Controller;
 using Solvorio.Gameplay;
 using Solvorio.Physics;
 using DigitalRuby.Pooling;
@@ -183,4 +185,130 @@ public static class UnitBuilder
         box.isTrigger = true;
         return go;
     }
+
+    /// <summary>The on-screen controls: the InputManager with an ActionButton per action, the D-pad.</summary>
+    public static (Dictionary<InputActions, ActionButton> buttons, DPadButton left, DPadButton right) Controls()
+    {
+        var canvas = new GameObject("Controls");
+        var buttons = new Dictionary<InputActions, ActionButton>();
+        var codes = new List<ButtonCode>();
+        foreach (var action in new[] { InputActions.JUMP, InputActions.ATTACK, InputActions.SHOOT, InputActions.SWITCH })
+        {
+            buttons[action] = Child(canvas, action.ToString(), Vector3.zero).AddComponent<ActionButton>();
+            codes.Add(new ButtonCode { inputCode = action, button = buttons[action] });
+        }
+        Engine.Wire(canvas.AddComponent<InputManager>(), "buttons", codes.ToArray());
+        canvas.AddComponent<DPadController>();
+        return (buttons, DPad(canvas, DPadAxis.Left), DPad(canvas, DPadAxis.Right));
+    }
+
+    static DPadButton DPad(GameObject canvas, DPadAxis axis)
+    {
+        var go = Child(canvas, axis.ToString(), Vector3.zero);
+        var button = go.AddComponent<DPadButton>();
+        Engine.Wire(button, "axis", axis);
+        Engine.Wire(button, "isActiveOnHold", true);
+        Engine.Wire(button, "targetGraphic", go.AddComponent<CanvasGroup>());
+        return button;
+    }
+
+    /// <summary>A level's GameplayController, DialogController (with its dialog text) and camera.</summary>
+    public static GameplayController Level(GameplayController.LevelType type, string dialog = "[]")
+    {
+        var level = new GameObject("Level").AddComponent<GameplayController>();
+        level.levelType = type;
+        level.gameObject.AddComponent<DialogController>().dialogText = new TextAsset(dialog);
+        var camera = new GameObject("Main Camera");
+        camera.AddComponent<Camera>();
+        camera.AddComponent<MainCameraController>();
+        return level;
+    }
+
+    public const int Grabbable = 9;
+
+    /// <summary>The player as its prefab holds it: grabber and hitable rays, air, special and throw
+    /// attacks, and the FSM of its states, each event named after the state it leads to.</summary>
+    public static Fsm Hero(Vector3 position, out Unit hero, out PlayerVars v)
+    {
+        hero = Unit("Hero", position, true);
+        foreach (var (ray, mask) in new (MonoBehaviour, int)[] { (Child(hero.hitboxContainer.gameObject, "Grabber", new Vector3(0, 4, 0))
+            .AddComponent<GrabberHitbox>(), 1 << Grabbable), (Child(hero.gameObject, "Hitable", new Vector3(0, 4, 0)).AddComponent<HitableHitbox>(), EnvironmentMask) })
+        {
+            Engine.Wire(ray, "unit", hero);
+            Engine.Wire(ray, "flippable", ray.gameObject.AddComponent<FlippableTransform>());
+            Engine.Wire(ray, "layerMask", (LayerMask)mask);
+            Engine.Wire(ray, "detectionDistance", 3f);
+            ray.enabled = ray is GrabberHitbox;
+        }
+        var h = hero.attackInfoHolder;
+        h.airAttacks = new[] { Attack(hero, "kick", Damage(10)) };
+        h.airAttacks[0].impactForce = new Vector3(3, 8);
+        h.specialAttacks = new[] { Attack(hero, "special_1", Damage(30)) };
+        h.throwAttacks = new[] { Attack(hero, "throw", Damage(20)), Attack(hero, "throw_back", Damage(20)) };
+
+        v = new PlayerVars();
+        var fsm = Fsm(hero);
+        FsmEvent E(string state) => new FsmEvent(state);
+        State(fsm, v, "Idle", new PlayerIdle { anim = AnimationNames.idle, onDirection = E("Walk"), onJump = E("Jump"), onCharge = E("Charge") },
+            new PlayerOutroCheckAction { onOutro = E("Outro") });
+        State(fsm, v, "Walk", new DirectionalMovementAction { anim = AnimationNames.run, loopAnimation = true },
+            new PlayerWalk { onNoDirection = E("Idle"), onJump = E("Jump"), onGrabbing = E("Grab"), grabDelay = 0.2f });
+        State(fsm, v, "Jump", new PlayerJump { attackMinimum = 0.2f, onGrounded = E("Land"), onAttack = E("AirAttack"), onShoot = E("AirShoot"),
+            onJump = E("Jump") }, new DirectionalMovementNoAnimationAction());
+        State(fsm, v, "Land", new PlayerLand { anim = AnimationNames.jump_land, onFinished = E("Idle"), onDirection = E("Walk"), onJump = E("Jump") });
+        State(fsm, v, "AirAttack", new PlayerAirAttack { onFinished = E("Land"), onCancel = E("PostAirAttack") });
+        State(fsm, v, "PostAirAttack", new PlayerPostAirAttack { anim = "jump_down", onGrounded = E("Land") });
+        State(fsm, v, "AirShoot", new PlayerAirShoot { onFinished = E("PostAirAttack"), onGrounded = E("Land") });
+        State(fsm, v, "Charge", new PlayerCharge { onSpecial = E("Special"), onCancel = E("Idle") });
+        State(fsm, v, "Special", new PlayerSpecialAttack { onFinished = E("Idle"), onCancel = E("Idle") });
+        fsm.AddState("Grab").AddTransition(E("Throw"), "Throw");
+        State(fsm, v, "Throw", new PlayerThrowAttack { onPostGrab = E("Idle") });
+        State(fsm, v, "Blown", new PlayerBlown { onFinished = E("Idle") });
+        State(fsm, v, "Intro", new PlayerIntro { onHit = E("Idle") }, new ForcedMovementAction { anim = AnimationNames.run, loopAnimation = true });
+        State(fsm, v, "Outro", new PlayerOutro { onHit = E("End") }, new ForcedMovementAction { anim = AnimationNames.run, loopAnimation = true });
+        fsm.AddState("End");
+        return fsm;
+    }
+
+    /// <summary>A state going where its actions' events name (onHit, unless set, to Blown); the
+    /// actions' FSM variables are the player's of the same name.</summary>
+    static void State(Fsm fsm, PlayerVars v, string name, params FsmStateAction[] actions)
+    {
+        var state = fsm.AddState(name, actions);
+        foreach (var action in actions)
+            foreach (var field in action.GetType().GetFields())
+            {
+                if (field.Name == "onHit" && field.GetValue(action) == null) field.SetValue(action, new FsmEvent("Blown"));
+                var shared = typeof(PlayerVars).GetField(field.Name);
+                if (shared != null && field.GetValue(action) == null) field.SetValue(action, shared.GetValue(v));
+                if (field.GetValue(action) is FsmEvent e) state.AddTransition(e, e.Name);
+            }
+    }
+
+    /// <summary>A weapon on the unit's mount, with its bullet prefab under Resources.</summary>
+    public static WeaponHolder Weapon(Unit unit, WeaponType type, int maxAmmo)
+    {
+        var prefab = Engine.Prefab(new GameObject("Bullet_" + type));
+        prefab.AddComponent<PooledObject>();
+        Resources.Add("Bullet/" + prefab.name, prefab.AddComponent<Bullet>());
+        var gun = Child(unit.gameObject, type.ToString(), new Vector3(1, 4, 0)).AddComponent<WeaponHolder>();
+        gun.type = type;
+        gun.maxAmmo = maxAmmo;
+        gun.charAnimation = unit.characterAnim;
+        gun.attack = Attack(unit, "shoot_" + type, Damage(5));
+        Engine.Wire(gun, "weaponTransform", gun.transform);
+        var h = unit.attackInfoHolder;
+        h.weapon = new List<WeaponHolder>(h.weapon) { gun }.ToArray();
+        return gun;
+    }
+}
+
+/// <summary>The FSM variables the player's states share, as the FSM asset holds them.</summary>
+public class PlayerVars
+{
+    public readonly FsmBool ableToAirAttack = new FsmBool();
+    public readonly FsmObject damage = new FsmObject(), grabbedUnit = new FsmObject();
+    public readonly FsmVector3 damagePosition = new FsmVector3();
+    public readonly FsmEnum directionVar = Direction.NONE;
+    public readonly FsmInt chargeLevel = new FsmInt(), grabCombo = new FsmInt();
 }
