@@ -13,17 +13,26 @@ public class EnemyTests : World
     readonly FsmVector3 damagePosition = new FsmVector3();
     readonly FsmEnum direction = new FsmEnum { Value = Direction.NONE };
 
-    /// <summary>Frames of 1/60 s of real time (a hit-stop stops Engine.Run).</summary>
-    static void Steps(float seconds) { for (int i = 0; i < seconds * 60; i++) Engine.Step(); }
+    /// <summary>Frames of 1/60 s of real time (a hit-stop stops Engine.Run); the states the FSM passed through.</summary>
+    static string[] Steps(float seconds, Fsm fsm = null)
+    {
+        var seen = new System.Collections.Generic.List<string>();
+        for (int i = 0; i < seconds * 60; i++)
+        {
+            Engine.Step();
+            if (fsm != null && seen.LastOrDefault() != fsm.ActiveStateName) seen.Add(fsm.ActiveStateName);
+        }
+        return seen.ToArray();
+    }
 
     /// <summary>The hit that the FSM's hit-forward would store, then its event.</summary>
-    void Hit(Fsm fsm, DamageInfo dmg, float fromX, bool attackerFacingRight = true)
+    void Hit(Fsm fsm, DamageInfo dmg, float fromX, bool attackerFacingRight = true, string e = "HIT")
     {
         dmg.character = UnitBuilder.Unit("Attacker", new Vector3(fromX, 0, 0), false).characterAnim;
         dmg.character.isFacingRight = attackerFacingRight;
         damage.Value = dmg;
         damagePosition.Value = new Vector3(fromX, 4, 0);
-        fsm.Event(E("HIT"));
+        fsm.Event(E(e));
     }
 
     [Fact]
@@ -331,5 +340,163 @@ public class EnemyTests : World
         Assert.Equal("Roll", fsm.ActiveStateName);
         Engine.Run(1.1f);
         Assert.Equal("Patrol", fsm.ActiveStateName);
+    }
+
+    [Fact]
+    public void UnhurtItCannotBeGrabbedThenAGrabHoldsItHitsHurtItAndAReleaseOrDeathLetsGo()
+    {
+        UnitBuilder.Floor(0);
+        new GameObject("TimeManager").AddComponent<TimeManager>();
+        var hero = UnitBuilder.Unit("Hero", Vector3.zero, true);
+        var punch = UnitBuilder.Attack(hero, "punch", UnitBuilder.Damage(15));
+        var grabber = hero.gameObject.AddComponent<GrabberHitbox>();
+        grabber.unit = hero;
+        var enemy = UnitBuilder.Enemy("Enemy", new Vector3(3, 0, 0));
+        var grabbable = enemy.health.GetComponent<GrabbableHitBox>();
+        grabbable.grabbedPosition = new Vector3(3, 0, 0);
+        var held = new FsmObject();
+        var fsm = UnitBuilder.Fsm(enemy);
+        fsm.AddState("Safe", new DisableHealthGrabbableAction()).AddTransition(E("READY"), "Idle");
+        fsm.AddState("Idle", new GrabbableCheckAction { grabber = held, onGrabbed = E("GRAB") }).AddTransition(E("GRAB"), "Held");
+        fsm.AddState("Held", new EnemyGrabbed { grabber = held, damage = damage, damagePosition = damagePosition, onHit = E("HIT"), onNoGrabber = E("FREE") })
+            .AddTransition(E("HIT"), "Hurt").AddTransition(E("FREE"), "Idle");
+        fsm.AddState("Hurt", new EnemyGrabbedHit { anim = AnimationNames.hit, damage = damage, damagePosition = damagePosition, onDead = E("DEAD") })
+            .AddTransition(FsmEvent.Finished, "Held").AddTransition(E("DEAD"), "Dead");
+        fsm.AddState("Dead");
+        void Punch() { hero.attackInfoHolder.ActivateAttack(punch); Engine.Step(); hero.attackInfoHolder.DectivateAttack(punch); Engine.Step(); }
+        void Grab() { grabber.Grab(); grabbable.Grabbed(grabber, true); Engine.Step(); }
+
+        Engine.Step();
+        Punch();
+        Assert.Equal(100, enemy.health.health.Value);
+        Assert.False(grabbable.IsGrabbable());
+        fsm.Event(E("READY"));
+        Assert.True(grabbable.IsGrabbable());
+
+        Grab();
+        Assert.Equal("Held", fsm.ActiveStateName);
+        Assert.Same(hero.transform, enemy.transform.parent);
+        Assert.False(enemy.characterAnim.isFacingRight);
+        Punch();
+        Assert.Equal(85, enemy.health.health.Value);
+        Steps(0.5f);
+        Assert.Equal("Held", fsm.ActiveStateName);
+        grabber.Release();
+        grabbable.Released();
+        Engine.Step();
+        Assert.Equal("Idle", fsm.ActiveStateName);
+        Assert.Null(enemy.transform.parent);
+
+        Grab();
+        punch.damageInfo.damage = 100;
+        Punch();
+        Assert.Equal("Dead", fsm.ActiveStateName);
+        Assert.Null(enemy.transform.parent);
+    }
+
+    [Fact]
+    public void AFleeingEnemyRunsToTheEdgeJumpsAcrossFallsAndLands()
+    {
+        UnitBuilder.Floor(0, 40);
+        UnitBuilder.Floor(2, 10).transform.position = new Vector3(26, 1, 0);
+        UnitBuilder.Graph();
+        UnitBuilder.Unit("Hero", new Vector3(5, 0, 0), true);
+        var enemy = UnitBuilder.Enemy("Enemy", new Vector3(10, 0, 0));
+        Engine.Wire(enemy.gameObject.AddComponent<EnemyEscapeData>(), "idleChance", 0f);
+        var fsm = UnitBuilder.Fsm(enemy);
+        fsm.AddState("Watch", new EscapeCheckAction { onEscape = E("FLEE") }).AddTransition(E("FLEE"), "Flee");
+        fsm.AddState("Flee", new EnemyEscapeGround { anim = AnimationNames.run, directionVar = direction, damage = damage, damagePosition = damagePosition, onJump = E("JUMP") })
+            .AddTransition(E("JUMP"), "Jump");
+        fsm.AddState("Jump", new EnemyJump { anim = "jump", damage = damage, damagePosition = damagePosition, onFalling = E("FALL"), onGrounded = E("LAND") })
+            .AddTransition(E("FALL"), "Fall").AddTransition(E("LAND"), "Land");
+        fsm.AddState("Fall", new EnemyFall { anim = "fall", damage = damage, damagePosition = damagePosition, onGrounded = E("LAND") }).AddTransition(E("LAND"), "Land");
+        fsm.AddState("Land", new EnemyLand { anim = "land", damage = damage, damagePosition = damagePosition, onFinished = E("DONE") }).AddTransition(E("DONE"), "Rest");
+        fsm.AddState("Rest");
+
+        Assert.Equal(new[] { "Watch", "Flee", "Jump", "Fall", "Land", "Rest" }, Steps(5, fsm));
+        Assert.Equal(2, enemy.movement.GetPositionY(), 1);
+        Assert.True(enemy.health.GetComponent<GrabbableHitBox>().isGrabbable);
+        Assert.Equal(new[] { "jump", "land" }, AudioController.Played);
+    }
+
+    [Fact]
+    public void AGroundEnemyWindsUpStrikesRecoversAndAHitCutsItsStrike()
+    {
+        UnitBuilder.Floor(0);
+        var hero = UnitBuilder.Unit("Hero", Vector3.zero, true);
+        var punch = UnitBuilder.Attack(hero, "punch", UnitBuilder.Damage(15));
+        var enemy = UnitBuilder.Enemy("Enemy", new Vector3(3, 0, 0));
+        enemy.attackInfoHolder.groundAttacks = new[] { UnitBuilder.Attack(enemy, "claw", UnitBuilder.Damage(10)) };
+        var time = new FsmFloat();
+        var fsm = UnitBuilder.Fsm(enemy);
+        fsm.AddState("Pre", new EnemyPreAttack { anim = AnimationNames.idle, directionVar = direction, damage = damage, damagePosition = damagePosition, actionTime = time, onHit = E("HIT") },
+            new CountdownAction { countdownTime = time, onFinished = E("GO") }).AddTransition(E("GO"), "Attack").AddTransition(E("HIT"), "Hurt");
+        fsm.AddState("Attack", new EnemyGroundAttack { damage = damage, damagePosition = damagePosition, onFinished = E("DONE"), onHit = E("HIT") })
+            .AddTransition(E("DONE"), "Post").AddTransition(E("HIT"), "Hurt");
+        fsm.AddState("Post", new EnemyPostAttack { anim = AnimationNames.idle, damage = damage, damagePosition = damagePosition, actionTime = time, onHit = E("HIT") },
+            new CountdownAction { countdownTime = time, onFinished = E("GO") }).AddTransition(E("GO"), "Pre").AddTransition(E("HIT"), "Hurt");
+        fsm.AddState("Hurt");
+        int heroHits = 0;
+        hero.health.onHitE += (dmg, position) => heroHits++;
+
+        Assert.Equal(new[] { "Pre", "Attack", "Post", "Pre", "Attack" }, Steps(2.6f, fsm));
+        Assert.Equal(1, heroHits);
+        hero.attackInfoHolder.ActivateAttack(punch);
+        Engine.Step();
+        Assert.Equal("Hurt", fsm.ActiveStateName);
+        Engine.Run(1f);
+        Assert.Equal(1, heroHits);
+    }
+
+    [Fact]
+    public void AWallAheadReroutesAndTheRollChanceRolls()
+    {
+        UnitBuilder.Floor(0);
+        var enemy = UnitBuilder.Enemy("Enemy", Vector3.zero);
+        var probe = UnitBuilder.Child(enemy.hitboxContainer.gameObject, "Reroute", new Vector3(0, 4, 0));
+        var reroute = probe.AddComponent<RerouteHitbox>();
+        reroute.flippable = probe.AddComponent<FlippableTransform>();
+        reroute.layerMask = UnitBuilder.EnvironmentMask;
+        reroute.detectionDistance = 5;
+        var fsm = UnitBuilder.Fsm(enemy);
+        fsm.AddState("Walk", new RerouteCheckAction { onReroute = E("TURN") }).AddTransition(E("TURN"), "Turn");
+        fsm.AddState("Turn", new RollCheckAction { rollCountdown = new FsmFloat { Value = 5 }, rollChance = new FsmFloat { Value = 1 }, onRoll = E("ROLL") })
+            .AddTransition(E("ROLL"), "Roll");
+        fsm.AddState("Roll");
+
+        Assert.Equal(new[] { "Walk" }, Steps(1, fsm));
+        UnitBuilder.Wall(new Vector3(4, 4, 0), new Vector3(2, 8, 2));
+        Assert.Equal(new[] { "Walk", "Turn" }, Steps(3, fsm));
+        Assert.Equal(new[] { "Turn", "Roll" }, Steps(5, fsm));
+    }
+
+    [Fact]
+    public void AHitWithoutKnockBackNeverBlowsAndAnAirHitBlowsUnlessShielded()
+    {
+        UnitBuilder.Floor(0);
+        new GameObject("TimeManager").AddComponent<TimeManager>();
+        UnitBuilder.Unit("Hero", Vector3.zero, true);
+        var enemy = UnitBuilder.Enemy("Enemy", new Vector3(3, 0, 0), shield: true);
+        var fsm = UnitBuilder.Fsm(enemy);
+        fsm.AddState("Idle").AddTransition(E("HIT"), "Hit").AddTransition(E("AIR"), "Air");
+        fsm.AddState("Hit", new EnemyHitNoBlown { anim = AnimationNames.hit, damage = damage, damagePosition = damagePosition }).AddTransition(FsmEvent.Finished, "Idle");
+        fsm.AddState("Air", new EnemyHitAir { anim = AnimationNames.hit, damage = damage, damagePosition = damagePosition, onBlown = E("BLOWN") })
+            .AddTransition(FsmEvent.Finished, "Idle").AddTransition(E("BLOWN"), "Blown");
+        fsm.AddState("Blown");
+        Engine.Step();
+
+        var blow = UnitBuilder.Damage(10);
+        blow.blownForce = new Vector3(10, 5, 0);
+        Hit(fsm, blow, 0);
+        Steps(0.3f);
+        Assert.Equal("Idle", fsm.ActiveStateName);
+        Assert.Equal(3, enemy.transform.position.x, 1);
+        Hit(fsm, UnitBuilder.Damage(10), 0, e: "AIR");
+        Steps(0.3f);
+        Assert.Equal("Idle", fsm.ActiveStateName);
+        enemy.GetComponent<IEnemyShield>().SetShield(false);
+        Hit(fsm, UnitBuilder.Damage(10), 0, e: "AIR");
+        Assert.Equal("Blown", fsm.ActiveStateName);
+        Assert.Equal(70, enemy.health.health.Value);
     }
 }
