@@ -81,6 +81,29 @@ public static class UnitBuilder
         return go;
     }
 
+    /// <summary>A window on the level's canvas; windowType is the number UIController knows it by.</summary>
+    public static T Window<T>(int windowType = -1) where T : BaseUIDialogWindow
+    {
+        var window = new GameObject(typeof(T).Name).AddComponent<T>();
+        Engine.Wire(window, "windowType", windowType);
+        return window;
+    }
+
+    /// <summary>A child object with a T, wired into the owner's serialized field.</summary>
+    public static T Part<T>(Component owner, string field) where T : Component
+    {
+        var part = Child(owner.gameObject, field, Vector3.zero).AddComponent<T>();
+        Engine.Wire(owner, field, part);
+        return part;
+    }
+
+    public static GameObject Part(Component owner, string field)
+    {
+        var part = Child(owner.gameObject, field, Vector3.zero);
+        Engine.Wire(owner, field, part);
+        return part;
+    }
+
     public static GameObject Child(GameObject parent, string name, Vector3 localPosition)
     {
         var go = new GameObject(name);

@@ -1,0 +1,7 @@
+/// <summary>
+/// The numbers of the windows that UIController opens by number.
+/// </summary>
+public enum WindowType
+{
+	SHOP_PREMIUM
+}
