@@ -16,6 +16,7 @@ public class UITests : World
     [Fact]
     public void WindowsOpenByNumberAndTheBackButtonClosesTheTopOne()
     {
+        UIController.enableBackButton = true;
         new GameObject("UIController").AddComponent<UIController>();
         var premium = UnitBuilder.Window<BaseUIDialogWindow>((int)WindowType.SHOP_PREMIUM);
         var alert = UnitBuilder.Window<AlertWindow>();
@@ -66,6 +67,7 @@ public class UITests : World
     [Fact]
     public void TheConfirmationRunsTheAnswerGiven()
     {
+        UIController.enableBackButton = true;
         new GameObject("UIController").AddComponent<UIController>();
         var confirm = UnitBuilder.Window<ConfirmationWindow>();
         var text = UnitBuilder.Part<Text>(confirm, "message");
