@@ -17,6 +17,8 @@ public class FirstScene
     public IAPController IAP;
     public LoadingFullUI LoadingFull;
     public LoadingSimpleUI LoadingSimple;
+    public UITextController UIText;
+    public DialogController Dialog;
 
     public static FirstScene Build()
     {
@@ -40,6 +42,12 @@ public class FirstScene
         var banner = Child(scene.LoadingFull.gameObject, "PromotionBanner", true).AddComponent<Image>();
         Engine.Wire(scene.LoadingFull, "promotionBanner", banner);
         scene.LoadingSimple = Loading<LoadingSimpleUI>(canvas, "LoadingSimple");
+
+        scene.UIText = new GameObject("UITextController").AddComponent<UITextController>();
+        scene.UIText.uiTextAsset = Resources.Load<TextAsset>("uiText");
+        scene.Dialog = new GameObject("DialogController").AddComponent<DialogController>();
+        scene.Dialog.dialogText = Resources.Load<TextAsset>("dialogText");
+        new GameObject("GPGSController").AddComponent<GPGSController>();
         return scene;
     }
 

@@ -2,7 +2,10 @@ using HutongGames.PlayMaker;
 using Solvorio.Gameplay;
 using Solvorio.Physics;
 using Spine.Unity;
+using MadLevelManager;
 using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 
 /// <summary>
 /// Builds what a level scene holds, the way its prefabs hold it: a unit (the root with Unit,
@@ -80,6 +83,45 @@ public static class UnitBuilder
         go.AddComponent<BoxCollider>().size = size;
         return go;
     }
+
+    /// <summary>The game booted to Splash, then the level scene loaded with its GameplayController and
+    /// UIController. The levels are configured as the Mad Level asset lists them.</summary>
+    public static GameplayController Level(string name, GameplayController.LevelType type = GameplayController.LevelType.GAMEPLAY)
+    {
+        FirstScene.Build();
+        Engine.Step();
+        string[] levels = { "1-1", "boss 1", "2-1", "boss 2", "3-1", "boss 3" };
+        for (int i = 0; i < levels.Length; i++) MadLevel.AddLevel(levels[i], MadLevel.Type.Level, "chapter" + (i / 2 + 1));
+        SceneManager.LoadScene(name);
+        new GameObject("UIController").AddComponent<UIController>();
+        var gameplay = new GameObject("GameplayController").AddComponent<GameplayController>();
+        gameplay.levelType = type;
+        Engine.Step();
+        return gameplay;
+    }
+
+    /// <summary>A two-sprite toggle (a star, a mission's check) with its image.</summary>
+    public static ToggleSprite Toggle(Component owner, string field)
+    {
+        var toggle = Part<ToggleSprite>(owner, field);
+        Part<Image>(toggle, "image");
+        Engine.Wire(toggle, "onSprite", new Sprite { name = "on" });
+        Engine.Wire(toggle, "offSprite", new Sprite { name = "off" });
+        return toggle;
+    }
+
+    /// <summary>A mission row: its text and its check.</summary>
+    public static MissionUIDetail Mission(Component owner, string field)
+    {
+        var row = Part<MissionUIDetail>(owner, field);
+        Part<Text>(row, "description");
+        Toggle(row, "achieved");
+        return row;
+    }
+
+    /// <summary>What the player sees on a row: its text, and "on" or "off".</summary>
+    public static string Seen(MissionUIDetail row) =>
+        row.GetComponentInChildren<Text>().text + row.GetComponentInChildren<Image>().sprite.name;
 
     /// <summary>A window on the level's canvas; windowType is the number UIController knows it by.</summary>
     public static T Window<T>(int windowType = -1) where T : BaseUIDialogWindow
