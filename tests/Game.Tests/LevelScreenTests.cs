@@ -102,4 +102,64 @@ public class LevelScreenTests : World
         Assert.Equal(1, interstitials);
         Assert.Equal(0, Time.timeScale);
     }
+
+    static T Pickup<T>() where T : BasePickable
+    {
+        var pickup = new GameObject(typeof(T).Name).AddComponent<T>();
+        pickup.isCollected = new UniRx.BoolReactiveProperty();
+        return pickup;
+    }
+
+    [Fact]
+    public void TheHudShowsTheMissionsIntelsLitAsFoundAndTheBossBarOnTheBoss()
+    {
+        var game = UnitBuilder.Level("1-1");
+        var hud = new GameObject("HUD").AddComponent<HUDManager>();
+        var icons = Enumerable.Range(0, 5).Select(i => UnitBuilder.Child(hud.gameObject, "Intel", Vector3.zero).AddComponent<IntelIcon>()).ToArray();
+        var lit = icons.Select(icon => UnitBuilder.Part(icon, "lit")).ToArray();
+        Engine.Wire(hud, "intels", icons);
+        var bossBar = UnitBuilder.Part(hud, "bossBar");
+        bossBar.SetActive(false);
+        foreach (var l in lit) l.SetActive(false);
+        var intels = Enumerable.Range(0, 2).Select(i => Pickup<CollectibleItem>()).ToArray();
+        Engine.Step();
+        Assert.Equal(new[] { true, true, true, false, false }, icons.Select(i => i.gameObject.activeSelf));
+
+        intels[0].OnCollide();
+        intels[0].OnCollide();
+        intels[1].OnCollide();
+        Assert.Equal(2, game.getIntels);
+        Assert.Equal(new[] { true, true, false }, lit.Take(3).Select(l => l.activeSelf));
+
+        GameplayEventsManager.OnBoss();
+        Assert.True(bossBar.activeSelf);
+        Assert.DoesNotContain(icons, i => i.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void TheStarsFollowTheMissionAndTheClockStopsWhilePausedOrFinished()
+    {
+        var game = UnitBuilder.Level("1-1");
+        var coin = Pickup<CoinItem>();
+        UnitBuilder.Part<Animator>(coin, "coinAnimator");
+        var intel = Pickup<CollectibleItem>();
+        Engine.Step();
+        coin.OnCollide();
+        intel.OnCollide();
+        Engine.Run(170, 0.5f);
+        game.PauseGame();
+        Engine.Step(60);
+        Assert.Equal(170, game.totalGamePlay);
+        game.PauseGame();
+        Assert.Equal((10, 1, 1), (game.coins, game.getStarsCount, game.getIntels));
+        Assert.True(game.getStars[PlayerData.timeLimitKey]);
+
+        Engine.Run(20, 0.5f);
+        GameplayEventsManager.OnFinish();
+        game.PauseGame();
+        Engine.Run(20, 0.5f);
+        Assert.Equal(GameplayController.GameState.Finish, game.gameState);
+        Assert.Equal("03:10", game.totalTime);
+        Assert.Equal(new[] { true, false, false }, game.getStars.Values);
+    }
 }

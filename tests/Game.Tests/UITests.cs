@@ -107,4 +107,26 @@ public class UITests : World
         UIContext.Store("coin", 6);
         Assert.Equal(2, label.binds);
     }
+
+    [Fact]
+    public void UITextAnswersInTheLanguageChosen()
+    {
+        FirstScene.Build();
+        Engine.Step();
+        var text = UITextController.Instance;
+        Assert.All(Enum.GetValues<UITextType>(), type => Assert.NotEmpty(text.GetText(type)));
+        PlayerPrefs.SetString("Language", "En");
+        Assert.Equal("Not enough coins", text.GetText(UITextType.NotEnoughCoin));
+        PlayerPrefs.SetString("Language", "Id");
+        Assert.Equal("Koin tidak cukup", text.GetText(UITextType.NotEnoughCoin));
+        PlayerPrefs.SetString("Language", "Fr");
+        Assert.Equal("", text.GetText(UITextType.NotEnoughCoin));
+
+        int changed = 0;
+        UITextController.SingleEvent onChanged = () => changed++;
+        UITextController.OnLanguageChangedE += onChanged;
+        UITextController.OnLanguageChanged();
+        UITextController.OnLanguageChangedE -= onChanged;
+        Assert.Equal(1, changed);
+    }
 }
