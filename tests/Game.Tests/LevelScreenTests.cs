@@ -162,4 +162,124 @@ public class LevelScreenTests : World
         Assert.Equal("03:10", game.totalTime);
         Assert.Equal(new[] { true, false, false }, game.getStars.Values);
     }
+
+    [Fact]
+    public void TheBriefingShowsTheMissionAndStartPaysForTheLoadoutAndLoadsTheLevel()
+    {
+        var boot = FirstScene.Build();
+        Engine.Step();
+        SceneManager.LoadScene("Map");
+        UIContext.Store("levelSelect", "2-1");
+        UIContext.Store("levelStars", 2);
+        MadLevelProfile.SetLevelBoolean("2-1", "timeLimit", true);
+        var preload = UnitBuilder.Window<PreloadWindow>();
+        var title = UnitBuilder.Part<Text>(preload, "level");
+        var stars = Enumerable.Range(0, 3).Select(i => UnitBuilder.Toggle(preload.gameObject)).ToArray();
+        Engine.Wire(preload, "stars", stars);
+        var rows = new[] { "completeMission", "intelMission", "timeMission" }.Select(r => UnitBuilder.Mission(preload, r)).ToArray();
+        var element = Engine.Prefab(new GameObject("Weapon").AddComponent<LoadoutElement>());
+        UnitBuilder.Part<Image>(element, "icon");
+        UnitBuilder.Part<Text>(element, "priceText");
+        UnitBuilder.Part<Toggle>(element, "btn");
+        var list = new GameObject("Loadout").AddComponent<ListGenerator>();
+        Engine.Wire(list, "prefab", element);
+        var loadout = list.gameObject.AddComponent<LoadOutController>();
+        Engine.Wire(loadout, "listGenerator", list);
+        Engine.Wire(loadout, "weapons", new System.Collections.Generic.List<LoadoutItem> {
+            new LoadoutItem { weapon = Solvorio.Gameplay.WeaponType.GUN, price = 300 }, new LoadoutItem { weapon = Solvorio.Gameplay.WeaponType.LAUNCHER, price = 800 } });
+        Engine.Step();
+        Engine.Step();
+
+        preload.Show();
+        Assert.Equal("Mission 2-1", title.text);
+        Assert.Equal(new[] { true, true, false }, stars.Select(s => s.isOn));
+        Assert.Equal(new[] { "off", "off", "Finish the mission under 03:00on" }, rows.Select(UnitBuilder.Seen));
+        var weapons = list.GetComponentsInChildren<LoadoutElement>();
+        Assert.Equal(new[] { "300", "800" }, weapons.Select(w => w.GetComponentInChildren<Text>().text));
+
+        // The player taps the gun: what is left no longer buys the launcher.
+        weapons[0].GetComponentInChildren<Toggle>().isOn = true;
+        weapons[0].BuyLoadout(true);
+        Assert.False(weapons[1].GetComponentInChildren<Toggle>().interactable);
+
+        preload.StartLevel();
+        Assert.Equal(700, (int)PlayerData.currentCoin);
+        boot.LoadingFull.SendMessage("StartLoadingFinish");
+        Assert.Equal("2-1", SceneManager.GetActiveScene().name);
+        Assert.Equal(Solvorio.Gameplay.WeaponType.GUN, UIContext.Get<System.Collections.Generic.List<LoadoutItem>>("weaponItems").Single().weapon);
+    }
+
+    [Fact]
+    public void TheLockedLevelCountsDownAndUnlocksAtZeroOrWithPremium()
+    {
+        FirstScene.Build();
+        Engine.Step();
+        SceneManager.LoadScene("Map");
+        UIContext.Store("levelSelect", "2-1");
+        PlayerData.SetupWaitTime(2);
+        var locked = UnitBuilder.Window<LockedWindow>();
+        var time = UnitBuilder.Part<Text>(locked, "timeText");
+        var title = UnitBuilder.Part<Text>(locked, "levelName");
+        Engine.Step();
+        locked.Show();
+        Engine.Step();
+        Assert.Equal(("Mission 2-1", "00:00:01"), (title.text, time.text));
+        Engine.Run(2);
+        Assert.Equal("Level unlocked", time.text);
+        Assert.False(PlayerData.hasWait);
+
+        // The unpaid store changes nothing; a paid premium unlocks and closes.
+        locked.BuyPremium();
+        Assert.True(locked.isShown);
+        Assert.False(PlayerData.premium);
+        Touchten.IAP.TTIAP.AllowPurchase("com.miritor.premium");
+        locked.BuyPremium();
+        Assert.True(PlayerData.premium);
+        Assert.False(locked.isShown);
+    }
+
+    [Fact]
+    public void DebugPanelsFollowTheirEventsAndReviveDebugRevivesAtTheCheckpointOrReloads()
+    {
+        var game = UnitBuilder.Level("1-1");
+        UnitBuilder.Unit("Player", Vector3.zero, true);
+        var ui = new GameObject("UIManagerDebug").AddComponent<UIManagerDebug>();
+        var panels = new[] { "Pause", "Dead", "Finish" }.Select(p => UnitBuilder.Part(UnitBuilder.Part<PauseWindowDebug>(ui, p), "window")).ToArray();
+        foreach (var panel in panels) panel.SetActive(false);
+        var revive = new GameObject("Revive").AddComponent<ReviveDebug>();
+        Engine.Wire(revive, "sceneID", SceneManager.GetActiveScene().buildIndex);
+        var checkpoint = Pickup<CheckpointItem>();
+        Engine.Wire(checkpoint, "checkpointSpawnPosition", UnitBuilder.Child(checkpoint.gameObject, "Spawn", Vector3.right).transform);
+        Engine.Step();
+
+        GameplayEventsManager.OnSetActivePause(true);
+        GameplayEventsManager.OnSetActiveDead(true);
+        Assert.Equal(new[] { true, true, false }, panels.Select(p => p.activeSelf));
+        Time.timeScale = 0;
+        checkpoint.OnCollide();
+        revive.OnRevive();
+        Assert.Equal((1f, false, 1), (Time.timeScale, panels[1].activeSelf, game.revivecount));
+
+        // A player who reached no checkpoint restarts the level.
+        UnitBuilder.Unit("Player", Vector3.zero, true);
+        Engine.Step();
+        revive.OnRevive();
+        Assert.True(revive == null);
+        Assert.Equal("1-1", SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
+    public void LevelTrackerSendsALevelScenesStartTwoSecondsAfterItLoads()
+    {
+        var tracker = new GameObject("LevelTracker").AddComponent<LevelTracker>();
+        Object.DontDestroyOnLoad(tracker.gameObject);
+        Engine.Step();
+        SceneManager.LoadScene("Map");
+        SceneManager.LoadScene("Level_2");
+        Engine.Run(1.9f);
+        Assert.Empty(Fentaza.Analytics.TTAnalytics.Sent);
+        Engine.Run(0.2f);
+        var sent = Fentaza.Analytics.TTAnalytics.Sent.Single();
+        Assert.Equal(("startPlay", "Level_2"), (sent.name, sent.data["levelID"]));
+    }
 }

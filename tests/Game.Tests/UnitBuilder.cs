@@ -101,9 +101,9 @@ public static class UnitBuilder
     }
 
     /// <summary>A two-sprite toggle (a star, a mission's check) with its image.</summary>
-    public static ToggleSprite Toggle(Component owner, string field)
+    public static ToggleSprite Toggle(GameObject parent)
     {
-        var toggle = Part<ToggleSprite>(owner, field);
+        var toggle = Child(parent, "Toggle", Vector3.zero).AddComponent<ToggleSprite>();
         Part<Image>(toggle, "image");
         Engine.Wire(toggle, "onSprite", new Sprite { name = "on" });
         Engine.Wire(toggle, "offSprite", new Sprite { name = "off" });
@@ -115,7 +115,7 @@ public static class UnitBuilder
     {
         var row = Part<MissionUIDetail>(owner, field);
         Part<Text>(row, "description");
-        Toggle(row, "achieved");
+        Engine.Wire(row, "achieved", Toggle(row.gameObject));
         return row;
     }
 
