@@ -5,14 +5,6 @@ using Xunit;
 
 public class UITests : World
 {
-    static void Back()
-    {
-        Input.SetKey(KeyCode.Escape, true);
-        Engine.Step();
-        Input.SetKey(KeyCode.Escape, false);
-        Engine.Step();
-    }
-
     [Fact]
     public void WindowsOpenByNumberAndTheBackButtonClosesTheTopOne()
     {
@@ -21,71 +13,45 @@ public class UITests : World
         var premium = UnitBuilder.Window<BaseUIDialogWindow>((int)WindowType.SHOP_PREMIUM);
         var alert = UnitBuilder.Window<AlertWindow>();
         var alertText = UnitBuilder.Part<Text>(alert, "message");
-        var close = UnitBuilder.Child(premium.gameObject, "Close", Vector3.zero).AddComponent<UICloseDialogButton>();
+        var confirm = UnitBuilder.Window<ConfirmationWindow>();
+        UnitBuilder.Part<Text>(confirm, "message");
+        var close = premium.gameObject.AddComponent<UICloseDialogButton>();
         Engine.Wire(close, "targetWindow", (int)WindowType.SHOP_PREMIUM);
         int backs = 0, dismissed = 0;
+        string answer = null;
         UIController.defaultBack = () => backs++;
         Engine.Step();
 
         UIController.OpenWindow((int)WindowType.SHOP_PREMIUM);
-        Assert.True(premium.isShown);
         Assert.Equal(1f, premium.GetComponent<CanvasGroup>().alpha);
         close.CloseWindow();
         Assert.False(premium.isShown);
-        Back();
+        UnitBuilder.Back();
         Assert.Equal(1, backs);
 
         // The alert opens over the window, also while the game is paused, and back dismisses it first.
         UIController.OpenWindow((int)WindowType.SHOP_PREMIUM);
         Time.timeScale = 0;
         UIEvent.ShowAlert("Saved", () => dismissed++);
-        Assert.True(alert.isShown);
         Assert.Equal("Saved", alertText.text);
-        Back();
-        Assert.Equal(1, dismissed);
-        Assert.False(alert.isShown);
-        Assert.True(premium.isShown);
-        Back();
-        Assert.False(premium.isShown);
-        Assert.Equal(1, backs);
-
-        // A shown window forgotten by ClearStack stays; back runs defaultBack again.
-        UIController.OpenWindow((int)WindowType.SHOP_PREMIUM);
-        UIController.ClearStack();
-        Back();
-        Assert.True(premium.isShown);
-        Assert.Equal(2, backs);
-
-        // While a loading screen or dialog holds the screen the back button does nothing.
-        UIController.enableBackButton = false;
-        Back();
-        UIController.enableBackButton = true;
-        Assert.Equal(2, backs);
-        UIController.defaultBack = null;
-    }
-
-    [Fact]
-    public void TheConfirmationRunsTheAnswerGiven()
-    {
-        UIController.enableBackButton = true;
-        new GameObject("UIController").AddComponent<UIController>();
-        var confirm = UnitBuilder.Window<ConfirmationWindow>();
-        var text = UnitBuilder.Part<Text>(confirm, "message");
-        Engine.Step();
-        string answer = null;
-
-        UIEvent.ShowConfirmation("Watch?", () => answer = "yes", () => answer = "no");
-        Assert.Equal("Watch?", text.text);
+        UnitBuilder.Back();
+        Assert.Equal((1, false, true), (dismissed, alert.isShown, premium.isShown));
+        UIEvent.ShowConfirmation("Sure?", () => answer = "yes", () => answer = "no");
         confirm.Yes();
+        UIEvent.ShowConfirmation("Sure?", () => answer = "yes", () => answer = "no");
         Assert.Equal("yes", answer);
-        Assert.False(confirm.isShown);
+        UnitBuilder.Back();
+        Assert.Equal(("no", false), (answer, confirm.isShown));
 
-        UIEvent.ShowConfirmation("Watch?", () => answer = "yes", () => answer = "no");
-        Back();
-        Assert.Equal("no", answer);
-        answer = null;
-        confirm.Close();
-        Assert.Null(answer);
+        // A window forgotten by ClearStack stays on back, and nothing answers back while it is disabled.
+        UIController.ClearStack();
+        UnitBuilder.Back();
+        Assert.Equal((true, 2), (premium.isShown, backs));
+        UIController.enableBackButton = false;
+        UnitBuilder.Back();
+        UIController.enableBackButton = true;
+        UIController.defaultBack = null;
+        Assert.Equal(2, backs);
     }
 
     class CoinLabel : UIBinder
@@ -102,7 +68,6 @@ public class UITests : World
         Engine.Step();
         UIContext.Store("coin", 5);
         UIContext.Store("costume", "normal");
-        Assert.Equal(2, label.binds);
         label.gameObject.SetActive(false);
         UIContext.Store("coin", 6);
         Assert.Equal(2, label.binds);

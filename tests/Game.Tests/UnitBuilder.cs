@@ -123,7 +123,16 @@ public static class UnitBuilder
     public static string Seen(MissionUIDetail row) =>
         row.GetComponentInChildren<Text>().text + row.GetComponentInChildren<Image>().sprite.name;
 
-    /// <summary>A window on the level's canvas; windowType is the number UIController knows it by.</summary>
+    /// <summary>The player presses and lets go of the back key.</summary>
+    public static void Back()
+    {
+        Input.SetKey(KeyCode.Escape, true);
+        Engine.Step();
+        Input.SetKey(KeyCode.Escape, false);
+        Engine.Step();
+    }
+
+    /// <summary>A window on a canvas; windowType is the number UIController knows it by.</summary>
     public static T Window<T>(int windowType = -1) where T : BaseUIDialogWindow
     {
         var window = new GameObject(typeof(T).Name).AddComponent<T>();
@@ -139,9 +148,10 @@ public static class UnitBuilder
         return part;
     }
 
-    public static GameObject Part(Component owner, string field)
+    public static GameObject Part(Component owner, string field, bool active = true)
     {
         var part = Child(owner.gameObject, field, Vector3.zero);
+        part.SetActive(active);
         Engine.Wire(owner, field, part);
         return part;
     }
