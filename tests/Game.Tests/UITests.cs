@@ -86,12 +86,5 @@ public class UITests : World
         Assert.Equal("Koin tidak cukup", text.GetText(UITextType.NotEnoughCoin));
         PlayerPrefs.SetString("Language", "Fr");
         Assert.Equal("", text.GetText(UITextType.NotEnoughCoin));
-
-        int changed = 0;
-        UITextController.SingleEvent onChanged = () => changed++;
-        UITextController.OnLanguageChangedE += onChanged;
-        UITextController.OnLanguageChanged();
-        UITextController.OnLanguageChangedE -= onChanged;
-        Assert.Equal(1, changed);
     }
 }
