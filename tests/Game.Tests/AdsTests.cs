@@ -10,7 +10,6 @@ public class AdsTests : World
 {
     AdsController Boot()
     {
-        UIText(UITextType.VideoNotFound);
         FirstScene.Build();
         var ads = new GameObject("AdsController").AddComponent<AdsController>();
         Engine.Step();
@@ -63,7 +62,7 @@ public class AdsTests : World
         int onClose = 0;
         GameplayEventsManager.ShowRewardVid(r => rewarded = r, () => onClose++);
         Assert.Equal((false, 0, 1), (rewarded, onClose, TTAds.RewardedVideo.Cached));
-        Assert.Equal("VideoNotFound", Alerts.Single().message);
+        Assert.Equal(Text(UITextType.VideoNotFound), Alerts.Single().message);
         Alerts.Single().onClose();
         Assert.Equal(1, onClose);
 

@@ -13,17 +13,11 @@ using Xunit;
 
 public class MenuTests : World
 {
-    static readonly string UIText = "[" + string.Join(",",
-        new[] { "normal", "casual", "fighter", "formal", "biker", "classic", "jason", "RestoreSuccess", "RestoreFailed", "TryToRestore" }
-            .Select(id => "{\"ID\":\"" + id + "\",\"En\":\"" + id + " text\",\"Id\":\"" + id + " teks\"}")) + "]";
-
-    /// <summary>The first scene boots to Splash (profile, upgrades, store prices), with the UI text the
-    /// menus read kept from it.</summary>
+    /// <summary>The first scene boots to Splash (profile, upgrades, store prices, UI text).</summary>
     internal static void Boot()
     {
         TTIAP.SetPrice("com.miritor.classic", "$0.99");
         FirstScene.Build();
-        new GameObject("UIText").AddComponent<UITextController>().uiTextAsset = new TextAsset(UIText);
         Engine.Step();
     }
 
@@ -101,7 +95,7 @@ public class MenuTests : World
         c.ui.Show();
         c.ui.ChangeChar(-1);
         Assert.Equal("Jason", c.name.text);
-        Assert.Equal("jason text", c.desc.text);
+        Assert.Equal(Text(UITextType.jason), c.desc.text);
         Assert.True(c.rate.activeSelf);
         Assert.False(c.selected.activeSelf);
         Assert.Equal(new Color(0.1f, 0.1f, 0.1f, 1f), c.ui.avatar.color);

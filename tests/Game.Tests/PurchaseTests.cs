@@ -8,7 +8,6 @@ public class PurchaseTests : World
 {
     FirstScene Boot()
     {
-        UIText(UITextType.TryToRestore, UITextType.RestoreSuccess, UITextType.RestoreFailed);
         var scene = FirstScene.Build();
         Engine.Step();
         return scene;
@@ -27,7 +26,7 @@ public class PurchaseTests : World
 
         Assert.Equal(new[] { PurchaseStat.Success, PurchaseStat.Canceled, PurchaseStat.Failed }, results);
         Assert.Equal(new[] { "com.miritor.casual", "com.miritor.casual", "com.miritor.5000coin" }, TTIAP.PurchaseRequests);
-        Assert.Equal("TryToRestore", Alerts.Single().message);
+        Assert.Equal(Text(UITextType.TryToRestore), Alerts.Single().message);
 
         TTIAP.SetPrice("com.miritor.biker", "$0.99");
         Assert.Equal("Not Available", scene.IAP.GetPrice("biker"));
@@ -42,13 +41,13 @@ public class PurchaseTests : World
         var scene = Boot();
         var restore = new GameObject("Restore").AddComponent<RestorePurchase>();
         restore.Restore();
-        Assert.Equal("RestoreFailed", Alerts.Single().message);
+        Assert.Equal(Text(UITextType.RestoreFailed), Alerts.Single().message);
 
         TTIAP.SetOwned("com.miritor.premium");
         TTIAP.SetOwned("com.miritor.biker");
         restore.Restore();
 
-        Assert.Equal("RestoreSuccess", Alerts.Last().message);
+        Assert.Equal(Text(UITextType.RestoreSuccess), Alerts.Last().message);
         Assert.False(scene.LoadingSimple.isShown);
         Assert.True(PlayerData.premium);
         Assert.Equal(3000, (int)PlayerData.currentCoin);

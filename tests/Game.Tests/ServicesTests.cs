@@ -10,7 +10,6 @@ public class ServicesTests : World
     [Fact]
     public void SignInShowsOnTheIconAndAchievementsGoToTheService()
     {
-        UIText(UITextType.FailedLoginGPGS);
         FirstScene.Build();
         Engine.Step();
         var gpgs = new GameObject("GPGSController").AddComponent<GPGSController>();
@@ -27,7 +26,7 @@ public class ServicesTests : World
         Assert.Equal((off, 0.75f), (icon.sprite, icon.color.a));
 
         connect.ToggleLogin();
-        Assert.Equal("FailedLoginGPGS", Alerts.Single().message);
+        Assert.Equal(Text(UITextType.FailedLoginGPGS), Alerts.Single().message);
         Assert.Equal("Sign In", label.text);
 
         PlayGamesPlatform.AllowSignIn(true);

@@ -5,7 +5,10 @@ using Solvorio.Gameplay;
 using Solvorio.Physics;
 using DigitalRuby.Pooling;
 using Spine.Unity;
+using MadLevelManager;
 using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 
 /// <summary>
 /// Builds what a level scene holds, the way its prefabs hold it: a unit (the root with Unit,
@@ -166,6 +169,78 @@ public static class UnitBuilder
         Engine.Step();
         Object.Destroy(body);
         Engine.Step();
+    }
+
+    /// <summary>The game booted to Splash, then the level scene loaded with its GameplayController and
+    /// UIController. The levels are configured as the Mad Level asset lists them.</summary>
+    public static GameplayController Level(string name, GameplayController.LevelType type = GameplayController.LevelType.GAMEPLAY)
+    {
+        FirstScene.Build();
+        Engine.Step();
+        string[] levels = { "1-1", "boss 1", "2-1", "boss 2", "3-1", "boss 3" };
+        for (int i = 0; i < levels.Length; i++) MadLevel.AddLevel(levels[i], MadLevel.Type.Level, "chapter" + (i / 2 + 1));
+        SceneManager.LoadScene(name);
+        new GameObject("UIController").AddComponent<UIController>();
+        var gameplay = new GameObject("GameplayController").AddComponent<GameplayController>();
+        gameplay.levelType = type;
+        Engine.Step();
+        return gameplay;
+    }
+
+    /// <summary>A two-sprite toggle (a star, a mission's check) with its image.</summary>
+    public static ToggleSprite Toggle(GameObject parent)
+    {
+        var toggle = Child(parent, "Toggle", Vector3.zero).AddComponent<ToggleSprite>();
+        Part<Image>(toggle, "image");
+        Engine.Wire(toggle, "onSprite", new Sprite { name = "on" });
+        Engine.Wire(toggle, "offSprite", new Sprite { name = "off" });
+        return toggle;
+    }
+
+    /// <summary>A mission row: its text and its check.</summary>
+    public static MissionUIDetail Mission(Component owner, string field)
+    {
+        var row = Part<MissionUIDetail>(owner, field);
+        Part<Text>(row, "description");
+        Engine.Wire(row, "achieved", Toggle(row.gameObject));
+        return row;
+    }
+
+    /// <summary>What the player sees on a row: its text, and "on" or "off".</summary>
+    public static string Seen(MissionUIDetail row) =>
+        row.GetComponentInChildren<Text>().text + row.GetComponentInChildren<Image>().sprite.name;
+
+    /// <summary>The player presses and lets go of the back key.</summary>
+    public static void Back()
+    {
+        Input.SetKey(KeyCode.Escape, true);
+        Engine.Step();
+        Input.SetKey(KeyCode.Escape, false);
+        Engine.Step();
+    }
+
+    /// <summary>A window on a canvas; windowType is the number UIController knows it by.</summary>
+    public static T Window<T>(int windowType = -1) where T : BaseUIDialogWindow
+    {
+        var window = new GameObject(typeof(T).Name).AddComponent<T>();
+        Engine.Wire(window, "windowType", windowType);
+        return window;
+    }
+
+    /// <summary>A child object with a T, wired into the owner's serialized field.</summary>
+    public static T Part<T>(Component owner, string field) where T : Component
+    {
+        var part = Child(owner.gameObject, field, Vector3.zero).AddComponent<T>();
+        Engine.Wire(owner, field, part);
+        return part;
+    }
+
+    public static GameObject Part(Component owner, string field, bool active = true)
+    {
+        var part = Child(owner.gameObject, field, Vector3.zero);
+        part.SetActive(active);
+        Engine.Wire(owner, field, part);
+        return part;
     }
 
     public static GameObject Child(GameObject parent, string name, Vector3 localPosition)

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -30,13 +29,8 @@ public abstract class World : IDisposable
 
     void OnAlert(string message, Action onClose) => Alerts.Add((message, onClose));
 
-    /// <summary>The UI text controller with its asset, each text in English being its type's name.</summary>
-    protected static UITextController UIText(params UITextType[] types)
-    {
-        var ui = new GameObject("UITextController").AddComponent<UITextController>();
-        ui.uiTextAsset = new TextAsset("[" + string.Join(",", types.Select(t => $"{{\"ID\":\"{t}\",\"En\":\"{t}\",\"Id\":\"{t}\"}}")) + "]");
-        return ui;
-    }
+    /// <summary>The text the game shows for a UI text id, from the first scene's UI text asset.</summary>
+    protected static string Text(UITextType type) => UITextController.Instance.GetText(type);
 
     public void Dispose()
     {
