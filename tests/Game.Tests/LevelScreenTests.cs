@@ -198,6 +198,65 @@ public class LevelScreenTests : World
     }
 
     [Fact]
+    public void AWatchedVideoTakesThirtyMinutesOffTheLock()
+    {
+        Map();
+        new GameObject("AdsController").AddComponent<AdsController>();
+        PlayerData.SetupWaitTime(3600);
+        var locked = UnitBuilder.Window<LockedWindow>();
+        var time = UnitBuilder.Part<Text>(locked, "timeText");
+        UnitBuilder.Part<Text>(locked, "levelName");
+        Engine.Step();
+        locked.Show();
+        Fentaza.Ads.TTAds.RewardedVideo.SetReady(true);
+        locked.WatchAds();
+        Engine.Step();
+        Assert.StartsWith("00:29:5", time.text);
+        Assert.InRange((float)PlayerData.waitTimeLeft, 1790, 1800);
+        Assert.Equal((Text(UITextType.TimeReduced30Minutes), "SHORTEN_LOCKED_LEVEL"), (Alerts.Single().message, TTAnalytics.Sent.Last().data["source"]));
+    }
+
+    [Fact]
+    public void OnDeathTheGameOverWindowOffersARevivePaidByVideoOrCoins()
+    {
+        var game = UnitBuilder.Level("1-1");
+        new GameObject("AdsController").AddComponent<AdsController>();
+        var over = UnitBuilder.Window<GameOverWindow>();
+        var buttons = new[] { "bossBtn", "coinBtn", "adsBtn" }.Select(b => UnitBuilder.Part(over, b, false)).ToArray();
+        UnitBuilder.Part<Text>(over, "coinText");
+        Engine.Step();
+        string Offer() { GameplayEventsManager.OnDead(); return buttons.Single(b => b.activeSelf).name; }
+
+        // No ad ready: coins. The video revives only when it plays; a failed one leaves the coins.
+        Assert.Equal("coinBtn", Offer());
+        Fentaza.Ads.TTAds.RewardedVideo.SetReady(true);
+        Assert.Equal("adsBtn", Offer());
+        over.Revive();
+        Assert.Equal((false, 1), (over.isShown, game.revivecount));
+        Fentaza.Ads.TTAds.RewardedVideo.SetReady(true, new System.Exception("Playback failed"));
+        Assert.Equal("adsBtn", Offer());
+        over.Revive();
+        Assert.Equal((true, 1, "coinBtn"), (over.isShown, game.revivecount, buttons.Single(b => b.activeSelf).name));
+
+        // Coins: the cost is taken and saved; short of it, the alert and no revive.
+        PlayerData.currentCoin = 100;
+        over.ReviveUseCoin();
+        Assert.Equal((false, 2, 0), (over.isShown, game.revivecount, PlayerData.GetInt("coin")));
+        Assert.Equal("coinBtn", Offer());
+        over.ReviveUseCoin();
+        Assert.Equal((true, 2, 0, Text(UITextType.NotEnoughCoin)), (over.isShown, game.revivecount, (int)PlayerData.currentCoin, Alerts.Last().message));
+
+        // A premium player pays in coins even with an ad ready; a boss level revives for free.
+        PlayerData.BuyPremium();
+        Fentaza.Ads.TTAds.RewardedVideo.SetReady(true);
+        Assert.Equal("coinBtn", Offer());
+        game.levelType = GameplayController.LevelType.Boss;
+        Assert.Equal("bossBtn", Offer());
+        over.ReviveBoss();
+        Assert.Equal((false, 3), (over.isShown, game.revivecount));
+    }
+
+    [Fact]
     public void DebugPanelsFollowTheirEventsAndReviveDebugRevivesAtTheCheckpointOrReloads()
     {
         var game = UnitBuilder.Level("1-1");
