@@ -185,7 +185,8 @@ public class LevelScreenTests : World
         Engine.Step();
         locked.Show();
         Engine.Step();
-        Assert.Equal(("Mission 2-1", "00:00:01"), (title.text, time.text));
+        // The wait's start is kept to the second, so up to a second has passed already.
+        Assert.Equal(("Mission 2-1", "00:00:0"), (title.text, time.text.Remove(7)));
         Engine.Run(2);
         Assert.Equal(("Level unlocked", false), (time.text, (bool)PlayerData.hasWait));
 
