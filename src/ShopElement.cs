@@ -82,7 +82,7 @@ public class ShopElement : BaseElement
 				int reward = 0;
 
 				// Per-product purchase count kept in PlayerPrefs under the product id. The first
-				// purchase logs 1.
+				// purchase stores 1.
 				int buyCout = PlayerPrefs.GetInt (id, 0);
 				buyCout++;
 				PlayerPrefs.SetInt (id, buyCout);
@@ -106,7 +106,8 @@ public class ShopElement : BaseElement
                 }
                 else if (shopType == ShopType.PREMIUM)
                 {
-                    // A premium purchase only opens the premium window here.
+                    // A premium purchase grants premium (as the premium window's does), then opens that window.
+                    PlayerData.BuyPremium();
                     UIController.OpenWindow((int)WindowType.SHOP_PREMIUM);
                 }
                 else
@@ -115,9 +116,9 @@ public class ShopElement : BaseElement
                     PlayerData.GetCharacter(id).Buy();
                 }
 
-				// The analytics id is the product id with a prefix, sent with the purchase count
-				// and coin reward.
-				AnalyticsController.SendIAPEvent ("com.deddyrage." + id, buyCout, AnalyticsController.lastButton, reward);
+				// The analytics id is the product id with a prefix, sent as one more purchase (the
+				// running total adds it, as for a character) with the coin reward.
+				AnalyticsController.SendIAPEvent ("com.deddyrage." + id, 1, AnalyticsController.lastButton, reward);
             }
 
             UIEvent.CloseSimpleLoading();

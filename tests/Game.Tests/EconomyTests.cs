@@ -1,9 +1,12 @@
 using System.Linq;
 using CodeStage.AntiCheat.ObscuredTypes;
+using Fentaza.Analytics;
 using Touchten.IAP;
 using UniRx;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
+using static MenuTests;
 
 public class EconomyTests : World
 {
@@ -102,41 +105,102 @@ public class EconomyTests : World
         Assert.Equal(3000, (int)PlayerData.currentCoin);
     }
 
-    /// <summary>A row of the shop list that keeps the item it was given (ShopElement is not in the
-    /// build yet).</summary>
-    class ShopRow : BaseElement
+    /// <summary>A row of the shop list as its prefab holds it.</summary>
+    static ShopElement ShopRow()
     {
-        public ShopItem item;
-        public override void Init<T>(T data) => item = data as ShopItem;
+        var row = new GameObject("ShopElement").AddComponent<ShopElement>();
+        foreach (var text in new[] { "itemValue", "itemType", "price" }) UnitBuilder.Part<Text>(row, text);
+        foreach (var portrait in new[] { "coinPortrait", "charPortrait" }) UnitBuilder.Part<Image>(UnitBuilder.Part<ShopPortrait>(row, portrait), "icon");
+        Engine.Wire(row, "bonusValue", Part<Text>(UnitBuilder.Part(row, "bonusObject", false), "bonusValue"));
+        UnitBuilder.Part(row, "bestDealObject", false);
+        UnitBuilder.Part<RectTransform>(row, "priceRect");
+        Engine.Wire(row, "coinSize", 200f);
+        Engine.Wire(row, "charSize", 300f);
+        return row;
     }
 
     static ShopData Shop(params (string id, ShopType type)[] items)
     {
         var data = ScriptableObject.CreateInstance<ShopData>();
-        data.items = items.Select(i => new ShopItem { id = i.id, name = i.id, type = i.type }).ToList();
+        data.items = items.Select(i => new ShopItem { id = i.id, name = i.id.ToUpper(), type = i.type, icon = new Sprite() }).ToList();
         return data;
     }
 
     [Fact]
-    public void ShopListsCoinPacksWithoutOwnedPremiumAndOnlyLockedCharacters()
+    public void ShopListsCoinPacksWithoutOwnedPremiumAndOnlyLockedCharactersWithBadgesPortraitAndPrice()
     {
         MenuTests.Boot();
         var shop = new GameObject("Shop").AddComponent<ShopWindow>();
-        var list = MenuTests.List(shop.gameObject, new GameObject("ShopElement").AddComponent<ShopRow>());
+        var list = List(shop.gameObject, ShopRow());
+        var coins = Shop(("premium", ShopType.PREMIUM), ("1000coin", ShopType.COIN), ("5000coin", ShopType.COIN));
+        coins.items[2].bestDeal = true;
+        coins.items[2].bonusVal = 1;
         Engine.Wire(shop, "listData", list);
-        Engine.Wire(shop, "coinData", Shop(("premium", ShopType.PREMIUM), ("1000coin", ShopType.COIN), ("5000coin", ShopType.COIN)));
-        Engine.Wire(shop, "charData", Shop(("casual", ShopType.SOLVORIO), ("fighter", ShopType.SOLVORIO), ("nobody", ShopType.SOLVORIO)));
+        Engine.Wire(shop, "coinData", coins);
+        var chars = Shop(("casual", ShopType.SOLVORIO), ("classic", ShopType.SOLVORIO), ("nobody", ShopType.SOLVORIO));
+        Engine.Wire(shop, "charData", chars);
         Engine.Step();
-        string[] Listed() => MenuTests.Rows(list).Select(r => r.GetComponent<ShopRow>().item.id).ToArray();
+        string[] Listed() => Rows(list).Select(r => In<Text>(r, "itemValue").text).ToArray();
+        // the texts shown, the best-deal badge, the portrait shown, the price box's width
+        (string, bool, Sprite, float) Last() => Rows(list).Last() is var r ? (string.Join(" ", r.GetComponentsInChildren<Text>().Select(t => t.text)),
+            In<Transform>(r, "bestDealObject").gameObject.activeSelf, r.GetComponentsInChildren<Image>().Single().sprite, In<RectTransform>(r, "priceRect").sizeDelta.x) : default;
 
         shop.Show();
-        Assert.Equal(new[] { "premium", "1000coin", "5000coin" }, Listed());
+        Assert.Equal(new[] { "PREMIUM", "1000COIN", "5000COIN" }, Listed());
+        Assert.Equal(("5000COIN COIN Not Available Remove Ads", true, coins.items[2].icon, 200f), Last());
         shop.ChangeToggle(false);
-        Assert.Equal(new[] { "casual", "fighter" }, Listed());
+        Assert.Equal(new[] { "casual", "classic" }, Listed());
+        Assert.Equal(("classic SOLVORIO $0.99", false, chars.items[1].icon, 300f), Last());
         PlayerData.GetCharacter("casual").Buy();
-        Assert.Equal(new[] { "fighter" }, Listed());
+        Assert.Equal(new[] { "classic" }, Listed());
         PlayerData.BuyPremium();
         shop.ChangeToggle(true);
-        Assert.Equal(new[] { "1000coin", "5000coin" }, Listed());
+        Assert.Equal(new[] { "1000COIN", "5000COIN" }, Listed());
+    }
+
+    [Fact]
+    public void AShopPurchaseAddsThePacksCoinsUnlocksTheCharacterOrGrantsPremiumAndIsCounted()
+    {
+        MenuTests.Boot();
+        new GameObject("UIController").AddComponent<UIController>();
+        var premiumWindow = UnitBuilder.Window<BaseUIDialogWindow>((int)WindowType.SHOP_PREMIUM);
+        var row = ShopRow();
+        Engine.Step();
+        void Buy(string id, ShopType type, bool paid = true)
+        {
+            if (paid) TTIAP.AllowPurchase("com.miritor." + id);
+            row.Init(new ShopItem { id = id, type = type });
+            row.Buy();
+        }
+
+        Buy("5000coin", ShopType.COIN, false);
+        Buy("1000coin", ShopType.COIN);
+        Buy("1000coin", ShopType.COIN);
+        Assert.Equal(3000, ObscuredPrefs.GetInt("coin", 0));
+        Buy("casual", ShopType.SOLVORIO);
+        Assert.False(PlayerData.GetCharacter("casual").isLocked);
+        Buy("premium", ShopType.PREMIUM);
+        Assert.True(premiumWindow.isShown);
+        Assert.True(PlayerData.premium);
+        var sent = TTAnalytics.Sent.Where(e => e.name == "inAppPurchase").Select(e => (e.data["bundleID"], e.data["coinEarned"], e.data["repeatBuyCount"]));
+        Assert.Equal(new (object, object, object)[] { ("com.deddyrage.1000coin", 1000, 1), ("com.deddyrage.1000coin", 1000, 2),
+            ("com.deddyrage.casual", 0, 3), ("com.deddyrage.premium", 0, 4) }, sent);
+    }
+
+    [Fact]
+    public void ThePremiumBannerOpensThePremiumWindowAndHidesOncePremium()
+    {
+        MenuTests.Boot();
+        new GameObject("UIController").AddComponent<UIController>();
+        var premiumWindow = UnitBuilder.Window<BaseUIDialogWindow>((int)WindowType.SHOP_PREMIUM);
+        var banner = new GameObject("PremiumBanner").AddComponent<PremiumElement>();
+        Engine.Step();
+        banner.BuyPremium();
+        Assert.True(premiumWindow.isShown);
+        PlayerData.BuyPremium();
+        Assert.False(banner.gameObject.activeSelf);
+        banner = new GameObject("PremiumBanner").AddComponent<PremiumElement>();
+        Engine.Step();
+        Assert.False(banner.gameObject.activeSelf);
     }
 }

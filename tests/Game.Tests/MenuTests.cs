@@ -6,6 +6,7 @@ using Fentaza.Analytics;
 using Fentaza.Utilities;
 using Spine.Unity;
 using Touchten.IAP;
+using Touchten.NativeNotification;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -158,6 +159,20 @@ public class MenuTests : World
 
         rate.GiveFeedback();
         Assert.Equal(1, UserSupport.EmailsOpened);
+    }
+
+    [Fact]
+    public void BackOpensTheQuitWindowWhichSchedulesTheRemindersAndQuits()
+    {
+        Boot();
+        new GameObject("UIController").AddComponent<UIController>();
+        var quit = UnitBuilder.Window<QuitWindow>();
+        Engine.Step();
+        UnitBuilder.Back();
+        Assert.True(quit.isShown);
+        quit.QuitGame();
+        Assert.Equal("Don't forget to play", TTNativeNotification.Scheduled.Single().Body);
+        Assert.True(Application.QuitRequested);
     }
 
     [Fact]
