@@ -107,8 +107,8 @@ public class EnemyTests : World
         var enemy = UnitBuilder.Enemy("Enemy", new Vector3(49.8f, 0, 0));
         Engine.Wire(enemy.GetComponent<EnemyPatrolData>(), "idleChance", 0f);
         var fsm = UnitBuilder.Fsm(enemy);
-        fsm.AddState("Patrol", new EnemyPatrol { directionVar = direction, damage = damage, damagePosition = damagePosition, onFinished = E("DONE") })
-            .AddTransition(E("DONE"), "Chase");
+        fsm.AddState("Patrol", new EnemyPatrol { directionVar = direction, damage = damage, damagePosition = damagePosition, onFinished = E("DONE") },
+            new EnemyDirectionalMovementAction { anim = AnimationNames.run, loopAnimation = true, directionVar = direction }).AddTransition(E("DONE"), "Chase");
         fsm.AddState("Chase", new EnemyChaseGround { anim = AnimationNames.run, directionVar = direction, damage = damage, damagePosition = damagePosition, onPatrol = E("PATROL") })
             .AddTransition(E("PATROL"), "Idle");
         fsm.AddState("Idle");
@@ -116,9 +116,10 @@ public class EnemyTests : World
         Engine.Run(0.1f);
         Assert.Equal(Direction.LEFT, (Direction)direction.Value);
         Assert.False(enemy.characterAnim.isFacingRight);
-        Assert.Equal(0, enemy.movement.Velocity.x);
+        Assert.Equal(-10, enemy.movement.Velocity.x);
         Engine.Run(2f);
         Assert.Equal("Chase", fsm.ActiveStateName);
+        Assert.InRange(enemy.movement.GetPositionX(), 28, 31);
         Engine.Run(1f);
         Assert.InRange(enemy.movement.GetPositionX(), 35, 45);
         hero.transform.position = new Vector3(-40, 0, 0);
@@ -228,11 +229,12 @@ public class EnemyTests : World
         var enemy = UnitBuilder.Enemy("Enemy", new Vector3(3, 0, 0), shield: true);
         enemy.characterAnim.SetFacing(false);
         var fsm = UnitBuilder.Fsm(enemy);
-        fsm.AddState("Idle").AddTransition(E("HIT"), "Hit");
+        fsm.AddState("Idle", new EnemyDirectionalMovementActionShield { anim = AnimationNames.run, directionVar = direction }).AddTransition(E("HIT"), "Hit");
         fsm.AddState("Hit", new EnemyHitShield { anim = AnimationNames.hit, damage = damage, damagePosition = damagePosition, onShieldBreak = E("BREAK") })
             .AddTransition(FsmEvent.Finished, "Idle").AddTransition(E("BREAK"), "Break");
         fsm.AddState("Break", new EnemyShieldBreak { anim = "shield_break", onFinished = E("DONE") }).AddTransition(E("DONE"), "Idle");
         Engine.Step();
+        Assert.Equal("run_shield", enemy.characterAnim.skeletonAnimation.state.GetCurrent(0).Animation.Name);
 
         Hit(fsm, UnitBuilder.Damage(10), 0);
         Steps(0.3f);
@@ -240,9 +242,9 @@ public class EnemyTests : World
         Assert.Equal(new[] { "hitShield" }, AudioController.Played);
         Assert.Equal("Idle", fsm.ActiveStateName);
         Hit(fsm, UnitBuilder.Damage(10), 6, false);
+        Assert.Equal("hit_shield", enemy.characterAnim.skeletonAnimation.state.GetCurrent(0).Animation.Name);
         Steps(0.3f);
         Assert.Equal(90, enemy.health.health.Value);
-        Assert.Equal("hit_shield", enemy.characterAnim.skeletonAnimation.state.GetCurrent(0).Animation.Name);
         Assert.Equal("Idle", fsm.ActiveStateName);
 
         var blast = UnitBuilder.Damage(30);
@@ -254,8 +256,13 @@ public class EnemyTests : World
         Assert.Equal(90, enemy.health.health.Value);
         Steps(1.3f);
         Assert.Equal("Idle", fsm.ActiveStateName);
+        Assert.Equal("run", enemy.characterAnim.skeletonAnimation.state.GetCurrent(0).Animation.Name);
+        direction.Value = Direction.LEFT;
+        Engine.Step();
+        Assert.Equal(-20, enemy.movement.Velocity.x);
         Hit(fsm, UnitBuilder.Damage(10), 0);
         Assert.Equal(80, enemy.health.health.Value);
+        Assert.Equal(0, enemy.movement.Velocity.x);
     }
 
     [Fact]
