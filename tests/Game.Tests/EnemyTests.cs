@@ -458,6 +458,36 @@ public class EnemyTests : World
     }
 
     [Fact]
+    public void GroundShotsHitThePlayerAndNeitherShotForwardsHitsOnceLeft()
+    {
+        UnitBuilder.Floor(0);
+        var hero = UnitBuilder.Unit("Hero", Vector3.zero, true);
+        var enemy = UnitBuilder.Enemy("Gunner", new Vector3(20, 0, 0), shield: true);
+        enemy.characterAnim.SetFacing(false);
+        var gun = UnitBuilder.Weapon(enemy, WeaponType.GUN, 3);
+        int heroHits = 0;
+        hero.health.onHitE += (dmg, position) => heroHits++;
+        Engine.Step();
+        var fsm = UnitBuilder.Fsm(enemy);
+        fsm.AddState("Shoot", new EnemyGroundShoot { anim = "shoot", damage = damage, damagePosition = damagePosition, onFinished = E("DONE"), onHit = E("HIT") })
+            .AddTransition(E("DONE"), "ShieldShoot");
+        fsm.AddState("ShieldShoot", new EnemyGroundShootShield { anim = "shoot", damage = damage, damagePosition = damagePosition, onFinished = E("DONE"), onHit = E("HIT") })
+            .AddTransition(E("DONE"), "Rest");
+        fsm.AddState("Rest").AddTransition(E("HIT"), "Hurt");
+        fsm.AddState("Hurt");
+
+        Assert.Equal(new[] { "Shoot", "ShieldShoot", "Rest" }, Steps(2.2f, fsm));
+        Assert.Equal("shoot_shield", enemy.characterAnim.skeletonAnimation.state.GetCurrent(0).Animation.Name);
+        Assert.Equal(2, heroHits);
+        Assert.Equal(1, gun.ammo);
+        hero.transform.position = new Vector3(17, 0, 0);
+        hero.attackInfoHolder.ActivateAttack(UnitBuilder.Attack(hero, "punch", UnitBuilder.Damage(15)));
+        Engine.Step();
+        Assert.Null(damage.Value);
+        Assert.Equal("Rest", fsm.ActiveStateName);
+    }
+
+    [Fact]
     public void AWallAheadReroutesAndTheRollChanceRolls()
     {
         UnitBuilder.Floor(0);

@@ -360,17 +360,16 @@ public static class UnitBuilder
             }
     }
 
-    /// <summary>A weapon on the unit's mount, with its bullet prefab under Resources.</summary>
+    /// <summary>A weapon on the unit's mount, firing for the unit's side, with its bullet prefab under Resources.</summary>
     public static WeaponHolder Weapon(Unit unit, WeaponType type, int maxAmmo)
     {
-        var prefab = Engine.Prefab(new GameObject("Bullet_" + type));
-        prefab.AddComponent<PooledObject>();
-        Resources.Add("Bullet/" + prefab.name, prefab.AddComponent<Bullet>());
+        Bullet<Bullet>(type.ToString());
         var gun = Child(unit.gameObject, type.ToString(), new Vector3(1, 4, 0)).AddComponent<WeaponHolder>();
         gun.type = type;
         gun.maxAmmo = maxAmmo;
         gun.charAnimation = unit.characterAnim;
         gun.attack = Attack(unit, "shoot_" + type, Damage(5));
+        gun.tag = gun.attack.tag;
         Engine.Wire(gun, "weaponTransform", gun.transform);
         var h = unit.attackInfoHolder;
         h.weapon = new List<WeaponHolder>(h.weapon) { gun }.ToArray();
