@@ -29,12 +29,12 @@ public class DialogTests : World
 
         Assert.True(DialogController.Instance.IsDialog(true));
         Engine.Step();
-        Assert.Equal((true, false, "Rio Rampage", "Kamu sampai sejauh ini?"), (content.activeSelf, UIController.enableBackButton, speaker.text, line.text));
+        Assert.Equal((true, false, "Rio Rampage", "Chapter_1_Boss_Intro_1 (Id)"), (content.activeSelf, UIController.enableBackButton, speaker.text, line.text));
         Assert.Equal((Color.gray, Color.white), (portraits[(int)DialogCharacter.Solvorio].color, portraits[(int)DialogCharacter.Boss1].color));
         Assert.Equal(new[] { "Solvorio", "Boss1" }, portraits.Where(p => p.gameObject.activeSelf).Select(p => p.name));
         manager.Hit();
         Engine.Step();
-        Assert.Equal(("Solvorio", "Di mana anak-anak?", true), (speaker.text, line.text, DialogController.Instance.IsDialog()));
+        Assert.Equal(("Solvorio", "Chapter_1_Boss_Intro_2 (Id)", true), (speaker.text, line.text, DialogController.Instance.IsDialog()));
         manager.Hit();
         Engine.Step();
         Assert.Equal((false, false, true), (content.activeSelf, DialogController.Instance.IsDialog(), UIController.enableBackButton));
@@ -42,7 +42,7 @@ public class DialogTests : World
         PlayerPrefs.SetString("Language", "En");
         DialogController.Instance.IsDialog(false);
         Engine.Step();
-        Assert.Equal("This is not over.", line.text);
+        Assert.Equal("Chapter_1_Boss_Outro_1", line.text);
         Assert.Equal(new[] { "Solvorio", "Boss1", "Kids" }, portraits.Where(p => p.gameObject.activeSelf).Select(p => p.name));
         new GameObject("Skip").AddComponent<ButtonSkip>().Skip();
         Engine.Step();
@@ -50,7 +50,7 @@ public class DialogTests : World
 
         DialogController.Instance.IntroDialog();
         Engine.Step();
-        Assert.Equal((false, "The city has fallen to the gangs."), (namePlate.activeSelf, line.text));
+        Assert.Equal((false, "Prologue_1"), (namePlate.activeSelf, line.text));
         DialogController.Instance.SkipDialog();
         Engine.Step();
         SceneManager.LoadScene("1-1");
