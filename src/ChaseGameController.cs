@@ -84,6 +84,7 @@ public class ChaseGameController : MonoBehaviour
 
     public void Replay()
     {
+        Time.timeScale = 1f;
         SceneManager.LoadScene(1);
     }
 

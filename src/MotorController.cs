@@ -26,12 +26,12 @@ public class MotorController : MonoBehaviour
     public void Move(Vector2 direction, float speed = 1f)
     {
         Vector3 dir = (Vector3)direction * speed * Time.deltaTime;
-        // z moves by the same amount as y.
-        dir.z = dir.y;
         dir += tr.position;
         // Keeps x and y inside MoveArea min/max.
         dir.x = Mathf.Clamp(dir.x, MoveArea.instance.min.x, MoveArea.instance.max.x);
         dir.y = Mathf.Clamp(dir.y, MoveArea.instance.min.y, MoveArea.instance.max.y);
+        // z follows the clamped y, as in InitializePos.
+        dir.z = dir.y - MoveArea.instance.yOffset;
         tr.position = dir;
     }
 

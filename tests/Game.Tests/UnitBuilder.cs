@@ -81,6 +81,65 @@ public static class UnitBuilder
         return go;
     }
 
+    /// <summary>The chase scene: the main camera, the move area (x -20..10, y -4..0, yOffset 5) and
+    /// the game controller with its menu, pause and game-over panels, the menu showing.</summary>
+    public static (ChaseGameController game, GameObject menu, GameObject pause, GameObject gameOver) Chase()
+    {
+        new GameObject("Main Camera").AddComponent<Camera>();
+        var area = new GameObject("MoveArea").AddComponent<MoveArea>();
+        area.min = new Vector2(-20, -4);
+        area.max = new Vector2(10, 0);
+        area.yOffset = 5;
+        var game = new GameObject("ChaseGameController").AddComponent<ChaseGameController>();
+        var menu = new GameObject("Menu");
+        var pause = new GameObject("Pause");
+        var gameOver = new GameObject("GameOver");
+        pause.SetActive(false);
+        gameOver.SetActive(false);
+        Engine.Wire(game, "menu", menu);
+        Engine.Wire(game, "pause", pause);
+        Engine.Wire(game, "gameover", gameOver);
+        return (game, menu, pause, gameOver);
+    }
+
+    /// <summary>A chase bike as its prefab holds it: the rider T (MotorEnemy or MotorPlayerController)
+    /// with its MotorController, Spine skeleton and tint, a gun firing "Bullet/Bullet_GUN" with an
+    /// attack clip "shoot" then "idle", a health box and a health bar.</summary>
+    public static T Bike<T>(string name, Vector3 position, bool isPlayer) where T : MonoBehaviour
+    {
+        var shot = Engine.Prefab(new GameObject("Bullet_GUN"));
+        shot.AddComponent<PooledObject>();
+        Box(shot, Vector3.one, "Untagged");
+        Resources.Add("Bullet/Bullet_GUN", shot.AddComponent<Bullet>());
+        var go = new GameObject(name);
+        go.transform.position = position;
+        var anim = go.AddComponent<CharacterAnimation>();
+        anim.isFacingRight = isPlayer;
+        anim.skeletonAnimation = Child(go, "Skeleton", Vector3.zero).AddComponent<SkeletonAnimation>();
+        var gun = Child(go, "Gun", new Vector3(0, 1, 0)).AddComponent<WeaponHolder>();
+        gun.tag = isPlayer ? TagNames.PlayerAttack : TagNames.EnemyAttack;
+        gun.type = WeaponType.GUN;
+        gun.isInfinite = true;
+        gun.charAnimation = anim;
+        gun.attack = gun.gameObject.AddComponent<AttackInfo>();
+        gun.attack.damageInfo = Damage(10);
+        gun.attack.animationName = gun.attack.soundID = "shoot";
+        var weapon = go.AddComponent<MotorEnemyWeapon>();
+        Engine.Wire(weapon, "weapon", gun);
+        Engine.Wire(weapon, "charAnim", anim);
+        Engine.Wire(weapon, "idle", "idle");
+        var tint = go.AddComponent<MotorAnimation>();
+        Engine.Wire(tint, "animController", anim);
+        var rider = go.AddComponent<T>();
+        Engine.Wire(rider, "animController", tint);
+        Engine.Wire(rider, "bike", go.AddComponent<MotorController>());
+        Engine.Wire(rider, "weapon", weapon);
+        Engine.Wire(rider, "health", Box(Child(go, "Health", Vector3.zero), new Vector3(2, 2, 2),
+            isPlayer ? TagNames.PlayerHealth : TagNames.EnemyHealth).AddComponent<Health>());
+        Engine.Wire(rider, "healthBar", Child(go, "HealthBar", new Vector3(0, 3, 0)).AddComponent<UnityEngine.UI.Slider>());
+        return rider;
+    }
+
     public static GameObject Child(GameObject parent, string name, Vector3 localPosition)
     {
         var go = new GameObject(name);
