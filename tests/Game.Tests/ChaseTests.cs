@@ -88,7 +88,7 @@ public class ChaseTests : World
         var bike = new GameObject("Bike").AddComponent<MotorController>();
         bike.transform.position = new Vector3(0, -1, 7);
         Engine.Step();
-        Assert.True(bike.transform.position == new Vector3(0, -1, -6));
+        Assert.True(bike.transform.position == new Vector3(0, -1, 4));
 
         for (int i = 0; i < 60; i++)
         {
@@ -96,14 +96,14 @@ public class ChaseTests : World
             bike.Move(Vector2.left, 40);
             Engine.Step();
         }
-        Assert.True(bike.transform.position == new Vector3(-20, 0, -5));
+        Assert.True(bike.transform.position == new Vector3(-20, 0, 5));
 
         for (int i = 0; i < 60; i++)
         {
             bike.MoveToTarget(new Vector2(20, -3), 60);
             Engine.Step();
         }
-        Assert.True(bike.transform.position == new Vector3(20, -3, -8));
+        Assert.True(bike.transform.position == new Vector3(20, -3, 2));
     }
 
     [Fact]
@@ -120,7 +120,7 @@ public class ChaseTests : World
         var pos = rider.transform.position;
         Assert.Equal(5 * 16 / 9f, pos.x, 3);
         Assert.InRange(pos.y, -4, 0);
-        Assert.Equal(pos.y - 5, pos.z, 3);
+        Assert.Equal(pos.y + 5, pos.z, 3);
 
         var skeleton = rider.GetComponentInChildren<Spine.Unity.SkeletonAnimation>();
         for (int i = 0; i < 300 && Object.FindObjectOfType<Bullet>() == null; i++) Engine.Step();

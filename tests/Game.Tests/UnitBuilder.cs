@@ -81,7 +81,8 @@ public static class UnitBuilder
         return go;
     }
 
-    /// <summary>The chase scene: the main camera, the move area (x -20..10, y -4..0, yOffset 5) and
+    /// <summary>The chase scene: the main camera, the move area (x -20..10, y -4..0, yOffset -5: depth
+    /// z = y + 5 runs from 1 to 5) and
     /// the game controller with its menu, pause and game-over panels, the menu showing.</summary>
     public static (ChaseGameController game, GameObject menu, GameObject pause, GameObject gameOver) Chase()
     {
@@ -89,7 +90,7 @@ public static class UnitBuilder
         var area = new GameObject("MoveArea").AddComponent<MoveArea>();
         area.min = new Vector2(-20, -4);
         area.max = new Vector2(10, 0);
-        area.yOffset = 5;
+        area.yOffset = -5;
         var game = new GameObject("ChaseGameController").AddComponent<ChaseGameController>();
         var menu = new GameObject("Menu");
         var pause = new GameObject("Pause");
