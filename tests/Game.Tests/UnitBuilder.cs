@@ -105,7 +105,7 @@ public static class UnitBuilder
 
     /// <summary>A chase bike as its prefab holds it: the rider T (MotorEnemy or MotorPlayerController)
     /// with its MotorController, Spine skeleton and tint, a gun firing "Bullet/Bullet_GUN" with an
-    /// attack clip "shoot" then "idle", a health box and a health bar.</summary>
+    /// attack clip "shoot" then "idle", a health box and a full health bar.</summary>
     public static T Bike<T>(string name, Vector3 position, bool isPlayer) where T : MonoBehaviour
     {
         var shot = Engine.Prefab(new GameObject("Bullet_GUN"));
@@ -137,7 +137,9 @@ public static class UnitBuilder
         Engine.Wire(rider, "weapon", weapon);
         Engine.Wire(rider, "health", Box(Child(go, "Health", Vector3.zero), new Vector3(2, 2, 2),
             isPlayer ? TagNames.PlayerHealth : TagNames.EnemyHealth).AddComponent<Health>());
-        Engine.Wire(rider, "healthBar", Child(go, "HealthBar", new Vector3(0, 3, 0)).AddComponent<UnityEngine.UI.Slider>());
+        var bar = Child(go, "HealthBar", new Vector3(0, 3, 0)).AddComponent<UnityEngine.UI.Slider>();
+        bar.value = 1;
+        Engine.Wire(rider, "healthBar", bar);
         return rider;
     }
 
