@@ -1,8 +1,14 @@
+using System.Collections.Generic;
 using HutongGames.PlayMaker;
+using Solvorio.Controller;
 using Solvorio.Gameplay;
 using Solvorio.Physics;
+using DigitalRuby.Pooling;
 using Spine.Unity;
+using MadLevelManager;
 using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 
 /// <summary>
 /// Builds what a level scene holds, the way its prefabs hold it: a unit (the root with Unit,
@@ -53,6 +59,26 @@ public static class UnitBuilder
         return info;
     }
 
+    /// <summary>A ground enemy as its prefab holds it: the unit with its sight, chase, attack and roll
+    /// data, and a shield when it has one.</summary>
+    public static Unit Enemy(string name, Vector3 position, bool shield = false)
+    {
+        var unit = Unit(name, position, false);
+        unit.gameObject.AddComponent<EnemyPatrolData>();
+        unit.gameObject.AddComponent<EnemyAttackData>();
+        unit.gameObject.AddComponent<EnemyRollData>();
+        if (shield) unit.gameObject.AddComponent<EnemyShieldData>();
+        return unit;
+    }
+
+    /// <summary>The level's A* object with its platform graph, scanned from the ground when it wakes.</summary>
+    public static AstarPath Graph()
+    {
+        var astar = new GameObject("A*").AddComponent<AstarPath>();
+        astar.graphs = new Pathfinding.NavGraph[] { new PlatformerGridGraph() };
+        return astar;
+    }
+
     public static DamageInfo Damage(int damage)
     {
         var info = ScriptableObject.CreateInstance<DamageInfo>();
@@ -62,6 +88,20 @@ public static class UnitBuilder
 
     /// <summary>The unit's FSM, empty: the first state added is where it starts.</summary>
     public static Fsm Fsm(Unit unit) => unit.gameObject.AddComponent<PlayMakerFSM>().Fsm;
+
+    /// <summary>The unit's FSM with one state running the action; each named event leads to an
+    /// empty state of that name.</summary>
+    public static Fsm State(Unit unit, FsmStateAction action, params string[] events)
+    {
+        var fsm = Fsm(unit);
+        var state = fsm.AddState("Action", action);
+        foreach (var e in events)
+        {
+            state.AddTransition(new FsmEvent(e), e);
+            fsm.AddState(e);
+        }
+        return fsm;
+    }
 
     /// <summary>Ground the units stand on: a 2D box whose top is at the given height.</summary>
     public static GameObject Floor(float top, float width = 200)
@@ -81,9 +121,9 @@ public static class UnitBuilder
         return go;
     }
 
-    /// <summary>The chase scene: the main camera, the move area (x -20..10, y -4..0, yOffset -5: depth
-    /// z = y + 5 runs from 1 to 5) and
-    /// the game controller with its menu, pause and game-over panels, the menu showing.</summary>
+    /// <summary>The chase scene: the main camera, the move area (x -20..10, y -4..0, yOffset -5:
+    /// depth z = y + 5 runs from 1 to 5) and the game controller with its menu, pause and game-over
+    /// panels, the menu showing.</summary>
     public static (ChaseGameController game, GameObject menu, GameObject pause, GameObject gameOver) Chase()
     {
         new GameObject("Main Camera").AddComponent<Camera>();
@@ -108,10 +148,7 @@ public static class UnitBuilder
     /// attack clip "shoot" then "idle", a health box and a full health bar.</summary>
     public static T Bike<T>(string name, Vector3 position, bool isPlayer) where T : MonoBehaviour
     {
-        var shot = Engine.Prefab(new GameObject("Bullet_GUN"));
-        shot.AddComponent<PooledObject>();
-        Box(shot, Vector3.one, "Untagged");
-        Resources.Add("Bullet/Bullet_GUN", shot.AddComponent<Bullet>());
+        Bullet<Bullet>("GUN");
         var go = new GameObject(name);
         go.transform.position = position;
         var anim = go.AddComponent<CharacterAnimation>();
@@ -143,6 +180,128 @@ public static class UnitBuilder
         return rider;
     }
 
+    /// <summary>A bullet prefab (a pooled shot with its box) where a weapon of that type loads it.</summary>
+    public static T Bullet<T>(string type, Vector3 size = default) where T : Bullet
+    {
+        var go = Engine.Prefab(new GameObject("Bullet_" + type));
+        go.AddComponent<BoxCollider>().size = size == default ? Vector3.one : size;
+        go.AddComponent<PooledObject>();
+        var bullet = go.AddComponent<T>();
+        Resources.Add("Bullet/Bullet_" + type, bullet);
+        return bullet;
+    }
+
+    /// <summary>A pickup as its prefab holds it: the item on a 2D trigger box.</summary>
+    public static T Pickup<T>(string name, Vector3 position) where T : BasePickable
+    {
+        var go = new GameObject(name);
+        go.transform.position = position;
+        go.AddComponent<BoxCollider2D>().isTrigger = true;
+        var item = go.AddComponent<T>();
+        Engine.Wire(item, "isCollected", new UniRx.BoolReactiveProperty());
+        return item;
+    }
+
+    /// <summary>The effects pool of a level: a blank prefab under each key.</summary>
+    public static SpawningPoolScript EffectPool(params string[] keys)
+    {
+        Spawned.At.Clear();
+        var pool = new GameObject("SpawningPool").AddComponent<SpawningPoolScript>();
+        pool.Prefabs = System.Array.ConvertAll(keys, key => new SpawningPoolEntry { Key = key, Prefab = Engine.Prefab(new GameObject(key)) });
+        foreach (var entry in pool.Prefabs) entry.Prefab.AddComponent<Spawned>();
+        return pool;
+    }
+
+    /// <summary>Tells where each pooled effect showed.</summary>
+    public class Spawned : MonoBehaviour
+    {
+        public static readonly System.Collections.Generic.List<(GameObject obj, Vector3 at)> At = new System.Collections.Generic.List<(GameObject, Vector3)>();
+        void OnEnable() => At.Add((gameObject, transform.position));
+    }
+
+    /// <summary>The player's body steps onto a pickup or trigger and off again.</summary>
+    public static void Touch(Component item, float size = 1)
+    {
+        var body = new GameObject("PlayerBody");
+        body.transform.position = item.transform.position;
+        body.AddComponent<BoxCollider2D>().size = new Vector2(size, size);
+        Engine.Step();
+        Object.Destroy(body);
+        Engine.Step();
+    }
+
+    /// <summary>The game booted to Splash, then the level scene loaded with its GameplayController and
+    /// UIController. The levels are configured as the Mad Level asset lists them.</summary>
+    public static GameplayController Level(string name, GameplayController.LevelType type = GameplayController.LevelType.GAMEPLAY)
+    {
+        FirstScene.Build();
+        Engine.Step();
+        string[] levels = { "1-1", "boss 1", "2-1", "boss 2", "3-1", "boss 3" };
+        for (int i = 0; i < levels.Length; i++) MadLevel.AddLevel(levels[i], MadLevel.Type.Level, "chapter" + (i / 2 + 1));
+        SceneManager.LoadScene(name);
+        new GameObject("UIController").AddComponent<UIController>();
+        var gameplay = new GameObject("GameplayController").AddComponent<GameplayController>();
+        gameplay.levelType = type;
+        Engine.Step();
+        return gameplay;
+    }
+
+    /// <summary>A two-sprite toggle (a star, a mission's check) with its image.</summary>
+    public static ToggleSprite Toggle(GameObject parent)
+    {
+        var toggle = Child(parent, "Toggle", Vector3.zero).AddComponent<ToggleSprite>();
+        Part<Image>(toggle, "image");
+        Engine.Wire(toggle, "onSprite", new Sprite { name = "on" });
+        Engine.Wire(toggle, "offSprite", new Sprite { name = "off" });
+        return toggle;
+    }
+
+    /// <summary>A mission row: its text and its check.</summary>
+    public static MissionUIDetail Mission(Component owner, string field)
+    {
+        var row = Part<MissionUIDetail>(owner, field);
+        Part<Text>(row, "description");
+        Engine.Wire(row, "achieved", Toggle(row.gameObject));
+        return row;
+    }
+
+    /// <summary>What the player sees on a row: its text, and "on" or "off".</summary>
+    public static string Seen(MissionUIDetail row) =>
+        row.GetComponentInChildren<Text>().text + row.GetComponentInChildren<Image>().sprite.name;
+
+    /// <summary>The player presses and lets go of the back key.</summary>
+    public static void Back()
+    {
+        Input.SetKey(KeyCode.Escape, true);
+        Engine.Step();
+        Input.SetKey(KeyCode.Escape, false);
+        Engine.Step();
+    }
+
+    /// <summary>A window on a canvas; windowType is the number UIController knows it by.</summary>
+    public static T Window<T>(int windowType = -1) where T : BaseUIDialogWindow
+    {
+        var window = new GameObject(typeof(T).Name).AddComponent<T>();
+        Engine.Wire(window, "windowType", windowType);
+        return window;
+    }
+
+    /// <summary>A child object with a T, wired into the owner's serialized field.</summary>
+    public static T Part<T>(Component owner, string field) where T : Component
+    {
+        var part = Child(owner.gameObject, field, Vector3.zero).AddComponent<T>();
+        Engine.Wire(owner, field, part);
+        return part;
+    }
+
+    public static GameObject Part(Component owner, string field, bool active = true)
+    {
+        var part = Child(owner.gameObject, field, Vector3.zero);
+        part.SetActive(active);
+        Engine.Wire(owner, field, part);
+        return part;
+    }
+
     public static GameObject Child(GameObject parent, string name, Vector3 localPosition)
     {
         var go = new GameObject(name);
@@ -160,4 +319,130 @@ public static class UnitBuilder
         box.isTrigger = true;
         return go;
     }
+
+    /// <summary>The on-screen controls: the InputManager with an ActionButton per action, the D-pad.</summary>
+    public static (Dictionary<InputActions, ActionButton> buttons, DPadButton left, DPadButton right) Controls()
+    {
+        var canvas = new GameObject("Controls");
+        var buttons = new Dictionary<InputActions, ActionButton>();
+        var codes = new List<ButtonCode>();
+        foreach (var action in new[] { InputActions.JUMP, InputActions.ATTACK, InputActions.SHOOT, InputActions.SWITCH })
+        {
+            buttons[action] = Child(canvas, action.ToString(), Vector3.zero).AddComponent<ActionButton>();
+            codes.Add(new ButtonCode { inputCode = action, button = buttons[action] });
+        }
+        Engine.Wire(canvas.AddComponent<InputManager>(), "buttons", codes.ToArray());
+        canvas.AddComponent<DPadController>();
+        return (buttons, DPad(canvas, DPadAxis.Left), DPad(canvas, DPadAxis.Right));
+    }
+
+    static DPadButton DPad(GameObject canvas, DPadAxis axis)
+    {
+        var go = Child(canvas, axis.ToString(), Vector3.zero);
+        var button = go.AddComponent<DPadButton>();
+        Engine.Wire(button, "axis", axis);
+        Engine.Wire(button, "isActiveOnHold", true);
+        Engine.Wire(button, "targetGraphic", go.AddComponent<CanvasGroup>());
+        return button;
+    }
+
+    /// <summary>A level's GameplayController, DialogController (with its dialog text) and camera.</summary>
+    public static GameplayController Level(GameplayController.LevelType type, string dialog = "[]")
+    {
+        var level = new GameObject("Level").AddComponent<GameplayController>();
+        level.levelType = type;
+        level.gameObject.AddComponent<DialogController>().dialogText = new TextAsset(dialog);
+        var camera = new GameObject("Main Camera");
+        camera.AddComponent<Camera>();
+        camera.AddComponent<MainCameraController>();
+        return level;
+    }
+
+    public const int Grabbable = 9;
+
+    /// <summary>The player as its prefab holds it: grabber and hitable rays, air, special and throw
+    /// attacks, and the FSM of its states, each event named after the state it leads to.</summary>
+    public static Fsm Hero(Vector3 position, out Unit hero, out PlayerVars v)
+    {
+        hero = Unit("Hero", position, true);
+        foreach (var (ray, mask) in new (MonoBehaviour, int)[] { (Child(hero.hitboxContainer.gameObject, "Grabber", new Vector3(0, 4, 0))
+            .AddComponent<GrabberHitbox>(), 1 << Grabbable), (Child(hero.gameObject, "Hitable", new Vector3(0, 4, 0)).AddComponent<HitableHitbox>(), EnvironmentMask) })
+        {
+            Engine.Wire(ray, "unit", hero);
+            Engine.Wire(ray, "flippable", ray.gameObject.AddComponent<FlippableTransform>());
+            Engine.Wire(ray, "layerMask", (LayerMask)mask);
+            Engine.Wire(ray, "detectionDistance", 3f);
+            ray.enabled = ray is GrabberHitbox;
+        }
+        var h = hero.attackInfoHolder;
+        h.airAttacks = new[] { Attack(hero, "kick", Damage(10)) };
+        h.airAttacks[0].impactForce = new Vector3(3, 8);
+        h.specialAttacks = new[] { Attack(hero, "special_1", Damage(30)) };
+        h.throwAttacks = new[] { Attack(hero, "throw", Damage(20)), Attack(hero, "throw_back", Damage(20)) };
+
+        v = new PlayerVars();
+        var fsm = Fsm(hero);
+        FsmEvent E(string state) => new FsmEvent(state);
+        State(fsm, v, "Idle", new PlayerIdle { anim = AnimationNames.idle, onDirection = E("Walk"), onJump = E("Jump"), onCharge = E("Charge") },
+            new PlayerOutroCheckAction { onOutro = E("Outro") });
+        State(fsm, v, "Walk", new DirectionalMovementAction { anim = AnimationNames.run, loopAnimation = true },
+            new PlayerWalk { onNoDirection = E("Idle"), onJump = E("Jump"), onGrabbing = E("Grab"), grabDelay = 0.2f });
+        State(fsm, v, "Jump", new PlayerJump { attackMinimum = 0.2f, onGrounded = E("Land"), onAttack = E("AirAttack"), onShoot = E("AirShoot"),
+            onJump = E("Jump") }, new DirectionalMovementNoAnimationAction());
+        State(fsm, v, "Land", new PlayerLand { anim = AnimationNames.jump_land, onFinished = E("Idle"), onDirection = E("Walk"), onJump = E("Jump") });
+        State(fsm, v, "AirAttack", new PlayerAirAttack { onFinished = E("Land"), onCancel = E("PostAirAttack") });
+        State(fsm, v, "PostAirAttack", new PlayerPostAirAttack { anim = "jump_down", onGrounded = E("Land") });
+        State(fsm, v, "AirShoot", new PlayerAirShoot { onFinished = E("PostAirAttack"), onGrounded = E("Land") });
+        State(fsm, v, "Charge", new PlayerCharge { onSpecial = E("Special"), onCancel = E("Idle") });
+        State(fsm, v, "Special", new PlayerSpecialAttack { onFinished = E("Idle"), onCancel = E("Idle") });
+        fsm.AddState("Grab").AddTransition(E("Throw"), "Throw");
+        State(fsm, v, "Throw", new PlayerThrowAttack { onPostGrab = E("Idle") });
+        State(fsm, v, "Blown", new PlayerBlown { onFinished = E("Idle") });
+        State(fsm, v, "Intro", new PlayerIntro { onHit = E("Idle") }, new ForcedMovementAction { anim = AnimationNames.run, loopAnimation = true });
+        State(fsm, v, "Outro", new PlayerOutro { onHit = E("End") }, new ForcedMovementAction { anim = AnimationNames.run, loopAnimation = true });
+        fsm.AddState("End");
+        return fsm;
+    }
+
+    /// <summary>A state going where its actions' events name (onHit, unless set, to Blown); the
+    /// actions' FSM variables are the player's of the same name.</summary>
+    static void State(Fsm fsm, PlayerVars v, string name, params FsmStateAction[] actions)
+    {
+        var state = fsm.AddState(name, actions);
+        foreach (var action in actions)
+            foreach (var field in action.GetType().GetFields())
+            {
+                if (field.Name == "onHit" && field.GetValue(action) == null) field.SetValue(action, new FsmEvent("Blown"));
+                var shared = typeof(PlayerVars).GetField(field.Name);
+                if (shared != null && field.GetValue(action) == null) field.SetValue(action, shared.GetValue(v));
+                if (field.GetValue(action) is FsmEvent e) state.AddTransition(e, e.Name);
+            }
+    }
+
+    /// <summary>A weapon on the unit's mount, with its bullet prefab under Resources.</summary>
+    public static WeaponHolder Weapon(Unit unit, WeaponType type, int maxAmmo)
+    {
+        var prefab = Engine.Prefab(new GameObject("Bullet_" + type));
+        prefab.AddComponent<PooledObject>();
+        Resources.Add("Bullet/" + prefab.name, prefab.AddComponent<Bullet>());
+        var gun = Child(unit.gameObject, type.ToString(), new Vector3(1, 4, 0)).AddComponent<WeaponHolder>();
+        gun.type = type;
+        gun.maxAmmo = maxAmmo;
+        gun.charAnimation = unit.characterAnim;
+        gun.attack = Attack(unit, "shoot_" + type, Damage(5));
+        Engine.Wire(gun, "weaponTransform", gun.transform);
+        var h = unit.attackInfoHolder;
+        h.weapon = new List<WeaponHolder>(h.weapon) { gun }.ToArray();
+        return gun;
+    }
+}
+
+/// <summary>The FSM variables the player's states share, as the FSM asset holds them.</summary>
+public class PlayerVars
+{
+    public readonly FsmBool ableToAirAttack = new FsmBool();
+    public readonly FsmObject damage = new FsmObject(), grabbedUnit = new FsmObject();
+    public readonly FsmVector3 damagePosition = new FsmVector3();
+    public readonly FsmEnum directionVar = Direction.NONE;
+    public readonly FsmInt chargeLevel = new FsmInt(), grabCombo = new FsmInt();
 }
