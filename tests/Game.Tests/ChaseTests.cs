@@ -1,16 +1,20 @@
 using System.Collections.Generic;
+using Solvorio.Controller;
 using Solvorio.Gameplay;
+using Spine.Unity;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 public class ChaseTests : World
 {
-    /// <summary>The player's fire touching the rider's health box for one frame.</summary>
-    static void Shoot(MotorEnemy rider, int damage)
+    /// <summary>Fire of the given side touching a bike's health box for one frame.</summary>
+    static void Shoot(Component bike, int damage, string tag = TagNames.PlayerAttack)
     {
-        var shot = new GameObject("Shot") { tag = TagNames.PlayerAttack };
-        shot.transform.position = rider.transform.position + Vector3.up;
+        var shot = new GameObject("Shot") { tag = tag };
+        shot.transform.position = bike.transform.position + Vector3.up;
         shot.AddComponent<BoxCollider>().isTrigger = true;
         shot.AddComponent<AttackInfo>().damageInfo = UnitBuilder.Damage(damage);
         Engine.Step();
@@ -25,11 +29,12 @@ public class ChaseTests : World
         void OnDisable() => Riders.Remove(GetComponent<MotorEnemy>());
     }
 
-    static MotorEnemyController Spawner(int maxEnemy = 5, float spawnTime = 10)
+    static MotorEnemyController Spawner(int maxEnemy = 5, float spawnTime = 10, EnemyAttackType attack = EnemyAttackType.Projectile)
     {
         var spawner = new GameObject("Spawner").AddComponent<MotorEnemyController>();
         var prefab = Engine.Prefab(UnitBuilder.Bike<MotorEnemy>("Rider", Vector3.zero, false));
         prefab.gameObject.AddComponent<OnScreen>();
+        Engine.Wire(prefab, "attackType", attack);
         Engine.Wire(spawner, "prefabEnemy", prefab);
         Engine.Wire(spawner, "maxEnemy", maxEnemy);
         Engine.Wire(spawner, "enemySpawnTime", spawnTime);
@@ -82,6 +87,92 @@ public class ChaseTests : World
     }
 
     [Fact]
+    public void ThePlayerRidesByTheStickFiresWhileShootIsHeldAndLosesAtZeroHealth()
+    {
+        var (game, _, _, gameOver) = UnitBuilder.Chase();
+        var stick = UnitBuilder.Stick();
+        var shoot = UnitBuilder.Controls().buttons[InputActions.SHOOT];
+        var hero = UnitBuilder.Bike<MotorPlayerController>("Hero", new Vector3(-10, -2, 0), true);
+        Engine.Step();
+        game.Play();
+
+        stick.OnPointerDown(new PointerEventData { position = new Vector2(100, 100) });
+        stick.OnDrag(new PointerEventData { position = new Vector2(140, 100) });
+        Engine.Run(1f);
+        Assert.True(hero.transform.position == new Vector3(0, -2, 3));
+        stick.OnDrag(new PointerEventData { position = new Vector2(100, 140) });
+        Engine.Run(0.2f);
+        Assert.True(hero.transform.position == new Vector3(0, -1, 4));
+        stick.OnPointerUp(null);
+        Assert.Null(Object.FindObjectOfType<Bullet>());
+        shoot.OnPointerDown(null);
+        Engine.Step();
+        Assert.Equal(TagNames.PlayerAttack, Object.FindObjectOfType<Bullet>().tag);
+        shoot.OnPointerUp(null);
+
+        var skeleton = hero.GetComponentInChildren<SkeletonAnimation>().skeleton;
+        Shoot(hero, 60, TagNames.EnemyAttack);
+        Assert.Equal(Color.red, skeleton.Color);
+        Assert.Equal(0.4f, hero.GetComponentInChildren<Slider>().value, 3);
+        Assert.False(gameOver.activeSelf);
+        Shoot(hero, 60, TagNames.EnemyAttack);
+        Assert.True(gameOver.activeSelf);
+        Assert.Equal(ChaseGameState.GameOver, ChaseEvent.CurrentState());
+    }
+
+    /// <summary>A spawner of marking riders, the marker (slow, landing 0.5-1.5 above the player, within
+    /// 1 across) and the player at x -10; steps until the first marker is on screen.</summary>
+    static (MotorPlayerController hero, ChaseEnemyAttack mark) Marked()
+    {
+        var game = UnitBuilder.Chase().game;
+        var hero = UnitBuilder.Bike<MotorPlayerController>("Hero", new Vector3(-10, -2, 0), true);
+        var mark = Engine.Prefab(new GameObject("Mark")).AddComponent<ChaseEnemyAttack>();
+        Engine.Wire(mark, "_speed", 1f);
+        Engine.Wire(mark, "area", new Vector2(1, 0.5f));
+        Engine.Wire(mark, "padding", new Vector2(0, 1));
+        var attack = mark.gameObject.AddComponent<AttackInfo>();
+        attack.damageInfo = UnitBuilder.Damage(30);
+        Engine.Wire(mark, "attack", attack);
+        var spawner = Spawner(maxEnemy: 1, attack: EnemyAttackType.Target);
+        Engine.Wire(spawner, "prefabAttack", mark);
+        Engine.Wire(spawner, "player", hero.transform);
+        Engine.Step();
+        game.Play();
+        while (Object.FindObjectOfType<ChaseEnemyAttack>() == null) Engine.Step();
+        return (hero, Object.FindObjectOfType<ChaseEnemyAttack>());
+    }
+
+    [Fact]
+    public void ARiderMarksThePlayerAndTheMarkHurtsThemAfterFiveSeconds()
+    {
+        var (hero, mark) = Marked();
+        Assert.InRange(mark.transform.position.x, -11, -9);
+        Assert.Equal(-5, mark.transform.position.z);
+        var bar = hero.GetComponentInChildren<Slider>();
+        Engine.Run(4.9f);
+        Assert.Equal(1, bar.value);
+        for (int i = 0; i < 12 && mark.gameObject.activeSelf; i++) Engine.Step();
+        Assert.False(mark.gameObject.activeSelf);
+        Assert.Equal(0.7f, bar.value, 3);
+    }
+
+    [Fact]
+    public void AMarkThePlayerRodeAwayFromHurtsNobody()
+    {
+        var (hero, mark) = Marked();
+        var stick = UnitBuilder.Stick();
+        Engine.Step();
+        stick.OnPointerDown(new PointerEventData { position = new Vector2(100, 100) });
+        stick.OnDrag(new PointerEventData { position = new Vector2(140, 100) });
+        Engine.Run(1.5f);
+        stick.OnPointerUp(null);
+        Engine.Run(3.4f);
+        for (int i = 0; i < 12 && mark.gameObject.activeSelf; i++) Engine.Step();
+        Assert.False(mark.gameObject.activeSelf);
+        Assert.Equal(1, hero.GetComponentInChildren<Slider>().value);
+    }
+
+    [Fact]
     public void ABikeKeepsItsDepthInStepWithItsHeightAndOnlyMoveIsHeldInTheArea()
     {
         UnitBuilder.Chase();
@@ -122,7 +213,7 @@ public class ChaseTests : World
         Assert.InRange(pos.y, -4, 0);
         Assert.Equal(pos.y + 5, pos.z, 3);
 
-        var skeleton = rider.GetComponentInChildren<Spine.Unity.SkeletonAnimation>();
+        var skeleton = rider.GetComponentInChildren<SkeletonAnimation>();
         for (int i = 0; i < 300 && Object.FindObjectOfType<Bullet>() == null; i++) Engine.Step();
         var bullet = Object.FindObjectOfType<Bullet>();
         Assert.Equal(TagNames.EnemyAttack, bullet.tag);
@@ -132,7 +223,7 @@ public class ChaseTests : World
         Assert.True(bullet.transform.position.x < rider.transform.position.x - 50);
         Assert.Equal("idle", skeleton.state.GetCurrent(0).Animation.Name);
 
-        var bar = rider.GetComponentInChildren<UnityEngine.UI.Slider>();
+        var bar = rider.GetComponentInChildren<Slider>();
         Shoot(rider, 60);
         Assert.Equal(Color.red, skeleton.skeleton.Color);
         Assert.Equal(0.4f, bar.value, 3);
@@ -155,8 +246,8 @@ public class ChaseTests : World
         Shoot(rider, 50);
         Shoot(rider, 50);
         while (!rider.gameObject.activeSelf) Engine.Step();
-        Assert.Equal(1, rider.GetComponentInChildren<UnityEngine.UI.Slider>().value);
-        Assert.Equal(Color.white, rider.GetComponentInChildren<Spine.Unity.SkeletonAnimation>().skeleton.Color);
+        Assert.Equal(1, rider.GetComponentInChildren<Slider>().value);
+        Assert.Equal(Color.white, rider.GetComponentInChildren<SkeletonAnimation>().skeleton.Color);
         Shoot(rider, 100);
         Engine.Run(5f);
         Assert.Equal(3, OnScreen.Riders.Count);

@@ -44,13 +44,8 @@ public class InputTests : World
     [Fact]
     public void TheJoyStickFollowsADragWithinItsRange()
     {
-        var panel = new GameObject("TouchPanel").AddComponent<RectTransform>();
-        var stick = panel.gameObject.AddComponent<JoyStick>();
-        var knob = UnitBuilder.Child(panel.gameObject, "Analog", Vector3.zero).AddComponent<RectTransform>();
-        var circle = UnitBuilder.Child(panel.gameObject, "AnalogCircle", Vector3.zero).AddComponent<RectTransform>();
-        Engine.Wire(stick, "touchPanel", panel);
-        Engine.Wire(stick, "analog", knob);
-        Engine.Wire(stick, "analogCircle", circle);
+        var stick = UnitBuilder.Stick();
+        var knob = stick.transform.GetChild(0);
         Engine.Step();
 
         stick.OnPointerDown(new PointerEventData { position = new Vector2(100, 100) });

@@ -143,6 +143,17 @@ public static class UnitBuilder
         return (game, menu, pause, gameOver);
     }
 
+    /// <summary>The on-screen joystick: a touch panel with the stick's knob and circle.</summary>
+    public static JoyStick Stick()
+    {
+        var panel = new GameObject("TouchPanel").AddComponent<RectTransform>();
+        var stick = panel.gameObject.AddComponent<JoyStick>();
+        Engine.Wire(stick, "touchPanel", panel);
+        Engine.Wire(stick, "analog", Child(panel.gameObject, "Analog", Vector3.zero).AddComponent<RectTransform>());
+        Engine.Wire(stick, "analogCircle", Child(panel.gameObject, "AnalogCircle", Vector3.zero).AddComponent<RectTransform>());
+        return stick;
+    }
+
     /// <summary>A chase bike as its prefab holds it: the rider T (MotorEnemy or MotorPlayerController)
     /// with its MotorController, Spine skeleton and tint, a gun firing "Bullet/Bullet_GUN" with an
     /// attack clip "shoot" then "idle", a health box and a full health bar.</summary>
@@ -174,7 +185,7 @@ public static class UnitBuilder
         Engine.Wire(rider, "weapon", weapon);
         Engine.Wire(rider, "health", Box(Child(go, "Health", Vector3.zero), new Vector3(2, 2, 2),
             isPlayer ? TagNames.PlayerHealth : TagNames.EnemyHealth).AddComponent<Health>());
-        var bar = Child(go, "HealthBar", new Vector3(0, 3, 0)).AddComponent<UnityEngine.UI.Slider>();
+        var bar = Child(go, "HealthBar", new Vector3(0, 3, 0)).AddComponent<Slider>();
         bar.value = 1;
         Engine.Wire(rider, "healthBar", bar);
         return rider;

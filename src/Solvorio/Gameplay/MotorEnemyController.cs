@@ -8,6 +8,10 @@ namespace Solvorio.Gameplay
         [SerializeField]
         MotorEnemy prefabEnemy;
         [SerializeField]
+        ChaseEnemyAttack prefabAttack;
+        [SerializeField]
+        Transform player;
+        [SerializeField]
         int maxEnemy = 5;
         [SerializeField]
         float enemySpawnTime = 10f;
@@ -17,6 +21,10 @@ namespace Solvorio.Gameplay
         void Awake()
         {
             ObjectPool.CreatePool<MotorEnemy>(prefabEnemy);
+            if (prefabAttack != null)
+            {
+                ObjectPool.CreatePool(prefabAttack);
+            }
             enemySpawnCD = new Timer(enemySpawnTime);
             // The first enemy appears after 1 s rather than after a full spawn interval.
             enemySpawnCD.curTime = 1f;
@@ -44,12 +52,22 @@ namespace Solvorio.Gameplay
                     if (enemy.onDead == null)
                     {
                         enemy.onDead = EnemyDead;
+                        enemy.onAttack = EnemyAttack;
                     }
                     enemy.Setup(UnityEngine.Random.Range(4f, 7f));
                     currentEnemy++;
                     enemySpawnCD.RandomReset();
                 }
             }
+        }
+
+        /// <summary>
+        /// A rider of the Target kind marks the player: the marker wanders around them, then hurts
+        /// them if it is still over them.
+        /// </summary>
+        void EnemyAttack()
+        {
+            prefabAttack.Spawn(player.position).Setup(player);
         }
 
         /// <summary>
