@@ -29,6 +29,8 @@ public class BootTests : World
         Assert.False(PlayerData.premium);
         Assert.Equal(1, UpgradeController.GetUpgradeData("power").curLevelIndex + 1);
         Assert.Equal(3, LevelMissionController.GetMissionData("1-1").targetIntels);
+        Assert.Null(LevelMissionController.GetMissionData("Splash"));
+        Assert.Null(UpgradeController.GetUpgradeData("speed"));
         Assert.True(PlayGamesPlatform.Activated);
         Assert.Equal("$4.99", scene.IAP.GetPrice("premium"));
         Assert.Equal(1, TTNativeNotification.CancelCount);
@@ -37,6 +39,7 @@ public class BootTests : World
         PlayerData.currentCoin -= 300;
         PlayerData.SelectCharacter("casual");
         PlayerData.SetHighestLevel("2-1");
+        PlayerData.GetCharacter("classic").Buy();
         PlayerData.Save();
 
         Engine.Reset();
@@ -45,6 +48,7 @@ public class BootTests : World
         Assert.Equal(700, (int)PlayerData.currentCoin);
         Assert.Equal("casual", PlayerData.GetCurrentCharacter().id);
         Assert.Equal("2-1", (string)PlayerData.HighestLevel);
+        Assert.False(PlayerData.GetCharacter("classic").isLocked);
     }
 
     [Fact]

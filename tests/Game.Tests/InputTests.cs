@@ -42,6 +42,17 @@ public class InputTests : World
     }
 
     [Fact]
+    public void ToggleBtnHidesAnActionsButtonAndLogsAnUnmappedAction()
+    {
+        var (buttons, _, _) = UnitBuilder.Controls();
+        Engine.Step();
+        InputManager.ToggleBtn(InputActions.SHOOT, false);
+        Assert.False(buttons[InputActions.SHOOT].gameObject.activeSelf);
+        InputManager.ToggleBtn(InputActions.NONE, false);
+        Assert.Contains("[Error] NONE is not found", Engine.Logs);
+    }
+
+    [Fact]
     public void TheJoyStickFollowsADragWithinItsRange()
     {
         var stick = UnitBuilder.Stick();

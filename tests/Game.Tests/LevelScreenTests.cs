@@ -30,6 +30,18 @@ public class LevelScreenTests : World
         Assert.Equal((false, GameplayController.GameState.Play, 1f), (pause.isShown, game.gameState, Time.timeScale));
     }
 
+    [Fact]
+    public void UIEventsPauseResumeAndReviveTheLevelAndFinishIsLeftToItsOwnEvent()
+    {
+        var game = UnitBuilder.Level("1-1");
+        GameplayEventsManager.HandleUIEvent(UIEvents.Pause);
+        Assert.Equal((GameplayController.GameState.Pause, 0f), (game.gameState, Time.timeScale));
+        GameplayEventsManager.HandleUIEvent(UIEvents.Finish);
+        GameplayEventsManager.HandleUIEvent(UIEvents.Resume);
+        GameplayEventsManager.HandleUIEvent(UIEvents.Revive);
+        Assert.Equal((GameplayController.GameState.Play, 1f, 1), (game.gameState, Time.timeScale, game.revivecount));
+    }
+
     /// <summary>The level-clear window and the rate prompt (window 96), as the level's canvas holds them.</summary>
     static (EndWindow, BaseUIDialogWindow) EndWindow()
     {

@@ -82,8 +82,11 @@ public class UITests : World
         Assert.All(Enum.GetValues<UITextType>(), type => Assert.NotEmpty(text.GetText(type)));
         PlayerPrefs.SetString("Language", "En");
         Assert.Equal("Not enough coins", text.GetText(UITextType.NotEnoughCoin));
+        string shown = null;
+        UITextController.OnLanguageChangedE += () => shown = text.GetText(UITextType.NotEnoughCoin);
         PlayerPrefs.SetString("Language", "Id");
-        Assert.Equal("Koin tidak cukup", text.GetText(UITextType.NotEnoughCoin));
+        UITextController.OnLanguageChanged();
+        Assert.Equal("Koin tidak cukup", shown);
         PlayerPrefs.SetString("Language", "Fr");
         Assert.Equal("", text.GetText(UITextType.NotEnoughCoin));
     }
