@@ -539,4 +539,71 @@ public class EnemyTests : World
         Assert.Equal("Blown", fsm.ActiveStateName);
         Assert.Equal(70, enemy.health.health.Value);
     }
+
+    [Fact]
+    public void IdleHidesItsSkeletonFarOffThenSightsThePlayerAndTheHitFilterHurtsForwardsOrKillsAndAPitKills()
+    {
+        UnitBuilder.Floor(0);
+        new GameObject("TimeManager").AddComponent<TimeManager>();
+        var hero = UnitBuilder.Unit("Hero", new Vector3(200, 0, 0), true);
+        var punch = UnitBuilder.Attack(hero, "punch", UnitBuilder.Damage(15));
+        var enemy = UnitBuilder.Enemy("Enemy", new Vector3(3, 0, 0));
+        var skeleton = enemy.characterAnim.skeletonAnimation.gameObject;
+        var fsm = UnitBuilder.Fsm(enemy);
+        fsm.AddState("Idle", new EnemyIdle { anim = AnimationNames.idle, damage = damage, damagePosition = damagePosition },
+            new PatrolCheckAction { countdownTime = new FsmFloat { Value = 1 }, offsetTime = new FsmFloat(), onPatrol = E("SEE") }).AddTransition(E("SEE"), "Guard");
+        fsm.AddState("Guard", new HitCheckAction { hitType = new[] { DamageType.Explosion }, processedType = new[] { DamageType.Normal },
+            damage = damage, damagePosition = damagePosition, onHit = E("HIT"), onDead = E("DEAD") }).AddTransition(E("HIT"), "Hurt").AddTransition(E("DEAD"), "Dead");
+        fsm.AddState("Hurt", new EnemyHitNoBlownAir { anim = AnimationNames.hit, damage = damage, damagePosition = damagePosition }).AddTransition(FsmEvent.Finished, "Guard");
+        fsm.AddState("Dead");
+        void Punch(DamageType type, int dmg)
+        {
+            (punch.damageInfo.damageType, punch.damageInfo.damage) = (type, dmg);
+            hero.attackInfoHolder.ActivateAttack(punch);
+            Engine.Step();
+            hero.attackInfoHolder.DectivateAttack(punch);
+        }
+
+        Engine.Run(2f);
+        Assert.Equal(("Idle", false), (fsm.ActiveStateName, skeleton.activeSelf));
+        hero.transform.position = Vector3.zero;
+        Engine.Step();
+        Assert.True(skeleton.activeSelf);
+        Engine.Run(1f);
+        Assert.Equal("Guard", fsm.ActiveStateName);
+        Punch(DamageType.Normal, 15);
+        Assert.Equal(("Guard", 85, 0f, "hit"), (fsm.ActiveStateName, enemy.health.health.Value, Time.timeScale, string.Join(" ", AudioController.Played)));
+        Assert.Same(punch.damageInfo, damage.Value);
+        Steps(0.3f);
+        Punch(DamageType.Explosion, 10);
+        Assert.Equal(("Guard", 75), (fsm.ActiveStateName, enemy.health.health.Value));
+        Steps(0.3f);
+        Punch(DamageType.Normal, 100);
+        Assert.Equal("Dead", fsm.ActiveStateName);
+
+        var faller = UnitBuilder.Enemy("Faller", new Vector3(40, 0, 0));
+        var fall = UnitBuilder.State(faller, new InstantDeadAction { onDead = E("DEAD") }, "DEAD");
+        Engine.Step();
+        UnitBuilder.Box(new GameObject("Pit"), new Vector3(4, 4, 4), TagNames.InstantKill).transform.position = new Vector3(40, 0, 0);
+        Engine.Step();
+        Assert.Equal("DEAD", fall.ActiveStateName);
+    }
+
+    [Fact]
+    public void FootstepsFallAtTheirClipTimesAndADelayedSoundPlaysLateUnlessKilledOnExit()
+    {
+        var enemy = UnitBuilder.Enemy("Enemy", Vector3.zero);
+        var fsm = UnitBuilder.Fsm(enemy);
+        fsm.AddState("Walk", new EnemyDirectionalMovementAction { anim = AnimationNames.run, loopAnimation = true, directionVar = direction },
+            new WalkSound { stepSound = "step", first = 0.1f, second = 0.5f, isHideFirst = true, delay = 0.2f },
+            new PlaySoundAction { audioName = "growl", audioDelay = 2 },
+            new PlaySoundAction { audioName = "roar", audioDelay = 2, isKillOnExit = true }).AddTransition(E("STOP"), "Rest");
+        fsm.AddState("Rest");
+
+        Engine.Run(1.7f);
+        Assert.Equal(new[] { "step", "step", "step" }, AudioController.Played);
+        fsm.Event(E("STOP"));
+        Engine.Run(1f);
+        Assert.Equal(new[] { "step", "step", "step", "growl" }, AudioController.Played);
+    }
 }
