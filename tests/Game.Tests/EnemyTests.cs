@@ -606,4 +606,40 @@ public class EnemyTests : World
         Engine.Run(1f);
         Assert.Equal(new[] { "step", "step", "step", "growl" }, AudioController.Played);
     }
+
+    [Fact]
+    public void AShieldedEnemyFacesThePlayerOnlyOnEntryAndWindsUpStrikesAndRecoversWithItsShieldClips()
+    {
+        UnitBuilder.Floor(0);
+        var hero = UnitBuilder.Unit("Hero", Vector3.zero, true);
+        var enemy = UnitBuilder.Enemy("Enemy", new Vector3(3, 0, 0), shield: true);
+        var fsm = MeleeCycle(enemy, new EnemyPreAttackShield(), new EnemyGroundAttackShield(), new EnemyPostAttackShield());
+        (string, string, bool) Seen() => (fsm.ActiveStateName, enemy.characterAnim.skeletonAnimation.state.GetCurrent(0).Animation.Name, enemy.characterAnim.isFacingRight);
+
+        Engine.Step();
+        Assert.Equal(("Pre", "idle_shield", false), Seen());
+        hero.transform.position = new Vector3(6, 0, 0);
+        Engine.Run(0.6f);
+        Assert.Equal(("Attack", "claw_shield", false), Seen());
+        Engine.Run(1f);
+        Assert.Equal(("Post", "idle_shield", false), Seen());
+    }
+
+    [Fact]
+    public void AShieldedFleeingEnemyTurnsBackAtTheEdgeInsteadOfJumping()
+    {
+        UnitBuilder.Floor(0, 40);
+        UnitBuilder.Floor(2, 10).transform.position = new Vector3(26, 1, 0);
+        UnitBuilder.Graph();
+        UnitBuilder.Unit("Hero", new Vector3(5, 0, 0), true);
+        var enemy = UnitBuilder.Enemy("Enemy", new Vector3(10, 0, 0), shield: true);
+        Engine.Wire(enemy.gameObject.AddComponent<EnemyEscapeData>(), "idleChance", 0f);
+        Engine.Step();
+        var fsm = UnitBuilder.State(enemy, new EnemyEscapeGroundShield { anim = AnimationNames.run, directionVar = direction, damage = damage, damagePosition = damagePosition, onJump = E("JUMP") }, "JUMP");
+
+        Engine.Run(1.9f);
+        Assert.Equal(("Action", "run_shield"), (fsm.ActiveStateName, enemy.characterAnim.skeletonAnimation.state.GetCurrent(0).Animation.Name));
+        Assert.InRange(enemy.movement.GetPositionX(), 0, 20);
+        Assert.False(enemy.characterAnim.isFacingRight);
+    }
 }
