@@ -412,15 +412,23 @@ public class EnemyTests : World
         Assert.Null(enemy.transform.parent);
     }
 
-    [Fact]
-    public void AFleeingEnemyRunsToTheEdgeJumpsAcrossFallsAndLands()
+    /// <summary>Ground to x 20 with a ledge beyond its edge, the player at 5 and an enemy at 10 that
+    /// flees without idling.</summary>
+    static Unit Ledge(bool shield = false)
     {
         UnitBuilder.Floor(0, 40);
         UnitBuilder.Floor(2, 10).transform.position = new Vector3(26, 1, 0);
         UnitBuilder.Graph();
         UnitBuilder.Unit("Hero", new Vector3(5, 0, 0), true);
-        var enemy = UnitBuilder.Enemy("Enemy", new Vector3(10, 0, 0));
+        var enemy = UnitBuilder.Enemy("Enemy", new Vector3(10, 0, 0), shield);
         Engine.Wire(enemy.gameObject.AddComponent<EnemyEscapeData>(), "idleChance", 0f);
+        return enemy;
+    }
+
+    [Fact]
+    public void AFleeingEnemyRunsToTheEdgeJumpsAcrossFallsAndLands()
+    {
+        var enemy = Ledge();
         var fsm = UnitBuilder.Fsm(enemy);
         fsm.AddState("Watch", new EscapeCheckAction { onEscape = E("FLEE") }).AddTransition(E("FLEE"), "Flee");
         fsm.AddState("Flee", new EnemyEscapeGround { anim = AnimationNames.run, directionVar = direction, damage = damage, damagePosition = damagePosition, onJump = E("JUMP") })
@@ -628,12 +636,7 @@ public class EnemyTests : World
     [Fact]
     public void AShieldedFleeingEnemyTurnsBackAtTheEdgeInsteadOfJumping()
     {
-        UnitBuilder.Floor(0, 40);
-        UnitBuilder.Floor(2, 10).transform.position = new Vector3(26, 1, 0);
-        UnitBuilder.Graph();
-        UnitBuilder.Unit("Hero", new Vector3(5, 0, 0), true);
-        var enemy = UnitBuilder.Enemy("Enemy", new Vector3(10, 0, 0), shield: true);
-        Engine.Wire(enemy.gameObject.AddComponent<EnemyEscapeData>(), "idleChance", 0f);
+        var enemy = Ledge(shield: true);
         Engine.Step();
         var fsm = UnitBuilder.State(enemy, new EnemyEscapeGroundShield { anim = AnimationNames.run, directionVar = direction, damage = damage, damagePosition = damagePosition, onJump = E("JUMP") }, "JUMP");
 
