@@ -20,6 +20,7 @@ namespace UnityEngine
         public void SetFloat(string name, float v) => values[Shader.PropertyToID(name)] = v;
         public void SetColor(int id, Color v) => values[id] = v;
         public void SetColor(string name, Color v) => values[Shader.PropertyToID(name)] = v;
+        /// <summary>Stub-only: a test reads back a value set on the block.</summary>
         public float GetFloat(int id) => values.TryGetValue(id, out var v) ? (float)v : 0;
     }
 
@@ -30,6 +31,7 @@ namespace UnityEngine
         public bool enabled { get => m_Enabled; set => m_Enabled = value; }
         public int sortingOrder { get; set; }
         public void SetPropertyBlock(MaterialPropertyBlock b) { block = new MaterialPropertyBlock(); foreach (var kv in b.values) block.values[kv.Key] = kv.Value; }
+        /// <summary>Stub-only: a test reads the block last set on the renderer.</summary>
         public void GetPropertyBlock(MaterialPropertyBlock dest) { dest.values.Clear(); foreach (var kv in block.values) dest.values[kv.Key] = kv.Value; }
     }
 
