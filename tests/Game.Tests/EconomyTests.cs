@@ -111,7 +111,7 @@ public class EconomyTests : World
         var row = new GameObject("ShopElement").AddComponent<ShopElement>();
         foreach (var text in new[] { "itemValue", "itemType", "price" }) UnitBuilder.Part<Text>(row, text);
         foreach (var portrait in new[] { "coinPortrait", "charPortrait" }) UnitBuilder.Part<Image>(UnitBuilder.Part<ShopPortrait>(row, portrait), "icon");
-        Engine.Wire(row, "bonusValue", Part<Text>(UnitBuilder.Part(row, "bonusObject", false), "bonusValue"));
+        Engine.Wire(row, "bonusValue", UnitBuilder.Child(UnitBuilder.Part(row, "bonusObject", false), "bonusValue", Vector3.zero).AddComponent<Text>());
         UnitBuilder.Part(row, "bestDealObject", false);
         UnitBuilder.Part<RectTransform>(row, "priceRect");
         Engine.Wire(row, "coinSize", 200f);

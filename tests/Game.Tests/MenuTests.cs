@@ -22,23 +22,13 @@ public class MenuTests : World
         Engine.Step();
     }
 
-    internal static GameObject Part(GameObject parent, string name, bool active = true)
-    {
-        var go = new GameObject(name);
-        go.transform.SetParent(parent.transform, false);
-        go.SetActive(active);
-        return go;
-    }
-
-    internal static T Part<T>(GameObject parent, string name) where T : Component => Part(parent, name).AddComponent<T>();
-
     internal static T In<T>(Component root, string name) where T : Component =>
         root.GetComponentsInChildren<T>(true).First(c => c.name == name);
 
     /// <summary>A list whose rows are the given prefab, as the menu's list objects hold it.</summary>
     internal static ListGenerator List(GameObject parent, BaseElement prefab)
     {
-        var list = Part<ListGenerator>(parent, "List");
+        var list = UnitBuilder.Child(parent, "List", Vector3.zero).AddComponent<ListGenerator>();
         Engine.Wire(list, "prefab", Engine.Prefab(prefab));
         return list;
     }
@@ -50,13 +40,13 @@ public class MenuTests : World
     {
         var row = new GameObject("UpgradeElement");
         var e = row.AddComponent<UpgradeElement>();
-        Engine.Wire(e, "progress", Part<Slider>(row, "Progress"));
-        Engine.Wire(e, "progressMax", Part<Slider>(row, "Limit"));
-        Engine.Wire(e, "upgradeName", Part<Text>(row, "Name"));
-        Engine.Wire(e, "priceText", Part<Text>(row, "PriceText"));
-        Engine.Wire(e, "price", Part(row, "Price"));
-        Engine.Wire(e, "max", Part(row, "Max"));
-        Engine.Wire(e, "buyBtn", Part<Button>(row, "Buy"));
+        UnitBuilder.Part<Slider>(e, "progress");
+        UnitBuilder.Part<Slider>(e, "progressMax");
+        UnitBuilder.Part<Text>(e, "upgradeName");
+        UnitBuilder.Part<Text>(e, "priceText");
+        UnitBuilder.Part(e, "price");
+        UnitBuilder.Part(e, "max");
+        UnitBuilder.Part<Button>(e, "buyBtn");
         return List(parent, e);
     }
 
@@ -72,13 +62,13 @@ public class MenuTests : World
     {
         var go = new GameObject("CharaWindow");
         var c = new Chara { ui = go.AddComponent<CharaUI>() };
-        c.ui.nameText = c.name = Part<Text>(go, "Name");
-        c.ui.avatar = Part<SkeletonGraphic>(go, "Avatar");
-        Engine.Wire(c.ui, "descText", c.desc = Part<Text>(go, "Desc"));
-        Engine.Wire(c.ui, "priceText", c.price = Part<Text>(go, "Price"));
-        Engine.Wire(c.ui, "buyBtn", c.buy = Part(go, "Buy", false));
-        Engine.Wire(c.ui, "rateBtn", c.rate = Part(go, "Rate", false));
-        Engine.Wire(c.ui, "selectedBtn", c.selected = Part(go, "Selected", false));
+        c.name = UnitBuilder.Part<Text>(c.ui, "nameText");
+        UnitBuilder.Part<SkeletonGraphic>(c.ui, "avatar");
+        c.desc = UnitBuilder.Part<Text>(c.ui, "descText");
+        c.price = UnitBuilder.Part<Text>(c.ui, "priceText");
+        c.buy = UnitBuilder.Part(c.ui, "buyBtn", false);
+        c.rate = UnitBuilder.Part(c.ui, "rateBtn", false);
+        c.selected = UnitBuilder.Part(c.ui, "selectedBtn", false);
         Engine.Wire(c.ui, "upgradeList", c.upgrades = UpgradeList(go));
         Engine.Step();
         return c;
@@ -106,7 +96,7 @@ public class MenuTests : World
         Assert.True(c.buy.activeSelf);
         Assert.False(c.rate.activeSelf);
         Assert.Equal("$0.99", c.price.text);
-        Assert.False(In<Button>(Rows(c.upgrades).First(), "Buy").interactable);
+        Assert.False(In<Button>(Rows(c.upgrades).First(), "buyBtn").interactable);
 
         c.ui.Buy();
         Assert.True(PlayerData.GetCharacter("classic").isLocked);
@@ -137,11 +127,8 @@ public class MenuTests : World
         c.ui.ChangeChar(-1);
         var go = new GameObject("RateUs");
         var rate = go.AddComponent<RateUs>();
-        var main = Part(go, "Main");
-        GameObject yes = Part(go, "Yes", false), no = Part(go, "No", false);
-        Engine.Wire(rate, "mainWindow", main);
-        Engine.Wire(rate, "yesResponse", yes);
-        Engine.Wire(rate, "noResponse", no);
+        var main = UnitBuilder.Part(rate, "mainWindow");
+        GameObject yes = UnitBuilder.Part(rate, "yesResponse", false), no = UnitBuilder.Part(rate, "noResponse", false);
 
         rate.Response(false);
         Assert.False(main.activeSelf);
@@ -184,33 +171,33 @@ public class MenuTests : World
         list.Generate(upgrades);
         var row = Rows(list).First();
         var element = row.GetComponent<UpgradeElement>();
-        Assert.Equal("Health", In<Text>(row, "Name").text);
-        Assert.Equal(5, In<Slider>(row, "Limit").value);
-        Assert.Equal("100", In<Text>(row, "PriceText").text);
+        Assert.Equal("Health", In<Text>(row, "upgradeName").text);
+        Assert.Equal(5, In<Slider>(row, "progressMax").value);
+        Assert.Equal("100", In<Text>(row, "priceText").text);
 
         element.AddProgress();
         Assert.Equal(900, (int)PlayerData.currentCoin);
         Assert.Equal(900, ObscuredPrefs.GetInt("coin", 0));
-        Assert.Equal(1, In<Slider>(row, "Progress").value);
-        Assert.Equal("200", In<Text>(row, "PriceText").text);
+        Assert.Equal(1, In<Slider>(row, "progress").value);
+        Assert.Equal("200", In<Text>(row, "priceText").text);
         Assert.Equal(100, TTAnalytics.Sent.Single(e => e.name == "upgrade").data["coinUsed"]);
 
         PlayerData.currentCoin = 199;
         element.AddProgress();
         Assert.Equal(199, (int)PlayerData.currentCoin);
-        Assert.Equal(1, In<Slider>(row, "Progress").value);
+        Assert.Equal(1, In<Slider>(row, "progress").value);
 
         PlayerData.currentCoin = 10000;
         for (int i = 0; i < 5; i++) element.AddProgress();
         Assert.Equal(7000, (int)PlayerData.currentCoin);
-        Assert.Equal(5, In<Slider>(row, "Progress").value);
-        Assert.True(In<Transform>(row, "Max").gameObject.activeSelf);
-        Assert.False(In<Transform>(row, "Price").gameObject.activeSelf);
+        Assert.Equal(5, In<Slider>(row, "progress").value);
+        Assert.True(In<Transform>(row, "max").gameObject.activeSelf);
+        Assert.False(In<Transform>(row, "price").gameObject.activeSelf);
 
         upgrades.ForEach(u => u.RefreshData("casual"));
         list.Generate(upgrades);
-        Assert.Equal(0, In<Slider>(row, "Progress").value);
-        Assert.False(In<Button>(row, "Buy").interactable);
+        Assert.Equal(0, In<Slider>(row, "progress").value);
+        Assert.False(In<Button>(row, "buyBtn").interactable);
         upgrades.ForEach(u => u.RefreshData("normal"));
         Assert.Equal(5, upgrades[0].curProgress);
     }
@@ -294,8 +281,7 @@ public class MenuTests : World
         if (premium) ObscuredPrefs.SetInt("premium", 0);
         Boot();
         var gate = new GameObject("PremiumController").AddComponent<PremiumController>();
-        var panel = Part(gate.gameObject, "Premium", false);
-        Engine.Wire(gate, "premium", panel);
+        var panel = UnitBuilder.Part(gate, "premium", false);
         Engine.Step();
         Assert.Equal(premium ? "Announcement" : "Splash", SceneManager.GetActiveScene().name);
         if (premium) return;
