@@ -72,8 +72,8 @@ public class InputTests : World
     [Fact]
     public void TheGoReminderShowsAfterFourIdleSecondsOffTheArenaAndHidesOnInput()
     {
+        UnitBuilder.Level("1-1");
         var (buttons, left, right) = UnitBuilder.Controls();
-        UnitBuilder.Level(GameplayController.LevelType.GAMEPLAY);
         int shown = 0, hidden = 0;
         GameplayEventsManager.SingleEvent onShow = () => shown++, onHide = () => hidden++;
         GameplayEventsManager.OnShowGoReminderE += onShow;

@@ -16,11 +16,11 @@ public class PlayerTests : World
     Unit hero;
     PlayerVars v;
 
-    void Scene(Level type = Level.GAMEPLAY, string dialog = "[]")
+    void Scene(Level type = Level.GAMEPLAY, string dialog = "[]", string name = "1-1")
     {
+        UnitBuilder.Level(name, type, dialog);
         UnitBuilder.Floor(0);
         (buttons, left, right) = UnitBuilder.Controls();
-        UnitBuilder.Level(type, dialog);
         fsm = UnitBuilder.Hero(Vector3.zero, out hero, out v);
     }
 
@@ -211,9 +211,8 @@ public class PlayerTests : World
     [InlineData("Level_Tutorial", "Level_Tutorial_Outro", "Outro")]
     public void ALevelsDialogPlaysWithTimeFrozenAndHoldsTheStateUntilItCloses(string scene, string trigger, string state)
     {
-        UnityEngine.SceneManagement.SceneManager.LoadScene(scene);
         Scene(state == "Intro" ? Level.GAMEPLAY : Level.NOT_GAMEPLAY, "[{'ID':'1','Trigger':'" + trigger +
-            "','Order':0,'Background':0,'Character':['Solvorio'],'ActiveCharacter':0,'En':'Go!','Id':'Ayo!'}]");
+            "','Order':0,'Background':0,'Character':['Solvorio'],'ActiveCharacter':0,'En':'Go!','Id':'Ayo!'}]", scene);
         UnitBuilder.Wall(new Vector3(4, 10, 0), new Vector3(2, 20, 2));
         fsm.StartState = state;
         var fsmComponent = hero.GetComponent<PlayMakerFSM>();

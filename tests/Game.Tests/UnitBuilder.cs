@@ -241,16 +241,19 @@ public static class UnitBuilder
         Engine.Step();
     }
 
-    /// <summary>The game booted to Splash, then the level scene loaded with its GameplayController and
-    /// UIController. The levels are configured as the Mad Level asset lists them.</summary>
-    public static GameplayController Level(string name, GameplayController.LevelType type = GameplayController.LevelType.GAMEPLAY)
+    /// <summary>The game booted to Splash (with the given dialog text in place of the shipped one), then
+    /// the level scene loaded with its GameplayController, UIController and main camera. The levels are
+    /// configured as the Mad Level asset lists them.</summary>
+    public static GameplayController Level(string name, GameplayController.LevelType type = GameplayController.LevelType.GAMEPLAY, string dialog = null)
     {
-        FirstScene.Build();
+        var first = FirstScene.Build();
+        if (dialog != null) first.Dialog.dialogText = new TextAsset(dialog);
         Engine.Step();
         string[] levels = { "1-1", "boss 1", "2-1", "boss 2", "3-1", "boss 3" };
         for (int i = 0; i < levels.Length; i++) MadLevel.AddLevel(levels[i], MadLevel.Type.Level, "chapter" + (i / 2 + 1));
         SceneManager.LoadScene(name);
         new GameObject("UIController").AddComponent<UIController>();
+        new GameObject("Main Camera").AddComponent<Camera>().gameObject.AddComponent<MainCameraController>();
         var gameplay = new GameObject("GameplayController").AddComponent<GameplayController>();
         gameplay.levelType = type;
         Engine.Step();
@@ -355,18 +358,6 @@ public static class UnitBuilder
         Engine.Wire(button, "isActiveOnHold", true);
         Engine.Wire(button, "targetGraphic", go.AddComponent<CanvasGroup>());
         return button;
-    }
-
-    /// <summary>A level's GameplayController, DialogController (with its dialog text) and camera.</summary>
-    public static GameplayController Level(GameplayController.LevelType type, string dialog = "[]")
-    {
-        var level = new GameObject("Level").AddComponent<GameplayController>();
-        level.levelType = type;
-        level.gameObject.AddComponent<DialogController>().dialogText = new TextAsset(dialog);
-        var camera = new GameObject("Main Camera");
-        camera.AddComponent<Camera>();
-        camera.AddComponent<MainCameraController>();
-        return level;
     }
 
     public const int Grabbable = 9;
