@@ -21,10 +21,7 @@ namespace Solvorio.Gameplay
         void Awake()
         {
             ObjectPool.CreatePool<MotorEnemy>(prefabEnemy);
-            if (prefabAttack != null)
-            {
-                ObjectPool.CreatePool(prefabAttack);
-            }
+            ObjectPool.CreatePool(prefabAttack);
             enemySpawnCD = new Timer(enemySpawnTime);
             // The first enemy appears after 1 s rather than after a full spawn interval.
             enemySpawnCD.curTime = 1f;
