@@ -300,8 +300,10 @@ public class LevelScreenTests : World
     [Fact]
     public void LevelTrackerSendsALevelScenesStartTwoSecondsAfterItLoads()
     {
+        FirstScene.Build();
         Object.DontDestroyOnLoad(new GameObject("LevelTracker").AddComponent<LevelTracker>().gameObject);
         Engine.Step();
+        TTAnalytics.Sent.Clear();
         SceneManager.LoadScene("Map");
         SceneManager.LoadScene("Level_2");
         Engine.Run(1.9f);

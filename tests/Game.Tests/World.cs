@@ -24,6 +24,9 @@ public abstract class World : IDisposable
         // As at a launch, no PlayerData of an earlier test still hears the pickups.
         foreach (var f in typeof(BasePickable).GetFields(BindingFlags.Static | BindingFlags.NonPublic))
             if (typeof(Delegate).IsAssignableFrom(f.FieldType)) f.SetValue(null, null);
+        // Nor does the UI context hold what an earlier test stored.
+        foreach (var f in typeof(UIContext).GetFields(BindingFlags.Static | BindingFlags.NonPublic))
+            f.FieldType.GetMethod("Clear").Invoke(f.GetValue(null), null);
         UIEvent.showAlertE += OnAlert;
     }
 
