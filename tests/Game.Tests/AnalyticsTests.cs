@@ -43,7 +43,8 @@ public class AnalyticsTests : World
         Launch();
         int playId = PlayerPrefs.GetInt("SavedPlayID");
         UIContext.Store("weaponItems", new List<LoadoutItem> { new LoadoutItem { weapon = WeaponType.GUN }, new LoadoutItem { weapon = WeaponType.LAUNCHER } }, true);
-        SceneManager.LoadScene("1-1");
+        UnitBuilder.Levels();
+        MadLevelManager.MadLevel.LoadLevelByName("1-1");
         var sender = new GameObject("Analytics").AddComponent<AnalyticsEventSender>();
         var level = new GameObject("GameplayController").AddComponent<GameplayController>();
         sender.SendStartData();

@@ -64,8 +64,11 @@ public class LevelScreenTests : World
         GameplayEventsManager.SingleCallBack onAd = onClose => interstitials++;
         GameplayEventsManager.showInterstitialE += onAd;
         Engine.Run(30, 0.5f);
+        Assert.True(DialogController.Instance.IsDialog(false));
+        DialogController.Instance.SkipDialog();
+        Engine.Step();
 
-        // BossOutro ends the level so.
+        // BossOutro ends the level so, after its dialog.
         GameplayEventsManager.OnFinish();
         GameplayEventsManager.OnSetActiveFinish(true);
         Assert.Equal((0f, true, false, true), (Time.timeScale, end.isShown, MadLevelProfile.IsLocked("2-1"), (bool)PlayerData.hasWait));
@@ -78,7 +81,7 @@ public class LevelScreenTests : World
 
         // A first clear retries at once; the second opens the rate prompt, and moving on asks for an interstitial.
         end.Retry();
-        Assert.Equal((1f, "boss 1"), (Time.timeScale, SceneManager.GetActiveScene().name));
+        Assert.Equal((1f, "Chapter_1_Boss"), (Time.timeScale, SceneManager.GetActiveScene().name));
         new GameObject("UIController").AddComponent<UIController>();
         new GameObject("GameplayController").AddComponent<GameplayController>();
         (end, rate) = EndWindow();
@@ -140,6 +143,7 @@ public class LevelScreenTests : World
     {
         var boot = FirstScene.Build();
         Engine.Step();
+        UnitBuilder.Levels();
         SceneManager.LoadScene("Map");
         UIContext.Store("levelSelect", "2-1");
         return boot;
@@ -182,7 +186,7 @@ public class LevelScreenTests : World
 
         preload.StartLevel();
         boot.LoadingFull.SendMessage("StartLoadingFinish");
-        Assert.Equal((700, "2-1"), ((int)PlayerData.currentCoin, SceneManager.GetActiveScene().name));
+        Assert.Equal((700, "Chapter_2_Level_1", "2-1"), ((int)PlayerData.currentCoin, SceneManager.GetActiveScene().name, MadLevel.currentLevelName));
         Assert.Equal(WeaponType.GUN, UIContext.Get<List<LoadoutItem>>("weaponItems").Single().weapon);
     }
 
@@ -294,7 +298,7 @@ public class LevelScreenTests : World
         UnitBuilder.Unit("Player", Vector3.zero, true);
         Engine.Step();
         revive.OnRevive();
-        Assert.Equal((true, "1-1"), (revive == null, SceneManager.GetActiveScene().name));
+        Assert.Equal((true, "1-1"), (revive == null, MadLevel.currentLevelName));
     }
 
     [Fact]

@@ -176,7 +176,7 @@ public class PlayerTests : World
     [Fact]
     public void TheIntroWalksInUntilSomethingIsAheadAndTheOutroWalksOffToTheFinish()
     {
-        Scene(Level.NOT_GAMEPLAY);
+        Scene(Level.NOT_GAMEPLAY, name: "Level_2");
         fsm.StartState = "Intro";
         var wall = UnitBuilder.Wall(new Vector3(12, 10, 0), new Vector3(2, 20, 2));
         var seen = new List<string>();
@@ -207,7 +207,7 @@ public class PlayerTests : World
     }
 
     [Theory]
-    [InlineData("Chapter_1_Level_1", "Chapter_1_Level_1_Intro", "Intro")]
+    [InlineData("1-1", "Chapter_1_Level_1_Intro", "Intro")]
     [InlineData("Level_Tutorial", "Level_Tutorial_Outro", "Outro")]
     public void ALevelsDialogPlaysWithTimeFrozenAndHoldsTheStateUntilItCloses(string scene, string trigger, string state)
     {
@@ -227,6 +227,9 @@ public class PlayerTests : World
         Engine.Run(0.1f);
         Is(state == "Intro" ? "Idle" : "End");
         Assert.Equal(1, Time.timeScale);
+        left.OnPointerDown(null);
+        Engine.Step();
+        Is(state == "Intro" ? "Walk" : "End");
     }
 
     [Fact]

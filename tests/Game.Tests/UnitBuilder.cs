@@ -241,17 +241,26 @@ public static class UnitBuilder
         Engine.Step();
     }
 
+    static readonly string[] levels = { "1-1", "boss 1", "2-1", "boss 2", "3-1", "boss 3" };
+
+    /// <summary>The levels as the Mad Level asset lists them, each with its group and scene.</summary>
+    public static void Levels()
+    {
+        for (int i = 0; i < levels.Length; i++)
+            MadLevel.AddLevel(levels[i], MadLevel.Type.Level, "chapter" + (i / 2 + 1), "Chapter_" + (i / 2 + 1) + (i % 2 == 0 ? "_Level_1" : "_Boss"));
+    }
+
     /// <summary>The game booted to Splash (with the given dialog text in place of the shipped one), then
-    /// the level scene loaded with its GameplayController, UIController and main camera. The levels are
-    /// configured as the Mad Level asset lists them.</summary>
+    /// the level loaded (a scene of its own, such as the tutorial, by its name) with its
+    /// GameplayController, UIController and main camera.</summary>
     public static GameplayController Level(string name, GameplayController.LevelType type = GameplayController.LevelType.GAMEPLAY, string dialog = null)
     {
         var first = FirstScene.Build();
         if (dialog != null) first.Dialog.dialogText = new TextAsset(dialog);
         Engine.Step();
-        string[] levels = { "1-1", "boss 1", "2-1", "boss 2", "3-1", "boss 3" };
-        for (int i = 0; i < levels.Length; i++) MadLevel.AddLevel(levels[i], MadLevel.Type.Level, "chapter" + (i / 2 + 1));
-        SceneManager.LoadScene(name);
+        Levels();
+        if (System.Array.IndexOf(levels, name) < 0) SceneManager.LoadScene(name);
+        else MadLevel.LoadLevelByName(name);
         new GameObject("UIController").AddComponent<UIController>();
         new GameObject("Main Camera").AddComponent<Camera>().gameObject.AddComponent<MainCameraController>();
         var gameplay = new GameObject("GameplayController").AddComponent<GameplayController>();
