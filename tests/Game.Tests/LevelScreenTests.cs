@@ -100,6 +100,13 @@ public class LevelScreenTests : World
         return pickup;
     }
 
+    static CheckpointItem Checkpoint(Vector3 at)
+    {
+        var checkpoint = Pickup<CheckpointItem>();
+        Engine.Wire(checkpoint, "checkpointSpawnPosition", UnitBuilder.Child(checkpoint.gameObject, "Spawn", at).transform);
+        return checkpoint;
+    }
+
     [Fact]
     public void TheHudLightsTheIntelsFoundTheBossBarReplacesThemAndTheStarsAndClockFollowTheMission()
     {
@@ -234,9 +241,10 @@ public class LevelScreenTests : World
     }
 
     [Fact]
-    public void OnDeathTheGameOverWindowOffersARevivePaidByVideoOrCoins()
+    public void OnDeathTheGameOverWindowOffersARevivePaidByVideoOrCoinsThatBringsTheHeroBack()
     {
         var game = UnitBuilder.Level("1-1");
+        var hero = UnitBuilder.Unit("Hero", new Vector3(180, 0, 0), true);
         new GameObject("AdsController").AddComponent<AdsController>();
         var over = UnitBuilder.Window<GameOverWindow>();
         var buttons = new[] { "bossBtn", "coinBtn", "adsBtn" }.Select(b => UnitBuilder.Part(over, b, false)).ToArray();
@@ -248,20 +256,25 @@ public class LevelScreenTests : World
         Assert.Equal("coinBtn", Offer());
         Fentaza.Ads.TTAds.RewardedVideo.SetReady(true);
         Assert.Equal("adsBtn", Offer());
+        hero.health.Damage(100);
         over.Revive();
-        Assert.Equal((false, 1), (over.isShown, game.revivecount));
+        Assert.Equal((false, 1, 100, 180f), (over.isShown, game.revivecount, hero.health.health.Value, hero.transform.position.x));
         Fentaza.Ads.TTAds.RewardedVideo.SetReady(true, new System.Exception("Playback failed"));
         Assert.Equal("adsBtn", Offer());
         over.Revive();
         Assert.Equal((true, 1, "coinBtn"), (over.isShown, game.revivecount, buttons.Single(b => b.activeSelf).name));
 
-        // Coins: the cost is taken and saved; short of it, the alert and no revive.
+        // Coins: the cost is taken and saved, and the hero is back at the checkpoint; short of it, the alert and no revive.
+        Checkpoint(new Vector3(70, 5, 0)).OnCollide();
+        hero.health.Damage(100);
         PlayerData.currentCoin = 100;
         over.ReviveUseCoin();
         Assert.Equal((false, 2, 0), (over.isShown, game.revivecount, PlayerData.GetInt("coin")));
+        Assert.Equal((100, new Vector3(70, 5, 0)), (hero.health.health.Value, hero.transform.position));
         Assert.Equal("coinBtn", Offer());
+        hero.health.Damage(100);
         over.ReviveUseCoin();
-        Assert.Equal((true, 2, 0, Text(UITextType.NotEnoughCoin)), (over.isShown, game.revivecount, (int)PlayerData.currentCoin, Alerts.Last().message));
+        Assert.Equal((true, 2, 0, Text(UITextType.NotEnoughCoin), 0), (over.isShown, game.revivecount, (int)PlayerData.currentCoin, Alerts.Last().message, hero.health.health.Value));
 
         // A premium player pays in coins even with an ad ready; a boss level revives for free.
         PlayerData.BuyPremium();
@@ -282,8 +295,7 @@ public class LevelScreenTests : World
         var panels = new[] { "Pause", "Dead", "Finish" }.Select(p => UnitBuilder.Part(UnitBuilder.Part<PauseWindowDebug>(ui, p), "window", false)).ToArray();
         var revive = new GameObject("Revive").AddComponent<ReviveDebug>();
         Engine.Wire(revive, "sceneID", SceneManager.GetActiveScene().buildIndex);
-        var checkpoint = Pickup<CheckpointItem>();
-        Engine.Wire(checkpoint, "checkpointSpawnPosition", UnitBuilder.Child(checkpoint.gameObject, "Spawn", Vector3.right).transform);
+        var checkpoint = Checkpoint(Vector3.right);
         Engine.Step();
 
         GameplayEventsManager.OnSetActivePause(true);

@@ -60,12 +60,14 @@ namespace Solvorio.Gameplay
 		{
 			BasePickable.powerUpE += PowerUp;
 			BasePickable.checkpointItemE += SetSpawnPosition;
+			GameplayEventsManager.OnReviveE += Revive;
 		}
 
 		private void OnDisable()
 		{
 			BasePickable.powerUpE -= PowerUp;
 			BasePickable.checkpointItemE -= SetSpawnPosition;
+			GameplayEventsManager.OnReviveE -= Revive;
 		}
 
 		private void Update()
@@ -85,6 +87,19 @@ namespace Solvorio.Gameplay
 		private void SetSpawnPosition(Vector3 position)
 		{
 			spawnPosition = position;
+		}
+
+		/// <summary>
+		/// Back to full health, at the last checkpoint when one was reached, else where he fell.
+		/// </summary>
+		private void Revive()
+		{
+			Health health = GetComponentInChildren<Health>();
+			health.Heal(health.maxHealth);
+			if (spawnPosition != Vector3.zero)
+			{
+				transform.position = spawnPosition;
+			}
 		}
 
 		public bool IsMaxHealth()
