@@ -175,7 +175,8 @@ public class LevelScreenTests : World
         Engine.Wire(list, "prefab", element);
         var loadout = list.gameObject.AddComponent<LoadOutController>();
         Engine.Wire(loadout, "listGenerator", list);
-        Engine.Wire(loadout, "weapons", new List<LoadoutItem> { new LoadoutItem { weapon = WeaponType.GUN, price = 300 }, new LoadoutItem { price = 800 } });
+        Engine.Wire(loadout, "weapons", new List<LoadoutItem> { new LoadoutItem { weapon = WeaponType.UZI, ammo = 30, price = 300 },
+            new LoadoutItem { price = 800 }, new LoadoutItem { weapon = WeaponType.SHOTGUN, ammo = 6, price = 400 } });
         Engine.Step();
         Engine.Step();
 
@@ -184,17 +185,28 @@ public class LevelScreenTests : World
         Assert.Equal(new[] { true, true, false }, stars.Select(s => s.isOn));
         Assert.Equal(new[] { "off", "off", "Finish the mission under 03:00on" }, rows.Select(UnitBuilder.Seen));
         var weapons = list.GetComponentsInChildren<LoadoutElement>();
-        Assert.Equal(new[] { "300", "800" }, weapons.Select(w => w.GetComponentInChildren<Text>().text));
+        Assert.Equal(new[] { "300", "800", "400" }, weapons.Select(w => w.GetComponentInChildren<Text>().text));
 
-        // The player taps the gun: what is left no longer buys the other.
+        // The player taps the uzi: what is left no longer buys the 800 one, and buys the shotgun.
         weapons[0].GetComponentInChildren<Toggle>().isOn = true;
         weapons[0].BuyLoadout(true);
         Assert.False(weapons[1].GetComponentInChildren<Toggle>().interactable);
+        weapons[2].GetComponentInChildren<Toggle>().isOn = true;
+        weapons[2].BuyLoadout(true);
 
         preload.StartLevel();
         boot.LoadingFull.SendMessage("StartLoadingFinish");
-        Assert.Equal((700, "Chapter_2_Level_1", "2-1"), ((int)PlayerData.currentCoin, SceneManager.GetActiveScene().name, MadLevel.currentLevelName));
-        Assert.Equal(WeaponType.GUN, UIContext.Get<List<LoadoutItem>>("weaponItems").Single().weapon);
+        Assert.Equal((300, "Chapter_2_Level_1", "2-1"), ((int)PlayerData.currentCoin, SceneManager.GetActiveScene().name, MadLevel.currentLevelName));
+
+        // The hero starts with his own gun and the bought weapons, SWITCH going to the next.
+        UnitBuilder.Bullet<Bullet>("UZI");
+        UnitBuilder.Bullet<Bullet>("SHOTGUN");
+        var hero = UnitBuilder.Unit("Hero", Vector3.zero, true);
+        UnitBuilder.Weapon(hero, WeaponType.GUN, 10);
+        Engine.Step();
+        Assert.Equal(new[] { "GUN 10", "UZI 30", "SHOTGUN 6" }, hero.attackInfoHolder.weapon.Select(w => w.type + " " + w.ammo));
+        hero.attackInfoHolder.SwitchWeapon();
+        Assert.Equal(WeaponType.UZI, hero.attackInfoHolder.GetCurrentWeaponType());
     }
 
     [Fact]

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UniRx;
 using UnityEngine;
 
@@ -54,6 +55,29 @@ namespace Solvorio.Gameplay
 			{
 				specialLevel = special.curLevelIndex;
 			}
+		}
+
+		/// <summary>
+		/// Arms the hero with the loadout bought in the briefing: each weapon, with its ammo, on a
+		/// copy of his own weapon, after it.
+		/// </summary>
+		private void Start()
+		{
+			AttackInfoHolder attacks = GetComponent<AttackInfoHolder>();
+			List<LoadoutItem> loadout = UIContext.Get<List<LoadoutItem>>("weaponItems");
+			if (loadout == null)
+			{
+				return;
+			}
+			List<WeaponHolder> weapons = new List<WeaponHolder>(attacks.weapon);
+			foreach (LoadoutItem item in loadout)
+			{
+				WeaponHolder weapon = Instantiate(attacks.weapon[0], attacks.weapon[0].transform.parent, false);
+				weapon.isInfinite = false;
+				weapon.InitWeapon(item.weapon, item.ammo);
+				weapons.Add(weapon);
+			}
+			attacks.weapon = weapons.ToArray();
 		}
 
 		private void OnEnable()
