@@ -43,7 +43,6 @@ public class PlayerData
         // A fresh save starts with 1000 coins.
         coin = ObscuredPrefs.GetInt("coin", 1000);
         UIContext.Store("coin", coin);
-        // Pickup coins update memory and the UI but not prefs until currentCoin is set.
         BasePickable.coinE += BasePickable_coinE;
 
         // Level ids are strings, defaulting to "1_0".
@@ -102,8 +101,7 @@ public class PlayerData
 
     private void BasePickable_coinE(int arg)
     {
-        coin += arg;
-        UIContext.Store("coin", coin);
+        currentCoin += arg;
     }
 
     private void OnDestroy()

@@ -21,8 +21,6 @@ public class EconomyTests : World
         coin.OnCollide();
         Assert.Equal(1010, (int)PlayerData.currentCoin);
         Assert.Equal(1010, (int)UIContext.Get<ObscuredInt>("coin"));
-        PlayerData.currentCoin += 5;
-        Assert.Equal(1015, ObscuredPrefs.GetInt("coin", 0));
 
         PlayerData.SetHighestLevel("3_1");
         PlayerData.SetHighestLevel("");
@@ -38,7 +36,7 @@ public class EconomyTests : World
         new GameObject("SaveData").AddComponent<SaveData>().SendMessage("OnApplicationPause", true);
         Engine.Reset();
         MenuTests.Boot();
-        Assert.Equal(1015, (int)PlayerData.currentCoin);
+        Assert.Equal(1010, (int)PlayerData.currentCoin);
         Assert.True(PlayerData.hasWait);
         Assert.InRange((float)PlayerData.waitTimeLeft, 1797f, 1800f);
         PlayerData.FinishWaitTime();
