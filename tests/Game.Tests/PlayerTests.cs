@@ -258,6 +258,23 @@ public class PlayerTests : World
         Assert.Equal(10, gun.ammo);
     }
 
+    [Theory]
+    [InlineData(0, 0, 100, 80)]
+    [InlineData(2, 1, 120, 78)]
+    public void TheHeroStartsWithTheHealthAndPunchOfTheUpgradesBought(int health, int power, int max, int left)
+    {
+        UnitBuilder.Level("1-1");
+        for (int i = 0; i < health + power; i++) UpgradeController.GetUpgradeData(i < health ? "health" : "power").BuyUpgrade();
+        var hero = UnitBuilder.Unit("Hero", Vector3.zero, true);
+        var punch = UnitBuilder.Attack(hero, "punch", UnitBuilder.Damage(20));
+        var enemy = UnitBuilder.Unit("Enemy", new Vector3(3, 0, 0), false);
+        enemy.health.onHitE += (dmg, at) => enemy.health.Damage(dmg.damage);
+        Engine.Step();
+        hero.attackInfoHolder.ActivateAttack(punch);
+        Engine.Step();
+        Assert.Equal((max, max, left), (hero.health.health.Value, hero.health.maxHealth, enemy.health.health.Value));
+    }
+
     static T Pickup<T>() where T : BasePickable
     {
         var item = new GameObject(typeof(T).Name).AddComponent<T>();

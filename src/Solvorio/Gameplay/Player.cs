@@ -54,6 +54,22 @@ namespace Solvorio.Gameplay
 			{
 				specialLevel = special.curLevelIndex;
 			}
+			// Health levels are the maximum health, power levels multiply the attacks' damage; 0 when none is bought.
+			IUpgrade health = UpgradeController.GetUpgradeData("health");
+			if (health != null && health.curLevel > 0)
+			{
+				Health unitHealth = GetComponentInChildren<Health>();
+				unitHealth.health.Value = unitHealth.maxHealth = (int)health.curLevel;
+			}
+			IUpgrade power = UpgradeController.GetUpgradeData("power");
+			if (power != null && power.curLevel > 0)
+			{
+				foreach (AttackInfo attack in GetComponentsInChildren<AttackInfo>(true))
+				{
+					attack.damageInfo = Instantiate(attack.damageInfo);
+					attack.damageInfo.damage = Mathf.RoundToInt(attack.damageInfo.damage * power.curLevel);
+				}
+			}
 		}
 
 		private void OnEnable()
