@@ -42,7 +42,7 @@ public class PlayerData
 
         // A fresh save starts with 1000 coins.
         coin = ObscuredPrefs.GetInt("coin", 1000);
-        UIContext.Store("coin", coin);
+        UIContext.Store("coin", coin, true);
         BasePickable.coinE += BasePickable_coinE;
 
         // Level ids are strings, defaulting to "1_0".
@@ -93,7 +93,7 @@ public class PlayerData
         set
         {
             coin = value;
-            UIContext.Store("coin", coin);
+            UIContext.Store("coin", coin, true);
             // Every set writes prefs. Save flushes them.
             ObscuredPrefs.SetInt("coin", coin);
         }

@@ -163,9 +163,14 @@ public class MenuTests : World
     }
 
     [Fact]
-    public void BuyingAnUpgradeTakesTheCoinsUpToTheLimitSavedPerCharacter()
+    public void BuyingAnUpgradeTakesTheCoinsTheMenuShowsUpToTheLimitSavedPerCharacter()
     {
         Boot();
+        SceneManager.LoadScene("MainMenu");
+        var coins = new GameObject("Coins").AddComponent<Text>();
+        Engine.Wire(coins.gameObject.AddComponent<TextBinder>(), "key", "coin");
+        Engine.Step();
+        Assert.Equal("1000", coins.text);
         var list = UpgradeList(new GameObject("Upgrades"));
         var upgrades = new List<IUpgrade>(UpgradeController.GetAllUpgradeData());
         list.Generate(upgrades);
@@ -176,7 +181,7 @@ public class MenuTests : World
         Assert.Equal("100", In<Text>(row, "priceText").text);
 
         element.AddProgress();
-        Assert.Equal(900, (int)PlayerData.currentCoin);
+        Assert.Equal("900", coins.text);
         Assert.Equal(900, ObscuredPrefs.GetInt("coin", 0));
         Assert.Equal(1, In<Slider>(row, "progress").value);
         Assert.Equal("200", In<Text>(row, "priceText").text);
