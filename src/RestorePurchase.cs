@@ -31,8 +31,8 @@ public class RestorePurchase : MonoBehaviour
             Debug.Log(transactionID);
             if (transactionID == "premium")
             {
-                // Reads the stored flag first, so premium is granted at most once across restores.
-                if ((isPremiumRestored = PlayerPrefs.GetInt("premiumRestored", 0)) != 1)
+                // Premium bought or restored this launch, or restored before, is not granted again.
+                if (isPremiumRestored != 1 && (isPremiumRestored = PlayerPrefs.GetInt("premiumRestored", 0)) != 1)
                 {
                     PlayerData.BuyPremium();
                     isPremiumRestored = 1;

@@ -80,6 +80,9 @@ public class EconomyTests : World
         Assert.True(PlayerData.premium);
         Assert.Equal(3000, ObscuredPrefs.GetInt("coin", 0));
         Assert.Equal(new[] { "com.miritor.premium", "com.miritor.premium" }, TTIAP.PurchaseRequests);
+        TTIAP.SetOwned("com.miritor.premium");
+        new GameObject("Restore").AddComponent<RestorePurchase>().Restore();
+        Assert.Equal(3000, (int)PlayerData.currentCoin);
     }
 
     [Fact]

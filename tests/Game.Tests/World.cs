@@ -27,8 +27,9 @@ public abstract class World : IDisposable
         // Nor does the UI context hold what an earlier test stored.
         foreach (var f in typeof(UIContext).GetFields(BindingFlags.Static | BindingFlags.NonPublic))
             f.FieldType.GetMethod("Clear").Invoke(f.GetValue(null), null);
-        // Nor the upgrades an earlier test loaded.
+        // Nor the upgrades an earlier test loaded, nor its premium.
         foreach (var f in typeof(UpgradeController).GetFields(BindingFlags.Static | BindingFlags.NonPublic)) f.SetValue(null, null);
+        RestorePurchase.isPremiumRestored = 0;
         UIEvent.showAlertE += OnAlert;
     }
 
