@@ -71,6 +71,7 @@ public class ShopElement : BaseElement
 
     public void Buy()
     {
+        string id = this.id; // the shop refresh after a purchase refills this row with another item
         UIEvent.ShowSimpleLoading();
 
         GameplayEventsManager.OnPurchase(id, (PurchaseStat result) =>

@@ -138,7 +138,7 @@ public class EconomyTests : World
         coins.items[2].bonusVal = 1;
         Engine.Wire(shop, "listData", list);
         Engine.Wire(shop, "coinData", coins);
-        var chars = Shop(("casual", ShopType.SOLVORIO), ("classic", ShopType.SOLVORIO), ("nobody", ShopType.SOLVORIO));
+        var chars = Shop(("biker", ShopType.SOLVORIO), ("classic", ShopType.SOLVORIO), ("nobody", ShopType.SOLVORIO));
         Engine.Wire(shop, "charData", chars);
         Engine.Step();
         string[] Listed() => Rows(list).Select(r => In<Text>(r, "itemValue").text).ToArray();
@@ -150,10 +150,12 @@ public class EconomyTests : World
         Assert.Equal(new[] { "PREMIUM", "1000COIN", "5000COIN" }, Listed());
         Assert.Equal(("5000COIN COIN Not Available Remove Ads", true, coins.items[2].icon, 200f), Last());
         shop.ChangeToggle(false);
-        Assert.Equal(new[] { "casual", "classic" }, Listed());
+        Assert.Equal(new[] { "biker", "classic" }, Listed());
         Assert.Equal(("classic SOLVORIO $0.99", false, chars.items[1].icon, 300f), Last());
-        PlayerData.GetCharacter("casual").Buy();
+        TTIAP.AllowPurchase("com.miritor.biker");
+        Rows(list).First().GetComponent<ShopElement>().Buy();
         Assert.Equal(new[] { "classic" }, Listed());
+        Assert.Equal("com.deddyrage.biker", TTAnalytics.Sent.Single(e => e.name == "inAppPurchase").data["bundleID"]);
         PlayerData.BuyPremium();
         shop.ChangeToggle(true);
         Assert.Equal(new[] { "1000COIN", "5000COIN" }, Listed());
