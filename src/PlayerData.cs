@@ -42,8 +42,7 @@ public class PlayerData
 
         // A fresh save starts with 1000 coins.
         coin = ObscuredPrefs.GetInt("coin", 1000);
-        UIContext.Store("coin", coin);
-        // Pickup coins update memory and the UI but not prefs until currentCoin is set.
+        UIContext.Store("coin", coin, true);
         BasePickable.coinE += BasePickable_coinE;
 
         // Level ids are strings, defaulting to "1_0".
@@ -94,7 +93,7 @@ public class PlayerData
         set
         {
             coin = value;
-            UIContext.Store("coin", coin);
+            UIContext.Store("coin", coin, true);
             // Every set writes prefs. Save flushes them.
             ObscuredPrefs.SetInt("coin", coin);
         }
@@ -102,8 +101,7 @@ public class PlayerData
 
     private void BasePickable_coinE(int arg)
     {
-        coin += arg;
-        UIContext.Store("coin", coin);
+        currentCoin += arg;
     }
 
     private void OnDestroy()

@@ -21,8 +21,6 @@ public class EconomyTests : World
         coin.OnCollide();
         Assert.Equal(1010, (int)PlayerData.currentCoin);
         Assert.Equal(1010, (int)UIContext.Get<ObscuredInt>("coin"));
-        PlayerData.currentCoin += 5;
-        Assert.Equal(1015, ObscuredPrefs.GetInt("coin", 0));
 
         PlayerData.SetHighestLevel("3_1");
         PlayerData.SetHighestLevel("");
@@ -38,7 +36,7 @@ public class EconomyTests : World
         new GameObject("SaveData").AddComponent<SaveData>().SendMessage("OnApplicationPause", true);
         Engine.Reset();
         MenuTests.Boot();
-        Assert.Equal(1015, (int)PlayerData.currentCoin);
+        Assert.Equal(1010, (int)PlayerData.currentCoin);
         Assert.True(PlayerData.hasWait);
         Assert.InRange((float)PlayerData.waitTimeLeft, 1797f, 1800f);
         PlayerData.FinishWaitTime();
@@ -82,6 +80,9 @@ public class EconomyTests : World
         Assert.True(PlayerData.premium);
         Assert.Equal(3000, ObscuredPrefs.GetInt("coin", 0));
         Assert.Equal(new[] { "com.miritor.premium", "com.miritor.premium" }, TTIAP.PurchaseRequests);
+        TTIAP.SetOwned("com.miritor.premium");
+        new GameObject("Restore").AddComponent<RestorePurchase>().Restore();
+        Assert.Equal(3000, (int)PlayerData.currentCoin);
     }
 
     [Fact]
@@ -137,7 +138,7 @@ public class EconomyTests : World
         coins.items[2].bonusVal = 1;
         Engine.Wire(shop, "listData", list);
         Engine.Wire(shop, "coinData", coins);
-        var chars = Shop(("casual", ShopType.SOLVORIO), ("classic", ShopType.SOLVORIO), ("nobody", ShopType.SOLVORIO));
+        var chars = Shop(("biker", ShopType.SOLVORIO), ("classic", ShopType.SOLVORIO), ("nobody", ShopType.SOLVORIO));
         Engine.Wire(shop, "charData", chars);
         Engine.Step();
         string[] Listed() => Rows(list).Select(r => In<Text>(r, "itemValue").text).ToArray();
@@ -149,10 +150,12 @@ public class EconomyTests : World
         Assert.Equal(new[] { "PREMIUM", "1000COIN", "5000COIN" }, Listed());
         Assert.Equal(("5000COIN COIN Not Available Remove Ads", true, coins.items[2].icon, 200f), Last());
         shop.ChangeToggle(false);
-        Assert.Equal(new[] { "casual", "classic" }, Listed());
+        Assert.Equal(new[] { "biker", "classic" }, Listed());
         Assert.Equal(("classic SOLVORIO $0.99", false, chars.items[1].icon, 300f), Last());
-        PlayerData.GetCharacter("casual").Buy();
+        TTIAP.AllowPurchase("com.miritor.biker");
+        Rows(list).First().GetComponent<ShopElement>().Buy();
         Assert.Equal(new[] { "classic" }, Listed());
+        Assert.Equal("com.deddyrage.biker", TTAnalytics.Sent.Single(e => e.name == "inAppPurchase").data["bundleID"]);
         PlayerData.BuyPremium();
         shop.ChangeToggle(true);
         Assert.Equal(new[] { "1000COIN", "5000COIN" }, Listed());
