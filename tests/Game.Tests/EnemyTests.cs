@@ -129,15 +129,14 @@ public class EnemyTests : World
     }
 
     [Fact]
-    public void AHitStaggersWithAHitStopABlowLandsAndStandsUpAndAKillDies()
+    public void AShotStaggersWithAHitStopABlowLandsAndStandsUpAndAKillDies()
     {
         UnitBuilder.Floor(0);
         new GameObject("TimeManager").AddComponent<TimeManager>();
         var hero = UnitBuilder.Unit("Hero", Vector3.zero, true);
         var enemy = UnitBuilder.Enemy("Enemy", new Vector3(3, 0, 0));
-        var punch = UnitBuilder.Attack(hero, "punch", UnitBuilder.Damage(15));
-        punch.damageInfo.staggerPushback = 2;
-        punch.damageInfo.staggerTime = 0.2f;
+        var shot = UnitBuilder.Weapon(hero, WeaponType.GUN, 5).attack.damageInfo;
+        (shot.damage, shot.staggerPushback, shot.staggerTime) = (15, 2, 0.2f);
         var fsm = UnitBuilder.Fsm(enemy);
         fsm.AddState("Idle", new EnemyIdle { anim = AnimationNames.idle, damage = damage, damagePosition = damagePosition, onHit = E("HIT") })
             .AddTransition(E("HIT"), "Hit");
@@ -148,9 +147,8 @@ public class EnemyTests : World
         fsm.AddState("Dead");
         Engine.Step();
 
-        hero.attackInfoHolder.ActivateAttack(punch);
-        Engine.Step();
-        hero.attackInfoHolder.DectivateAttack(punch);
+        hero.attackInfoHolder.ActivateWeapon(0);
+        Steps(0.05f);
         Assert.Equal("Hit", fsm.ActiveStateName);
         Assert.Equal(85, enemy.health.health.Value);
         Assert.Equal(0, Time.timeScale);
@@ -303,13 +301,15 @@ public class EnemyTests : World
         flyer.gameObject.AddComponent<PooledObject>();
         flyer.characterAnim.skeletonAnimation.gameObject.AddComponent<MeshRenderer>();
         var fsm = UnitBuilder.Fsm(flyer);
-        fsm.AddState("Hover", new RandomMovementCheckAction { countdownTime = new FsmFloat { Value = 1 }, offsetTime = new FsmFloat(), onRandomMovement = E("MOVE") })
+        fsm.AddState("Hover", new RandomMovementCheckAction { countdownTime = new FsmFloat { Value = 1 }, offsetTime = new FsmFloat(), onRandomMovement = E("MOVE") },
+            new HitCheckAction { hitType = new[] { DamageType.Normal }, damage = damage, damagePosition = damagePosition, onHit = E("HIT") })
             .AddTransition(E("MOVE"), "Move").AddTransition(E("HIT"), "Hit");
         fsm.AddState("Move", new EnemyRandomMovement { anim = "fly", moveTime = 3, directionVar = direction, damage = damage, damagePosition = damagePosition, onFinished = E("DONE") })
             .AddTransition(E("DONE"), "Hover");
         fsm.AddState("Hit", new EnemyFlyingHit { anim = AnimationNames.hit, damage = damage, damagePosition = damagePosition, onDead = E("DEAD") })
             .AddTransition(FsmEvent.Finished, "Hover").AddTransition(E("DEAD"), "Dead");
         fsm.AddState("Dead", new EnemyFlyingDead { damage = damage, damagePosition = damagePosition });
+        var gun = UnitBuilder.Weapon(hero, WeaponType.GUN, 5);
 
         Engine.Run(2.5f);
         Assert.Equal("Hover", fsm.ActiveStateName);
@@ -329,7 +329,10 @@ public class EnemyTests : World
         Assert.Equal(new[] { "hitFlying" }, AudioController.Played);
         Steps(0.3f);
         Assert.Equal("Hover", fsm.ActiveStateName);
-        Hit(fsm, UnitBuilder.Damage(100), 0);
+        gun.attack.damageInfo.damage = 100;
+        hero.transform.position = flyer.transform.position - new Vector3(5, 4, 0);
+        hero.attackInfoHolder.ActivateWeapon(0);
+        Steps(0.05f);
         Assert.Equal("Dead", fsm.ActiveStateName);
         Steps(3f);
         Assert.True(flyer.movement.IsGrounded);

@@ -45,17 +45,23 @@ namespace Solvorio.Gameplay
 			}
 		}
 
-		/// <summary>
-		/// The hit tells whose attack it was, so the hit side knows the attacker's facing.
-		/// </summary>
 		public void ActivateAttack(AttackInfo attack)
+		{
+			Sign(attack);
+			attack.gameObject.SetActive(true);
+		}
+
+		/// <summary>
+		/// The hit, melee or shot, tells whose attack it was, so the hit side knows the attacker's
+		/// facing.
+		/// </summary>
+		private void Sign(AttackInfo attack)
 		{
 			if (attack.damageInfo != null)
 			{
 				attack.damageInfo.character = GetComponent<Unit>().characterAnim;
 				attack.damageInfo.transform = transform;
 			}
-			attack.gameObject.SetActive(true);
 		}
 
 		public void DectivateAttack(AttackInfo attack)
@@ -127,6 +133,7 @@ namespace Solvorio.Gameplay
 		public float ActivateWeapon(float animDuration)
 		{
 			WeaponHolder holder = weapon[currentWeapon];
+			Sign(holder.attack);
 			holder.ShootWeapon();
 			GameplayEventsManager.OnPlayerModifyWeapon(holder.type, holder.ammo);
 			return animDuration;
