@@ -74,7 +74,7 @@ public class WeaponTests : World
     }
 
     [Fact]
-    public void AnEnemyFlyingWeaponAimsAboveThePlayerWithItsMuzzleFlash()
+    public void AnEnemyFlyingWeaponAimsAboveThePlayerAndThePooledShotFliesStraightForTheHeroNext()
     {
         UnitBuilder.Bullet<Bullet>("UZI");
         UnitBuilder.Floor(0);
@@ -84,6 +84,8 @@ public class WeaponTests : World
         var muzzle = gun.gameObject.AddComponent<ParticleSystem>();
         Engine.Wire(gun, "muzzleParticle", muzzle);
         var hits = Hits(hero);
+        var uzi = Holder<WeaponHolder>(hero, WeaponType.UZI, 5);
+        var enemyHits = Hits(UnitBuilder.Unit("Enemy", new Vector3(20, 0, 0), false));
         Engine.Step();
 
         gun.ShootWeapon();
@@ -91,6 +93,9 @@ public class WeaponTests : World
         Engine.Run(0.6f);
         Assert.Same(gun.attack.damageInfo, Assert.Single(hits));
         Assert.Equal(4, gun.ammo);
+        uzi.ShootWeapon();
+        Engine.Run(0.3f);
+        Assert.Single(enemyHits);
     }
 
     [Fact]

@@ -37,6 +37,15 @@ namespace Solvorio.Gameplay
 			target.tag = tag;
 		}
 
+		/// <summary>
+		/// Back in its pool, it forgets its last firer's aim: each weapon sets only what it needs.
+		/// </summary>
+		private void OnDisable()
+		{
+			direction = 1f;
+			angle = 0f;
+		}
+
 		protected virtual void Update()
 		{
 			float radians = (angle + spread) * Mathf.Deg2Rad;
