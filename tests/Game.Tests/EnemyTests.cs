@@ -56,7 +56,7 @@ public class EnemyTests : World
     }
 
     [Fact]
-    public void ChecksChaseThenAttackWhenThePlayerComesNearAndTheCountdownHandsBack()
+    public void ChecksChaseThenAttackWhenThePlayerComesNearAndRaiseNothingOnceLeft()
     {
         UnitBuilder.Floor(0);
         var hero = UnitBuilder.Unit("Hero", new Vector3(40, 0, 0), true);
@@ -64,8 +64,8 @@ public class EnemyTests : World
         var fsm = UnitBuilder.Fsm(enemy);
         fsm.AddState("Watch", new ChaseCheckAction { onChase = E("CHASE") }).AddTransition(E("CHASE"), "Chase");
         fsm.AddState("Chase", new GroundAttackCheckAction { onGroundAttack = E("ATTACK") }).AddTransition(E("ATTACK"), "Attack");
-        fsm.AddState("Attack", new CountdownAction { countdownTime = new FsmFloat { Value = 1 }, onFinished = E("DONE") })
-            .AddTransition(E("DONE"), "Watch");
+        fsm.AddState("Attack", new CountdownAction { countdownTime = new FsmFloat { Value = 2 }, onFinished = E("DONE") })
+            .AddTransition(E("DONE"), "Watch").AddTransition(E("CHASE"), "Chase").AddTransition(E("ATTACK"), "Chase");
 
         Engine.Run(1f);
         Assert.Equal("Watch", fsm.ActiveStateName);
@@ -73,7 +73,7 @@ public class EnemyTests : World
         Engine.Run(0.6f);
         Assert.Equal("Chase", fsm.ActiveStateName);
         hero.transform.position = new Vector3(4, 0, 0);
-        Engine.Run(0.6f);
+        Engine.Run(1.6f);
         Assert.Equal("Attack", fsm.ActiveStateName);
         hero.transform.position = new Vector3(60, 0, 0);
         Engine.Run(1.5f);

@@ -30,7 +30,7 @@ namespace Solvorio.Gameplay
 
         /// <summary>
         /// Polls every 0.5 seconds by starting a fresh coroutine and storing its handle, so OnExit
-        /// kills the one that is live.
+        /// kills the one that is live; the check that raises the event ends there.
         /// </summary>
         private IEnumerator<float> ChaseCheck()
         {
@@ -46,6 +46,7 @@ namespace Solvorio.Gameplay
                 if ((target.position - movement.transform.position).sqrMagnitude < patrolData.GetChaseRange())
                     {
                         Fsm.Event(onChase);
+                        yield break;
                     }
 
             yield return Timing.WaitForSeconds(0.5f);

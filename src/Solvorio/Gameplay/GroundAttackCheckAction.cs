@@ -42,8 +42,8 @@ namespace Solvorio.Gameplay
 			if (Mathf.Abs ((target.position - movement.transform.position).y) < enemyAttack.GetAttackHeight ()) {
 				// The range is squared: a value of 9 means 3 units.
 				if ((target.position - movement.transform.position).sqrMagnitude < enemyAttack.GetAttackRange ()) {
-					// Checking continues after the event until OnExit kills the latest handle.
 					Fsm.Event (onGroundAttack);
+					yield break;
 				}
 			}
 			for (float i = 0; i < 0.5f; i += Time.deltaTime) {
