@@ -6,11 +6,12 @@ using UnityEngine;
 /// </summary>
 public static class PickableSpawner
 {
+    /// <summary>
+    /// Drops the pickup straight down, so that it falls to the floor.
+    /// </summary>
     public static BasePickable SpawnPickable(Pickable type, Vector3 position)
     {
-        BasePickable prefab = Resources.Load<BasePickable>("Pickable/" + type.ToString());
-        ObjectPool.CreatePool(prefab);
-        return prefab.Spawn(position);
+        return SpawnPickable(type, position, true, false);
     }
 
     /// <summary>
@@ -18,7 +19,9 @@ public static class PickableSpawner
     /// </summary>
     public static BasePickable SpawnPickable(Pickable type, Vector3 position, bool isStraight, bool isRight)
     {
-        BasePickable pickable = SpawnPickable(type, position);
+        BasePickable prefab = Resources.Load<BasePickable>("Pickable/" + type.ToString());
+        ObjectPool.CreatePool(prefab);
+        BasePickable pickable = prefab.Spawn(position);
         pickable.SpawnWithRigidbody(isStraight, isRight);
         return pickable;
     }

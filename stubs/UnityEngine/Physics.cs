@@ -1,7 +1,7 @@
 // Stand-in for Unity's physics: BoxCollider and BoxCollider2D are axis-aligned boxes; raycasts return
 // the nearest box on the mask's layers; two enabled colliders that begin or end overlapping get
 // OnTriggerEnter/OnTriggerExit (the 2D forms for 2D colliders); Rigidbody2D moves by its velocity and
-// gravity scale.
+// gravity scale, and a falling one whose own 2D box is solid lands on a solid 2D box it meets.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -127,7 +127,7 @@ namespace UnityEngine
         public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) =>
             Raycast(origin, direction, out _, maxDistance, layerMask);
 
-        static bool Overlap(Bounds a, Bounds b, int dims)
+        internal static bool Overlap(Bounds a, Bounds b, int dims)
         {
             for (int i = 0; i < dims; i++) if (a.max[i] < b.min[i] || b.max[i] < a.min[i]) return false;
             return true;
@@ -190,6 +190,12 @@ namespace UnityEngine
                 if (!rb.simulated || rb.bodyType != RigidbodyType2D.Dynamic) continue;
                 rb.velocity += gravity * rb.gravityScale * dt;
                 rb.transform.position += (Vector3)(rb.velocity * dt);
+                var box = rb.GetComponent<Collider2D>();
+                if (box == null || box.isTrigger || rb.velocity.y >= 0) continue;
+                var ground = Physics.All<Collider2D>().FirstOrDefault(c => c != box && c.Live && !c.isTrigger && Physics.Overlap(c.bounds, box.bounds, 2));
+                if (ground == null) continue;
+                rb.transform.position += Vector3.up * (ground.bounds.max.y - box.bounds.min.y);
+                rb.velocity = Vector2.zero;
             }
         }
 

@@ -134,7 +134,7 @@ public class BossTests : World
         Assert.Equal("S1", fsm.ActiveStateName);
         Assert.InRange(boss.movement.GetPositionX(), 35, 36.5f);
         Assert.False(charge.gameObject.activeSelf);
-        Assert.Equal(18, Object.FindObjectOfType<HealthItem>().transform.position.y);
+        Assert.True(Object.FindObjectOfType<HealthItem>().transform.position.y < 18);
         Assert.Equal((Boss1Attack.Charge, Boss2Attack.Charge), ((Boss1Attack)previous.Value, (Boss2Attack)previous2.Value));
         Engine.Run(2.5f);
         Assert.Equal("dizzy", Anim);

@@ -150,10 +150,12 @@ public class WeaponTests : World
     }
 
     [Fact]
-    public void FurnitureRainsNineToElevenPiecesThenAnItemAfterThreeSeconds()
+    public void FurnitureRainsNineToElevenPiecesThenAnItemThatLandsWhereTheHeroTakesIt()
     {
         for (int i = 0; i < 4; i++) UnitBuilder.Bullet<FurnitureBullet>("LAUNCHER_" + i).speed = 10;
-        Resources.Add("Pickable/Health", Engine.Prefab(UnitBuilder.Pickup<HealthItem>("Health", Vector3.zero)));
+        var item = UnitBuilder.Pickup<HealthItem>("Health", Vector3.zero);
+        item.GetComponent<BoxCollider2D>().isTrigger = false;
+        Resources.Add("Pickable/Health", Engine.Prefab(item));
         UnitBuilder.Floor(0);
         var boss = UnitBuilder.Unit("Boss", Vector3.zero, false);
         var rain = Holder<FurnitureWeaponHolder>(boss, WeaponType.LAUNCHER, 0);
@@ -170,6 +172,10 @@ public class WeaponTests : World
         Assert.InRange(AudioController.Played.Count(id => id == "shoot"), 9, 11);
         var piece = Object.FindObjectOfType<FurnitureBullet>().transform.position;
         Assert.True(piece.x >= -10 && piece.x <= 10 && piece.y < 50);
-        Assert.Equal(50, Object.FindObjectOfType<HealthItem>().transform.position.y);
+        var drop = Object.FindObjectOfType<HealthItem>();
+        Engine.Run(2f);
+        Assert.Equal(0.5f, drop.transform.position.y, 2);
+        UnitBuilder.Touch(drop);
+        Assert.True(drop.isCollected.Value);
     }
 }
