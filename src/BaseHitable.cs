@@ -74,7 +74,7 @@ public class BaseHitable : MonoBehaviour
                                     AnalyticsController.SendIncentAdsEvent("VENDING", "COMPLETE");
                                 }
                             };
-                            GameplayEventsManager.ShowRewardVid(onResult, () => { });
+                            GameplayEventsManager.ShowRewardVid(onResult, GameplayController.Instance.PauseGame);
                         };
                         System.Action onNo = () =>
                         {

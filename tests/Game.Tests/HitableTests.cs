@@ -65,18 +65,19 @@ public class HitableTests : World
     }
 
     [Fact]
-    public void AVendingPropAsksAndBreaksAfterTheAdButAtOnceForPremium()
+    public void AVendingPropAsksBreaksAfterTheAdOrAtOnceForPremiumAndPlayGoesOnAfterTheVideoOrItsAlert()
     {
         new PlayerData();
         new UpgradeController();
         new GameObject("UIText").AddComponent<UITextController>().uiTextAsset =
-            new TextAsset("[{\"ID\":\"WatchAdsToGetItem\",\"En\":\"Watch an ad?\",\"Id\":\"Tonton iklan?\"}]");
+            new TextAsset("[{\"ID\":\"WatchAdsToGetItem\",\"En\":\"Watch an ad?\"},{\"ID\":\"VideoNotFound\",\"En\":\"No video\"}]");
         new GameObject("Gameplay").AddComponent<GameplayController>();
-        var vending = Prop(1, true);
+        new GameObject("Ads").AddComponent<AdsController>();
+        Resources.Add("Pickable/Health", Engine.Prefab(UnitBuilder.Pickup<HealthItem>("Health", Vector3.zero)));
+        var vending = Prop(1, true, new HitablePickableType { pickableType = Pickable.Health, pickableProbability = 1 });
         var asked = new System.Collections.Generic.List<(string text, Action yes, Action no)>();
         Action<string, Action, Action> onConfirm = (text, yes, no) => asked.Add((text, yes, no));
         UIEvent.showConfirmationE += onConfirm;
-        GameplayEventsManager.TwoCallBack onVideo = (result, close) => result(true);
         Engine.Step();
 
         Punch();
@@ -85,11 +86,17 @@ public class HitableTests : World
         asked[0].no();
         Assert.Equal(1, Time.timeScale);
         Punch();
-        GameplayEventsManager.showRewardVidE += onVideo;
         asked[1].yes();
-        GameplayEventsManager.showRewardVidE -= onVideo;
+        Alerts.Single(a => a.message == "No video").onClose();
+        Assert.Equal(1, Time.timeScale);
+        Punch();
+        Fentaza.Ads.TTAds.RewardedVideo.SetReady(true);
+        asked[2].yes();
         Assert.Contains("Destroyed", vending.GetComponent<Animator>().Triggers);
         Assert.Equal("VENDING", Fentaza.Analytics.TTAnalytics.Sent.Single(e => e.name == "incentAds").data["source"]);
+        Assert.Equal(1, Time.timeScale);
+        Engine.Run(0.3f);
+        Assert.True(UnityEngine.Object.FindObjectOfType<HealthItem>().transform.position.y > 3);
 
         var premium = Prop(1, true);
         PlayerPrefs.SetInt(PlayerData.premiumKey, 0);
@@ -100,7 +107,7 @@ public class HitableTests : World
         UIEvent.showConfirmationE -= onConfirm;
         PlayerPrefs.DeleteKey(PlayerData.premiumKey);
         new PlayerData();
-        Assert.Equal(2, asked.Count);
+        Assert.Equal(3, asked.Count);
         Assert.Equal(1, Time.timeScale);
         Assert.Contains("Destroyed", premium.GetComponent<Animator>().Triggers);
     }
