@@ -33,5 +33,6 @@ public class PickItemReciever : MonoBehaviour
     private void GetAmmo(WeaponType type, int ammo)
     {
         weapon.InitWeapon(type, ammo);
+        GameplayEventsManager.OnPlayerModifyWeapon(type, ammo);
     }
 }

@@ -230,7 +230,7 @@ public class PlayerTests : World
     }
 
     [Fact]
-    public void SwitchShowsTheNextWeaponAndPickupsFillHealthToItsMaximumAndAmmo()
+    public void TheWeaponTextShowsTheHerosSwitchAndAmmoPickupNotABossShotAndHealthPickupsFillToTheMaximum()
     {
         Scene();
         var gun = UnitBuilder.Weapon(hero, WeaponType.GUN, 10);
@@ -244,18 +244,24 @@ public class PlayerTests : World
         var receiver = hero.gameObject.AddComponent<PickItemReciever>();
         Engine.Wire(receiver, "health", hero.health);
         Engine.Wire(receiver, "weapon", gun);
+        var boss = UnitBuilder.Unit("Boss", new Vector3(30, 0, 0), false);
+        UnitBuilder.Weapon(boss, WeaponType.GUN, 30);
         Engine.Run(0.1f);
 
         Tap(InputActions.SWITCH);
+        UnitBuilder.State(boss, new BossShootSingle { triggerMethod = "" });
+        Engine.Step();
         Assert.Equal("SHOTGUN 4", weaponText.text + " " + ammoText.text);
         hero.health.Damage(30);
         Pickup<HealthItem>().OnCollide();
         Assert.Equal(90, hero.health.health.Value);
         Pickup<HealthItem>().OnCollide();
         Assert.Equal(100, hero.health.health.Value);
-        gun.ammo = 0;
-        Pickup<AmmoItem>().OnCollide();
-        Assert.Equal(10, gun.ammo);
+        var ammo = Pickup<AmmoItem>();
+        Engine.Wire(ammo, "ammoType", WeaponType.SHOTGUN);
+        Engine.Wire(ammo, "ammoValue", 6);
+        ammo.OnCollide();
+        Assert.Equal("SHOTGUN 6", weaponText.text + " " + ammoText.text);
     }
 
     static T Pickup<T>() where T : BasePickable

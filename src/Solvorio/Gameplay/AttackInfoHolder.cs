@@ -128,14 +128,17 @@ namespace Solvorio.Gameplay
 
 		/// <summary>
 		/// Fires the current weapon once and returns how long to wait before the next shot: the
-		/// length of the shooting clip.
+		/// length of the shooting clip. Only the player's shots change the weapon text.
 		/// </summary>
 		public float ActivateWeapon(float animDuration)
 		{
 			WeaponHolder holder = weapon[currentWeapon];
 			Sign(holder.attack);
 			holder.ShootWeapon();
-			GameplayEventsManager.OnPlayerModifyWeapon(holder.type, holder.ammo);
+			if (GetComponent<Player>() != null)
+			{
+				GameplayEventsManager.OnPlayerModifyWeapon(holder.type, holder.ammo);
+			}
 			return animDuration;
 		}
 
