@@ -13,6 +13,9 @@ public class HUDManager : MonoBehaviour {
   [SerializeField]
   GameObject bossBar;
 
+  [SerializeField]
+  GameObject goReminder;
+
   void Start(){
     for (int i = 0; i < intels.Length; i++) {
       // Icons beyond the mission's targetIntels stay hidden.
@@ -27,11 +30,15 @@ public class HUDManager : MonoBehaviour {
 
   void OnEnable(){
     GameplayEventsManager.OnBossE += ShowBossUI;
+    GameplayEventsManager.OnShowGoReminderE += ShowGoReminder;
+    GameplayEventsManager.OnHideGoReminderE += HideGoReminder;
     UIContext.Register ("intel", OnChange);
   }
 
   void OnDisable(){
     GameplayEventsManager.OnBossE -= ShowBossUI;
+    GameplayEventsManager.OnShowGoReminderE -= ShowGoReminder;
+    GameplayEventsManager.OnHideGoReminderE -= HideGoReminder;
     UIContext.UnRegister ("intel", OnChange);
   }
 
@@ -48,6 +55,14 @@ public class HUDManager : MonoBehaviour {
     for (int i = 0; i < intels.Length; i++) {
       intels[i].gameObject.SetActive(false);
     }
+  }
+
+  void ShowGoReminder(){
+    goReminder.SetActive(true);
+  }
+
+  void HideGoReminder(){
+    goReminder.SetActive(false);
   }
 
 }

@@ -70,33 +70,30 @@ public class InputTests : World
     }
 
     [Fact]
-    public void TheGoReminderShowsAfterFourIdleSecondsOffTheArenaAndHidesOnInput()
+    public void TheHudsGoReminderShowsAfterFourIdleSecondsOffTheArenaAndHidesOnADPadTouch()
     {
         UnitBuilder.Level("1-1");
         var (buttons, left, right) = UnitBuilder.Controls();
-        int shown = 0, hidden = 0;
-        GameplayEventsManager.SingleEvent onShow = () => shown++, onHide = () => hidden++;
-        GameplayEventsManager.OnShowGoReminderE += onShow;
-        GameplayEventsManager.OnHideGoReminderE += onHide;
+        var hud = new GameObject("HUD").AddComponent<HUDManager>();
+        Engine.Wire(hud, "intels", new IntelIcon[0]);
+        var reminder = UnitBuilder.Part(hud, "goReminder", false);
         Engine.Step();
         MainCameraController.Instance.isOnBattleArena = true;
         GameplayEventsManager.OnStartEnd();
         InputManager.instance.ForceRelease();
 
         Engine.Run(6f);
-        Assert.Equal(0, shown);
+        Assert.False(reminder.activeSelf);
         MainCameraController.Instance.isOnBattleArena = false;
         Engine.Step();
-        Assert.Equal(1, shown);
-        buttons[InputActions.JUMP].OnPointerDown(null);
+        Assert.True(reminder.activeSelf);
+        left.OnPointerDown(null);
         Engine.Step();
-        Assert.Equal(1, hidden);
-        buttons[InputActions.JUMP].OnPointerUp(null);
+        Assert.False(reminder.activeSelf);
+        left.OnPointerUp(null);
         Engine.Run(3.9f);
         GameplayEventsManager.OnFinish();
         Engine.Run(5f);
-        GameplayEventsManager.OnShowGoReminderE -= onShow;
-        GameplayEventsManager.OnHideGoReminderE -= onHide;
-        Assert.Equal(1, shown);
+        Assert.False(reminder.activeSelf);
     }
 }
