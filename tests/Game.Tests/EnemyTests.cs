@@ -290,6 +290,50 @@ public class EnemyTests : World
         Assert.Equal("Pre", fsm.ActiveStateName);
     }
 
+    /// <summary>A flying enemy as its prefab and FSM hold it: it hovers (running what else is given)
+    /// until hit, is hurt, or dies, falls and goes back to its pool; MOVE leads to a Move state.</summary>
+    Fsm Flyer(Unit flyer, params FsmStateAction[] hover)
+    {
+        flyer.gameObject.AddComponent<EnemyFlyingBehaviour>();
+        flyer.gameObject.AddComponent<PooledObject>();
+        flyer.characterAnim.skeletonAnimation.gameObject.AddComponent<MeshRenderer>();
+        var fsm = UnitBuilder.Fsm(flyer);
+        fsm.AddState("Hover", hover.Append(new HitCheckAction { hitType = new[] { DamageType.Normal }, damage = damage, damagePosition = damagePosition, onHit = E("HIT") }).ToArray())
+            .AddTransition(E("MOVE"), "Move").AddTransition(E("HIT"), "Hit");
+        fsm.AddState("Hit", new EnemyFlyingHit { anim = AnimationNames.hit, damage = damage, damagePosition = damagePosition, onDead = E("DEAD") })
+            .AddTransition(FsmEvent.Finished, "Hover").AddTransition(E("DEAD"), "Dead");
+        fsm.AddState("Dead", new EnemyFlyingDead { damage = damage, damagePosition = damagePosition });
+        return fsm;
+    }
+
+    [Fact]
+    public void ALauncherBlastKillsTheFlyerBehindItsTargetWhichFallsAndGoes()
+    {
+        UnitBuilder.Floor(0);
+        new GameObject("TimeManager").AddComponent<TimeManager>();
+        var hero = UnitBuilder.Unit("Hero", Vector3.zero, true);
+        var front = UnitBuilder.Unit("Front", new Vector3(10, 2, 0), false);
+        var behind = UnitBuilder.Unit("Behind", new Vector3(13, 2, 0), false);
+        var fsm = Flyer(behind);
+        var launcher = UnitBuilder.Weapon<ExplodingWeaponHolder, ExplodingBullet>(hero, WeaponType.LAUNCHER, 3);
+        launcher.explode = UnitBuilder.Damage(100);
+        int dead = 0;
+        GameplayEventsManager.SingleEvent onDead = () => dead++;
+        GameplayEventsManager.OnEnemyDeadE += onDead;
+        Engine.Step();
+        front.movement.SetGravity(0);
+
+        hero.attackInfoHolder.ActivateWeapon(0);
+        Steps(0.3f);
+        Assert.Equal("Dead", fsm.ActiveStateName);
+        Steps(2f);
+        GameplayEventsManager.OnEnemyDeadE -= onDead;
+        Assert.True(behind.movement.IsGrounded);
+        Assert.Equal(1, dead);
+        Steps(4f);
+        Assert.True(behind == null);
+    }
+
     [Fact]
     public void AFlyerDriftsWithinItsHeightsWhenThePlayerIsInSightThenFallsDead()
     {
@@ -297,18 +341,9 @@ public class EnemyTests : World
         new GameObject("TimeManager").AddComponent<TimeManager>();
         var hero = UnitBuilder.Unit("Hero", new Vector3(40, 0, 0), true);
         var flyer = UnitBuilder.Unit("Flyer", new Vector3(0, 10, 0), false);
-        flyer.gameObject.AddComponent<EnemyFlyingBehaviour>();
-        flyer.gameObject.AddComponent<PooledObject>();
-        flyer.characterAnim.skeletonAnimation.gameObject.AddComponent<MeshRenderer>();
-        var fsm = UnitBuilder.Fsm(flyer);
-        fsm.AddState("Hover", new RandomMovementCheckAction { countdownTime = new FsmFloat { Value = 1 }, offsetTime = new FsmFloat(), onRandomMovement = E("MOVE") },
-            new HitCheckAction { hitType = new[] { DamageType.Normal }, damage = damage, damagePosition = damagePosition, onHit = E("HIT") })
-            .AddTransition(E("MOVE"), "Move").AddTransition(E("HIT"), "Hit");
+        var fsm = Flyer(flyer, new RandomMovementCheckAction { countdownTime = new FsmFloat { Value = 1 }, offsetTime = new FsmFloat(), onRandomMovement = E("MOVE") });
         fsm.AddState("Move", new EnemyRandomMovement { anim = "fly", moveTime = 3, directionVar = direction, damage = damage, damagePosition = damagePosition, onFinished = E("DONE") })
             .AddTransition(E("DONE"), "Hover");
-        fsm.AddState("Hit", new EnemyFlyingHit { anim = AnimationNames.hit, damage = damage, damagePosition = damagePosition, onDead = E("DEAD") })
-            .AddTransition(FsmEvent.Finished, "Hover").AddTransition(E("DEAD"), "Dead");
-        fsm.AddState("Dead", new EnemyFlyingDead { damage = damage, damagePosition = damagePosition });
         var gun = UnitBuilder.Weapon(hero, WeaponType.GUN, 5);
 
         Engine.Run(2.5f);

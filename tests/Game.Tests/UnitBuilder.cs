@@ -431,10 +431,12 @@ public static class UnitBuilder
     }
 
     /// <summary>A weapon on the unit's mount, firing for the unit's side, with its bullet prefab under Resources.</summary>
-    public static WeaponHolder Weapon(Unit unit, WeaponType type, int maxAmmo)
+    public static WeaponHolder Weapon(Unit unit, WeaponType type, int maxAmmo) => Weapon<WeaponHolder, Bullet>(unit, type, maxAmmo);
+
+    public static T Weapon<T, TBullet>(Unit unit, WeaponType type, int maxAmmo) where T : WeaponHolder where TBullet : Bullet
     {
-        Bullet<Bullet>(type.ToString());
-        var gun = Child(unit.gameObject, type.ToString(), new Vector3(1, 4, 0)).AddComponent<WeaponHolder>();
+        Bullet<TBullet>(type.ToString());
+        var gun = Child(unit.gameObject, type.ToString(), new Vector3(1, 4, 0)).AddComponent<T>();
         gun.type = type;
         gun.maxAmmo = maxAmmo;
         gun.charAnimation = unit.characterAnim;

@@ -46,6 +46,9 @@ namespace Solvorio.Gameplay
 		private IEnumerator Explode()
 		{
 			yield return null;
+			// The blast tells whose attack it was, as the shot does.
+			explodingInfo.character = damageInfo.character;
+			explodingInfo.transform = damageInfo.transform;
 			damageInfo = explodingInfo;
 			box.size = new Vector3(blastSize, blastSize, blastSize);
 			yield return null;
