@@ -360,7 +360,8 @@ public class EnemyTests : World
         Engine.Step();
         Assert.Equal("Hover", fsm.ActiveStateName);
 
-        Hit(fsm, UnitBuilder.Damage(40), 0);
+        // From far left, so that its attacker stands out of the path of the gun shot below.
+        Hit(fsm, UnitBuilder.Damage(40), -60);
         Assert.Equal(new[] { "hitFlying" }, AudioController.Played);
         Steps(0.3f);
         Assert.Equal("Hover", fsm.ActiveStateName);
