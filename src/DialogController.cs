@@ -14,13 +14,13 @@ public class DialogController : MonoBehaviour
     public TextAsset dialogText;
 
     private bool isDialog;
+    private bool isLoaded;
     private Dictionary<DialogTrigger, List<DialogData>> dialog;
     private bool isHit;
 
     private void Start()
     {
-        // Parsing is spread over frames. Showing a trigger before its lines are added throws
-        // KeyNotFoundException.
+        // Parsing is spread over frames. A trigger shown before its lines are added waits for them.
         StartCoroutine(GetDialog());
         _instance = this;
         DontDestroyOnLoad(_instance.gameObject);
@@ -45,6 +45,7 @@ public class DialogController : MonoBehaviour
             // Lines keep file order. Order is not used for sorting.
             dialog[data.Trigger].Add(data);
         }
+        isLoaded = true;
     }
 
     public void IntroDialog()
@@ -90,15 +91,18 @@ public class DialogController : MonoBehaviour
 
     /// <summary>
     /// The back button stays disabled while lines show. Each line waits for Hit, and SkipDialog
-    /// ends the sequence.
+    /// ends the sequence. A trigger with no lines ends at once.
     /// </summary>
     IEnumerator ShowDialog(DialogTrigger dialogTrigger)
     {
         GameplayEventsManager.OnShowDialog();
         UIController.enableBackButton = false;
         isDialog = true;
+        while (!isLoaded)
+            yield return null;
 
-        foreach (var line in dialog[dialogTrigger])
+        List<DialogData> lines;
+        foreach (var line in dialog.TryGetValue(dialogTrigger, out lines) ? lines : new List<DialogData>())
         {
             if (!isDialog)
                 break;

@@ -125,10 +125,11 @@ public class DialogManager : MonoBehaviour {
 
     for (int i = 0; i < newCharacter.Length; i++) {
       // Only slots whose character changed are re-parented, so characters that stay keep their
-      // place.
-      if (dataPrev [i] != newCharacter [i]) {
+      // place; all are re-parented when the slot count changes, for the other layout.
+      if (dataPrev [i] != newCharacter [i] || previousCharacter.Length != newCharacter.Length) {
 
-        if (dataPrev [i] != DialogCharacter.None) {
+        // A character who moved to another slot of the new lineup stays shown.
+        if (dataPrev [i] != DialogCharacter.None && System.Array.IndexOf (newCharacter, dataPrev [i]) < 0) {
           charGameObject [(int)dataPrev [i]].SetActive (false);
         }
 
@@ -142,8 +143,8 @@ public class DialogManager : MonoBehaviour {
 
           charTransform [(int)newCharacter [i]].localPosition = Vector3.zero;
           charTransform [(int)newCharacter [i]].localScale = Vector3.one;
-          dataPrev [i] = newCharacter [i];
         } 
+        dataPrev [i] = newCharacter [i];
       }
 
       if (newCharacter [i] != DialogCharacter.None) {
@@ -161,6 +162,13 @@ public class DialogManager : MonoBehaviour {
       dialogName.text = GetName (newCharacter [activeCharacter]);
     }
 
+
+    // Characters in slots past the end of the new lineup leave, unless they are in it.
+    for (int i = newCharacter.Length; i < previousCharacter.Length; i++) {
+      if (previousCharacter [i] != DialogCharacter.None && System.Array.IndexOf (newCharacter, previousCharacter [i]) < 0) {
+        charGameObject [(int)previousCharacter [i]].SetActive (false);
+      }
+    }
 
 		// Stores a copy of the new lineup so the next line can compare against it.
 		previousCharacter = new DialogCharacter[dataPrev.Length];

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -53,6 +54,29 @@ public class DialogTests : World
         Assert.Equal((false, "Prologue_1"), (namePlate.activeSelf, line.text));
         DialogController.Instance.SkipDialog();
         Engine.Step();
+
+        // A lineup of three, then two, a swap, a slot left empty and its character back.
+        foreach (var lineup in new[] { "Solvorio Boss1 Kids", "Solvorio Boss1", "Boss1 Solvorio", "None Solvorio", "Boss1 Solvorio" })
+        {
+            var names = lineup.Split(' ');
+            manager.NewDialog(new DialogData("", "Prologue", 0, 0, names.ToList(), 1, "", ""));
+            Assert.Equal(names.Where(n => n != "None").OrderBy(n => n), portraits.Where(p => p.gameObject.activeSelf).Select(p => p.name).OrderBy(n => n));
+            var slots = content.GetComponentsInChildren<Transform>(true).Where(t => t.name == (names.Length == 2 ? "twoTransform" : "threeTransform")).ToList();
+            Assert.All(portraits.Where(p => p.gameObject.activeSelf), p => Assert.Equal(Array.IndexOf(names, p.name), slots.IndexOf(p.transform.parent)));
+        }
+
+        // Lines asked for before the file is read show once it is; a trigger with no lines ends at once.
+        var late = new GameObject("Late").AddComponent<DialogController>();
+        late.dialogText = new TextAsset("[{\"Trigger\":\"Prologue\",\"Character\":[],\"ActiveCharacter\":-1,\"En\":\"Hi\"}]");
+        Engine.Step();
+        late.IntroDialog();
+        Engine.Run(0.1f);
+        Assert.Equal((true, "Hi"), (late.IsDialog(), line.text));
+        late.Hit();
+        Engine.Step();
+        Assert.True(late.IsDialog(true));
+        Engine.Step();
+        Assert.Equal((false, false, true), (late.IsDialog(), content.activeSelf, UIController.enableBackButton));
         SceneManager.LoadScene("1-1");
         Assert.False(DialogController.Instance.IsDialog(true));
     }
