@@ -124,6 +124,7 @@ public class CharaUI : BaseUIDialogWindow {
     // fetched for it.
     if (chars[curIndex].id == "jason" && chars[curIndex].isLocked) {
         rateBtn.SetActive(true);
+        buyBtn.SetActive(false);
     }else{
       buyBtn.SetActive(chars[curIndex].isLocked);
       rateBtn.SetActive(false);

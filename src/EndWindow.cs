@@ -202,7 +202,8 @@ public class EndWindow : BaseUIDialogWindow {
   }
 
   public void Retry () {
-    if (adsCounter > 1) {
+    // Premium players skip the interstitial here too.
+    if (adsCounter > 1 && !PlayerData.premium) {
       ShowAds (() => {
 	Time.timeScale = 1;
 	MadLevel.ReloadCurrent ();

@@ -20,7 +20,7 @@ public class LockedWindow : BaseUIDialogWindow
     {
         levelName.text = UITextController.Instance.GetText(UITextType.Mission) + UIContext.Get<string>("levelSelect");
         // The countDown flag stops a reopened window from starting a second timer coroutine on top
-        // of the running one.
+        // of the running one; an unlock clears it, so a later lock starts its own timer.
         if (!countDown)
         {
             countDown = true;
@@ -86,11 +86,12 @@ public class LockedWindow : BaseUIDialogWindow
     {
         timeText.text = UITextController.Instance.GetText(UITextType.LevelUnlocked);
         PlayerData.FinishWaitTime();
+        countDown = false;
     }
 
     IEnumerator TimerCount()
     {
-        // The loop ends when time runs out or when OnDestroy clears countDown.
+        // The loop ends when time runs out or when OnDestroy or an unlock clears countDown.
         while (timeCount > 0 && countDown)
         {
             timeCount -= Time.deltaTime;

@@ -9,9 +9,10 @@ public class ShopWindow : BaseUIDialogWindow
 
 	[SerializeField] private ShopData coinData;
     [SerializeField] private ShopData charData;
+    private bool isCoinTab;
 
     /// <summary>
-    /// Listens only while enabled. A refresh rebuilds the character list.
+    /// Listens only while enabled. A refresh rebuilds the list of the tab shown.
     /// </summary>
     void OnEnable()
     {
@@ -25,18 +26,20 @@ public class ShopWindow : BaseUIDialogWindow
 
     void RefreshUI()
     {
-        UpdateShopChar(charData);
+        ChangeToggle(isCoinTab);
     }
 
     public override void Show()
     {
         // Showing the window always opens the coin tab.
         base.Show();
+        isCoinTab = true;
         UpdateShopCoin(coinData);
     }
 
     public void ChangeToggle(bool isActive)
     {
+        isCoinTab = isActive;
         if (isActive)
         {
             UpdateShopCoin(coinData);

@@ -156,8 +156,8 @@ public class EconomyTests : World
         Rows(list).First().GetComponent<ShopElement>().Buy();
         Assert.Equal(new[] { "classic" }, Listed());
         Assert.Equal("com.deddyrage.biker", TTAnalytics.Sent.Single(e => e.name == "inAppPurchase").data["bundleID"]);
-        PlayerData.BuyPremium();
         shop.ChangeToggle(true);
+        PlayerData.BuyPremium();
         Assert.Equal(new[] { "1000COIN", "5000COIN" }, Listed());
     }
 

@@ -89,8 +89,21 @@ public class LevelScreenTests : World
         GameplayEventsManager.OnFinish();
         GameplayEventsManager.OnSetActiveFinish(true);
         end.NextLevel();
-        GameplayEventsManager.showInterstitialE -= onAd;
         Assert.Equal((true, 1, 1, 0f), (rate.isShown, PlayerPrefs.GetInt("RateUs"), interstitials, Time.timeScale));
+
+        // A premium player retries twice with no interstitial.
+        PlayerData.BuyPremium();
+        for (int i = 0; i < 2; i++)
+        {
+            new GameObject("UIController").AddComponent<UIController>();
+            new GameObject("GameplayController").AddComponent<GameplayController>();
+            (end, rate) = EndWindow();
+            Engine.Step();
+            GameplayEventsManager.OnSetActiveFinish(true);
+            end.Retry();
+        }
+        GameplayEventsManager.showInterstitialE -= onAd;
+        Assert.Equal((1, 1f), (interstitials, Time.timeScale));
     }
 
     static T Pickup<T>() where T : BasePickable
@@ -224,13 +237,20 @@ public class LevelScreenTests : World
         Assert.Equal(("Mission 2-1", "00:00:0"), (title.text, time.text.Remove(7)));
         Engine.Run(2);
         Assert.Equal(("Level unlocked", false), (time.text, (bool)PlayerData.hasWait));
+        // A later lock counts down again.
+        locked.Close();
+        PlayerData.SetupWaitTime(60);
+        locked.Show();
+        Engine.Step();
+        Assert.StartsWith("00:00:5", time.text);
 
         // The unpaid store changes nothing; a paid premium unlocks and closes.
         locked.BuyPremium();
         Assert.Equal((true, false), (locked.isShown, (bool)PlayerData.premium));
         Touchten.IAP.TTIAP.AllowPurchase("com.miritor.premium");
         locked.BuyPremium();
-        Assert.Equal((false, true), (locked.isShown, (bool)PlayerData.premium));
+        Engine.Step();
+        Assert.Equal((false, true, "Level unlocked"), (locked.isShown, (bool)PlayerData.premium, time.text));
     }
 
     [Fact]

@@ -97,6 +97,9 @@ public class MenuTests : World
         Assert.False(c.rate.activeSelf);
         Assert.Equal("$0.99", c.price.text);
         Assert.False(In<Button>(Rows(c.upgrades).First(), "buyBtn").interactable);
+        c.ui.ChangeChar(1);
+        Assert.False(c.buy.activeSelf);
+        c.ui.ChangeChar(-1);
 
         c.ui.Buy();
         Assert.True(PlayerData.GetCharacter("classic").isLocked);
