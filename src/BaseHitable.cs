@@ -125,17 +125,18 @@ public class BaseHitable : MonoBehaviour
     }
 
     /// <summary>
-    /// Turns the weights into running totals in place. Weights 50, 30, 20 become 50, 80, 100, with
-    /// totalProb 100. A second call on the same instance adds onto the stored totals again.
+    /// Turns the weights into running totals beside them, so a pooled prop broken again rolls on the
+    /// same weights. Weights 50, 30, 20 give 50, 80, 100, with totalProb 100.
     /// </summary>
     private void SpawnPickable()
     {
         int totalProb = 0;
         int currProb = 0;
+        int[] runningProb = new int[hitablePickableType.Length];
         for (int i = 0; i < hitablePickableType.Length; i++)
         {
             currProb = hitablePickableType[i].pickableProbability;
-            hitablePickableType[i].pickableProbability += totalProb;
+            runningProb[i] = currProb + totalProb;
             totalProb += currProb;
         }
 
@@ -150,7 +151,7 @@ public class BaseHitable : MonoBehaviour
             int rand = UnityEngine.Random.Range(0, totalProb);
             for (int j = 0; j < hitablePickableType.Length; j++)
             {
-                if(rand < hitablePickableType[j].pickableProbability)
+                if(rand < runningProb[j])
                 {
                     // A roll that repeats the previous pick spawns nothing, so two identical picks
                     // in a row give one item.
@@ -195,7 +196,7 @@ public class BaseHitable : MonoBehaviour
 
         yield return Timing.WaitForSeconds(0.2f);
 
-        if(this.transform == null)
+        if(this == null)
         {
             yield break;
         }
@@ -209,7 +210,7 @@ public class BaseHitable : MonoBehaviour
     {
         yield return Timing.WaitForSeconds(0.2f);
 
-        if (this.transform == null)
+        if (this == null)
         {
             yield break;
         }

@@ -46,7 +46,7 @@ public class ChaseEnemyAttack : MonoBehaviour
             }
             else
             {
-                transform.position = Vector3.MoveTowards(transform.localPosition, targetPos, Time.deltaTime * _speed);
+                transform.position = Vector3.MoveTowards(transform.position, targetPos, Time.deltaTime * _speed);
             }
             curDuration -= Time.deltaTime;
         }

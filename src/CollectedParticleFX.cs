@@ -19,6 +19,14 @@ public class CollectedParticleFX : MonoBehaviour {
 	}
 
 	private void CreateParticle(bool value) {
+		// A pooled coin is re-enabled with its flag cleared: its faded sprite shows again. The
+		// pool's spawn places it.
+		if (!value && HideObject) {
+			Color color = thisSprite.color;
+			color.a = 1f;
+			thisSprite.color = color;
+		}
+
 		// Floats up 7 units over 0.35s while fading from 0.2s, so the fade ends at 0.55s and then
 		// the object is disabled.
 		if (value && HideObject) {

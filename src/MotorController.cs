@@ -40,6 +40,6 @@ public class MotorController : MonoBehaviour
         Vector3 dir = target;
         // Unlike Move, this path is not clamped to MoveArea.
         dir.z = target.y - MoveArea.instance.yOffset;
-        tr.position = Vector3.MoveTowards(transform.localPosition, dir, Time.deltaTime * speed);
+        tr.position = Vector3.MoveTowards(transform.position, dir, Time.deltaTime * speed);
     }
 }

@@ -146,6 +146,8 @@ public class ChaseTests : World
     public void ARiderMarksThePlayerAndTheMarkHurtsThemAfterFiveSeconds()
     {
         var (hero, mark) = Marked();
+        // The pool holds the marker under an object away from the origin.
+        mark.transform.SetParent(new GameObject("Pool") { transform = { position = new Vector3(3, 4, 0) } }.transform);
         Assert.InRange(mark.transform.position.x, -11, -9);
         Assert.Equal(-5, mark.transform.position.z);
         var bar = hero.GetComponentInChildren<Slider>();
@@ -177,6 +179,7 @@ public class ChaseTests : World
     {
         UnitBuilder.Chase();
         var bike = new GameObject("Bike").AddComponent<MotorController>();
+        bike.transform.SetParent(new GameObject("Road") { transform = { position = new Vector3(0, 5, 0) } }.transform);
         bike.transform.position = new Vector3(0, -1, 7);
         Engine.Step();
         Assert.True(bike.transform.position == new Vector3(0, -1, 4));

@@ -66,6 +66,8 @@ public class EffectTests : World
         Assert.False(coin.gameObject.activeSelf);
         Assert.Equal(0, sprite.color.a);
         Assert.Equal(7, coin.transform.position.y, 3);
+        coin.gameObject.SetActive(true);
+        Assert.Equal(1, sprite.color.a);
     }
 
     [Fact]

@@ -65,6 +65,27 @@ public class HitableTests : World
     }
 
     [Fact]
+    public void APooledPropBrokenAgainRollsOnItsOwnWeights()
+    {
+        Resources.Add("Pickable/Health", Engine.Prefab(UnitBuilder.Pickup<HealthItem>("Health", Vector3.zero)));
+        var prefab = Engine.Prefab(Prop(1, false, new HitablePickableType { pickableType = Pickable.None, pickableProbability = 1 },
+            new HitablePickableType(), new HitablePickableType(), new HitablePickableType()));
+        ObjectPool.CreatePool(prefab);
+        for (int i = 0; i < 4; i++)
+        {
+            var prop = prefab.Spawn(new Vector3(3, 0, 0));
+            prop.hitableHealth.Value = 1;
+            prop.GetComponent<BoxCollider>().enabled = true;
+            Engine.Step();
+            Punch();
+            Assert.False(prop.GetComponent<BoxCollider>().enabled);
+            Engine.Run(0.3f);
+            Assert.Null(UnityEngine.Object.FindObjectOfType<HealthItem>());
+            Engine.Run(1);
+        }
+    }
+
+    [Fact]
     public void AVendingPropAsksBreaksAfterTheAdOrAtOnceForPremiumAndPlayGoesOnAfterTheVideoOrItsAlert()
     {
         new PlayerData();
