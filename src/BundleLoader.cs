@@ -151,7 +151,7 @@ public sealed class BundleLoader : MonoBehaviour
             // Unity's cache is keyed by this version, so an unchanged CRC loads the cached copy. A
             // CRC argument of 0 skips CRC checking.
             UnityWebRequest request = UnityWebRequest.GetAssetBundle(AssetURL, assetVersion, 0);
-            yield return request.Send();
+            request.Send();
             while (!request.isDone)
             {
                 wwwTimeout += secondsDelay;
@@ -176,7 +176,8 @@ public sealed class BundleLoader : MonoBehaviour
                 }
                 yield return 0;
             }
-            myLoadedAssetBundle = DownloadHandlerAssetBundle.GetContent(request);
+            else
+                myLoadedAssetBundle = DownloadHandlerAssetBundle.GetContent(request);
             if(myLoadedAssetBundle != null && Debug.isDebugBuild)
             {
                 Debug.Log("Asset Bundle Found");
@@ -185,6 +186,7 @@ public sealed class BundleLoader : MonoBehaviour
             {
                 Debug.Log("Asset Bundle Not Found");
             }
+            request.Dispose();
         }
 
         if (myLoadedAssetBundle != null)

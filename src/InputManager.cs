@@ -73,7 +73,7 @@ public class InputManager : MonoBehaviour {
 
     IEnumerator<float> InputCheck() {
         // Waits until the camera leaves the battle arena before showing the go reminder.
-        while (MainCameraController.Instance.isOnBattleArena) {
+        while (MainCameraController.Instance == null || MainCameraController.Instance.isOnBattleArena) {
             if (MainCameraController.Instance == null) {
                 yield break;
             }

@@ -100,6 +100,8 @@ namespace UnityEngine.Networking
             isDone = true;
             return new AsyncOperation();
         }
+
+        public void Dispose() { }
     }
 
     public static class DownloadHandlerAssetBundle
