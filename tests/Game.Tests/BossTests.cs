@@ -217,14 +217,15 @@ public class BossTests : World
         Assert.Equal((30, false), (boss.transform.position.x, boss.characterAnim.isFacingRight));
 
         var blocked = new GameObject("Blocked") { layer = 15 };
-        blocked.transform.position = new Vector3(4, 0, 0);
         blocked.AddComponent<BoxCollider2D>().size = new Vector2(2, 10);
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < 8; i++)
         {
+            int side = i % 2 * 2 - 1;
+            blocked.transform.position = new Vector3(-4 * side, 0, 0);
             boss.transform.position = new Vector3(-1000, -1000, 0);
             Object.Destroy(boss.GetComponent<PlayMakerFSM>());
             Run(new BossEmerge { minOffset = 3, maxOffset = 6 }, 0.5f);
-            Assert.InRange(boss.transform.position.x, -6, -3);
+            Assert.InRange(boss.transform.position.x * side, 3, 6);
             Assert.Equal(0, boss.transform.position.y, 1);
         }
     }
@@ -255,6 +256,47 @@ public class BossTests : World
         Assert.False(dash.gameObject.activeSelf);
         Assert.InRange(boss.movement.GetPositionX(), 9, 11);
         Assert.Equal("finished", fsm.ActiveStateName);
+    }
+
+    [Theory]
+    [InlineData(0, 0.5f)]
+    [InlineData(0, 1.5f)]
+    [InlineData(1, 0.5f)]
+    [InlineData(2, 0.5f)]
+    [InlineData(3, 0.5f)]
+    [InlineData(4, 0.2f)]
+    [InlineData(5, 0.5f)]
+    [InlineData(5, 0.5f, 100)]
+    [InlineData(6, 0.5f)]
+    [InlineData(6, 0.5f, 100)]
+    [InlineData(7, 0.5f)]
+    [InlineData(8, 0.5f)]
+    [InlineData(9, 0.5f)]
+    public void ABossStateLeftEarlyLeavesNoAttackNoSlowSpeedAndNoLateEvent(int kind, float leaveAt, float reach = 1)
+    {
+        Arena(bossX: 0);
+        new GameObject("Camera").AddComponent<Camera>().gameObject.AddComponent<MainCameraController>();
+        var attack = UnitBuilder.Attack(boss, "run", UnitBuilder.Damage(10));
+        boss.attackInfoHolder.groundAttacks = new[] { attack };
+        boss.attackInfoHolder.weapon = new[] { Weapon(boss.gameObject) };
+        var crash = UnitBuilder.Child(boss.gameObject, "Crash", Vector3.zero).AddComponent<BossChargeHitBox>();
+        crash.flippable = crash.gameObject.AddComponent<FlippableTransform>();
+        var up = new Vector3(0, 30, 0);
+        FsmStateAction[] actions = {
+            new BossCharge { previousAttack = new FsmEnum(), previousAttack2 = new FsmEnum(), directionVar = new FsmEnum(), preAnim = "ready", loopAnim = "run", chargeSpeed = 20, onCrashed = Next },
+            new BossChargeDash { chargeAnim = "dash", preChargeDuration = 0.2f, chargeDuration = 2, chargeSpeed = 20, onFinished = Next },
+            new BossShoot { previousAttack2 = new FsmEnum(), anim = "spit", onFinished = Next },
+            new BossShootSingle { triggerMethod = "", onFinished = Next },
+            new BossChargeGrab { previousAttack = new FsmEnum(), directionVar = new FsmEnum(), chargeGrabAnim = "grab", preChargeDuration = 0.3f, onFinished = Next },
+            new BossExplodePosition { preAnim = "fly", loopAnim = "hover", directionVar = new FsmEnum(), targetOffset = up, targetTreshold = reach, onPosition = Next },
+            new BossHorizontalPosition { preAnim = "fly", loopAnim = "hover", directionVar = new FsmEnum(), targetMin = up, targetMax = up, targetTreshold = reach, onPosition = Next },
+            new BossFall { anim = "fall", onGrounded = Next }, new BossIdle { anim = "idle", onFinished = Next }, new BossIntro { anim = "intro", onFinished = Next } };
+        Chain(actions[kind]).AddTransition(E("away"), "away");
+        fsm.AddState("away").AddTransition(Next, "S1");
+        Engine.Run(leaveAt);
+        fsm.Event(E("away"));
+        Engine.Run(2);
+        Assert.Equal(("away", 10f, false), (fsm.ActiveStateName, boss.movement.GetSpeed(), attack.gameObject.activeSelf));
     }
 
     [Theory]

@@ -170,6 +170,8 @@ namespace Solvorio.Gameplay
             // Only the PreCharge or OnLoop handle is killed. PreSound runs until its cues are
             // done.
             Timing.KillCoroutines(currentCoroutine);
+            spineAnim.Complete -= OnStartComplete;
+            unit.attack.DoneChargeAttack(attackInfoHolder.groundAttacks[chargeAttackID]);
         }
 
 

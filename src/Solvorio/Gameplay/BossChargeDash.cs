@@ -95,8 +95,8 @@ namespace Solvorio.Gameplay
                 movement.OverrideDirection(animation.isFacingRight ? 1 : -1, chargeSpeed);
                 yield return Timing.DeltaTime;
             }
-            // If the state exits before chargeDuration, OnExit kills the coroutine and these two
-            // lines do not run.
+            // If the state exits before chargeDuration, OnExit kills the coroutine and does the
+            // same two steps itself.
             unit.attack.DoneChargeAttack(attackInfoHolder.groundAttacks[index]);
             movement.SetDirection(Direction.NONE);
         }
@@ -116,6 +116,9 @@ namespace Solvorio.Gameplay
         {
             Timing.KillCoroutines(currentCoroutine);
             Timing.KillCoroutines(soundCoroutine);
+            spineAnim.Complete -= OnChargeComplete;
+            unit.attack.DoneChargeAttack(attackInfoHolder.groundAttacks[index]);
+            movement.SetDirection(Direction.NONE);
         }
 
 

@@ -172,6 +172,7 @@ namespace Solvorio.Gameplay
         {
             Timing.KillCoroutines(currentCoroutine);
             Timing.KillCoroutines(soundCoroutine);
+            spineAnim.Complete -= OnChargeGrabComplete;
         }
 
 

@@ -46,7 +46,7 @@ namespace Solvorio.Gameplay
             Vector2 direction = isRight ? Vector2.right : Vector2.left;
             // Picks a new side and offset each frame while the ray from the player toward the spot
             // hits something on layer 15.
-            while(Physics2D.Raycast(targetTransform.position, direction, target, 1 << 15).collider != null)
+            while(Physics2D.Raycast(targetTransform.position, direction, Mathf.Abs(target), 1 << 15).collider != null)
             {
                 isRight = Random.Range(0, 2) == 0;
                 minPosition = isRight ? minOffset : -maxOffset;

@@ -33,6 +33,7 @@ namespace Solvorio.Gameplay
 		protected Transform			target;
 	
 		private bool				isCharging;
+		private float				maxspeed;
 		protected AttackInfoHolder attackInfoHolder
 		{
 			get { return unit.attackInfoHolder; }
@@ -58,7 +59,7 @@ namespace Solvorio.Gameplay
 		{
 			Vector3 calculate = unit.transform.position - (target.transform.position + targetOffset);
 			float time = 0.0f;
-			float maxspeed = movement.GetSpeed();
+			maxspeed = movement.GetSpeed();
 
 			// Compared squared to avoid a square root. The loop ends once the boss is within
 			// targetTreshold of the goal.
@@ -73,7 +74,7 @@ namespace Solvorio.Gameplay
 				float speedY = Mathf.Sin(angle * Mathf.Deg2Rad);
 
 				// Speed ramps with time: half of maxspeed after 1 s, the full value after 2 s.
-				if (time < 2.5f)
+				if (time < 2.0f)
 				{
 					movement.SetSpeed(((time / 2.0f) * maxspeed));
 				}
@@ -122,6 +123,8 @@ namespace Solvorio.Gameplay
 			isCharging = false;
 			movement.OverrideDirection(0f, 0f);
 			Timing.KillCoroutines(currentCoroutine);
+			spineAnim.Complete -= OnAnimationComplete;
+			movement.SetSpeed(maxspeed);
 		}
 		/// <summary>
 		/// Acts only on a change of side. It plays _forward when the move goes the way the boss

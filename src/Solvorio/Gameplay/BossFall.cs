@@ -63,6 +63,7 @@ namespace Solvorio.Gameplay
 			base.OnExit();
 			// Stops the ground check if the state is left mid-fall.
 			Timing.KillCoroutines(currentCoroutine);
+			spineAnim.Complete -= OnStartComplete;
 		}
 	}
 

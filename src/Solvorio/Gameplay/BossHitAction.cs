@@ -28,7 +28,7 @@ namespace Solvorio.Gameplay
 		public override void OnUpdate()
 		{
 			base.OnUpdate();
-			if (Input.GetKeyDown(KeyCode.N))
+			if (Debug.isDebugBuild && Input.GetKeyDown(KeyCode.N))
 			{
 				Fsm.Event(onDead);
 			}

@@ -35,6 +35,7 @@ namespace Solvorio.Gameplay
 		protected Transform			 		target;
 	
 		private bool				 		isCharging;
+		private float				 		maxspeed;
 		protected AttackInfoHolder			attackInfoHolder
 		{
 			get { return unit.attackInfoHolder; }
@@ -66,7 +67,7 @@ namespace Solvorio.Gameplay
 			UnityEngine.Random.Range(targetMin.z, targetMax.z));
 			Vector3 calculate = unit.transform.position - targetPosition;
 			float time = 0.0f;
-			float maxspeed = movement.GetSpeed();
+			maxspeed = movement.GetSpeed();
 
 			// Squared compare, no square root. The loop stops within targetTreshold of the point.
 			while(calculate.sqrMagnitude > targetTreshold * targetTreshold)
@@ -80,7 +81,7 @@ namespace Solvorio.Gameplay
 				float speedY = Mathf.Sin(angle * Mathf.Deg2Rad);
 
 				// Ramp: half of maxspeed after 1 s, the full value after 2 s.
-				if (time < 2.5f)
+				if (time < 2.0f)
 				{
 					movement.SetSpeed(((time / 2.0f) * maxspeed));
 				}
@@ -127,6 +128,8 @@ namespace Solvorio.Gameplay
 			isCharging = false;
 			movement.OverrideDirection(0f, 0f);
 			Timing.KillCoroutines(currentCoroutine);
+			spineAnim.Complete -= OnAnimationComplete;
+			movement.SetSpeed(maxspeed);
 		}
 		/// <summary>
 		/// Acts on a change of side only: _forward when moving the way the boss faces, _backward

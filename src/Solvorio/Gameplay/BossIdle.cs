@@ -36,6 +36,11 @@ namespace Solvorio.Gameplay
 			spineAnim.Complete -= OnIdleComplete;
 			Fsm.Event(onFinished);
 		}
+		public override void OnExit()
+		{
+			base.OnExit();
+			spineAnim.Complete -= OnIdleComplete;
+		}
 	}
 	/// <summary>
 	/// Plays anim idleCount times in a row, then raises onFinished.

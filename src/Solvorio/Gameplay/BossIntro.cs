@@ -33,5 +33,10 @@ namespace Solvorio.Gameplay
 			spineAnim.Complete -= OnIntroComplete;
 			Fsm.Event(onFinished);
 		}
+		public override void OnExit()
+		{
+			base.OnExit();
+			spineAnim.Complete -= OnIntroComplete;
+		}
 	}
 }

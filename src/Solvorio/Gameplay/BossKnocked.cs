@@ -44,6 +44,9 @@ namespace Solvorio.Gameplay
 			// in.
 			GameplayEventsManager.OnZeroHealthE -= OnZeroHealth;
 			Timing.KillCoroutines(currentCoroutine);
+			spineAnim.Complete -= OnChargeEndComplete;
+			spineAnim.Complete -= OnStaggerStartComplete;
+			spineAnim.Complete -= OnStaggerEndComplete;
 			if (loopSound != null)
 			{
 				loopSound.Stop();
@@ -129,6 +132,8 @@ namespace Solvorio.Gameplay
 		{
 			GameplayEventsManager.OnZeroHealthE -= OnZeroHealth;
 			Timing.KillCoroutines(currentCoroutine);
+			spineAnim.Complete -= OnStaggerStartComplete;
+			spineAnim.Complete -= OnStaggerEndComplete;
 			if (loopSound != null)
 			{
 				loopSound.Stop();

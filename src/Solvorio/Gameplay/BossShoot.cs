@@ -31,6 +31,7 @@ namespace Solvorio.Gameplay
         {
             previousAttack2.Value = Boss2Attack.Spit;
             attacks.DeactivateAllAttacks();
+            spineAnim.Complete -= OnAnimationComplete;
         }
 
         public override void OnEnter()

@@ -34,6 +34,7 @@ namespace Solvorio.Gameplay
         public override void OnExit()
         {
             attacks.DeactivateAllAttacks();
+            spineAnim.Complete -= OnAnimationComplete;
         }
 
         public override void OnEnter()
