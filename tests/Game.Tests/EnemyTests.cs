@@ -384,8 +384,9 @@ public class EnemyTests : World
         UnitBuilder.Unit("Hero", new Vector3(-60, 0, 0), true);
         var enemy = UnitBuilder.Enemy("Roller", Vector3.zero);
         var fsm = UnitBuilder.Fsm(enemy);
-        fsm.AddState("Roll", new EnemyRoll { directionVar = direction, onPatrol = E("PATROL") }).AddTransition(E("PATROL"), "Patrol");
-        fsm.AddState("Patrol");
+        fsm.AddState("Roll", new EnemyRoll { directionVar = direction, onPatrol = E("PATROL") }).AddTransition(E("PATROL"), "Patrol").AddTransition(E("HIT"), "Hurt");
+        fsm.AddState("Patrol").AddTransition(E("ROLL"), "Roll");
+        fsm.AddState("Hurt").AddTransition(E("PATROL"), "Patrol");
 
         Engine.Run(1.5f);
         Assert.Equal(new[] { "enemyRoll" }, AudioController.Played);
@@ -397,6 +398,13 @@ public class EnemyTests : World
         Assert.Equal("Roll", fsm.ActiveStateName);
         Engine.Run(1.1f);
         Assert.Equal("Patrol", fsm.ActiveStateName);
+
+        fsm.Event(E("ROLL"));
+        Engine.Run(1.5f);
+        fsm.Event(E("HIT"));
+        float x = enemy.movement.GetPositionX();
+        Engine.Run(3f);
+        Assert.Equal(("Hurt", x), (fsm.ActiveStateName, enemy.movement.GetPositionX()));
     }
 
     [Fact]

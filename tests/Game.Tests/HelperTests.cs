@@ -32,6 +32,9 @@ public class HelperTests : World
         Assert.True(Direction.UP.ToFacingRight());
         Assert.True(Direction.RIGHT.ToFacingRight());
         Assert.True(Direction.Right.ToFacingRight());
+        GameObject a = new GameObject("A"), b = new GameObject("B");
+        b.transform.position = Vector3.right;
+        Assert.Equal((Direction.RIGHT, Direction.LEFT), (Utility.GetFacing(a, b), Utility.GetFacing(b, a)));
     }
 
     [Fact]

@@ -158,10 +158,15 @@ public class PlayerTests : World
         var blow = UnitBuilder.Damage(20);
         blow.blownForce = new Vector3(20, 20);
         var slam = UnitBuilder.Attack(brute, "slam", blow);
+        void Slam()
+        {
+            brute.transform.position = hero.transform.position + 3 * Vector3.left;
+            brute.attackInfoHolder.ActivateAttack(slam);
+            Engine.Step();
+            brute.attackInfoHolder.DectivateAttack(slam);
+        }
         Engine.Run(0.2f);
-        brute.attackInfoHolder.ActivateAttack(slam);
-        Engine.Step();
-        brute.attackInfoHolder.DectivateAttack(slam);
+        Slam();
         Is("Blown", "hit_drop_start");
         Engine.Run(0.2f);
         Assert.False(hero.movement.IsGrounded);
@@ -169,7 +174,12 @@ public class PlayerTests : World
         Engine.Run(1f);
         Is("Blown", "hit_drop_land");
         Assert.Equal(new[] { "BlownGrounded" }, ProCamera2DShake.Shakes);
-        Engine.Run(2f);
+        Engine.Run(1f);
+        Is("Blown", "stand_up");
+        Slam();
+        Engine.Run(1.1f);
+        Is("Blown");
+        Engine.Run(3f);
         Is("Idle");
     }
 

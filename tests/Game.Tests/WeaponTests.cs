@@ -32,7 +32,8 @@ public class WeaponTests : World
         var hero = UnitBuilder.Unit("Hero", Vector3.zero, true);
         var enemy = UnitBuilder.Unit("Enemy", new Vector3(20, 0, 0), false);
         var gun = Holder<WeaponHolder>(hero, WeaponType.GUN, 2);
-        Engine.Wire(gun, "weaponTransform", UnitBuilder.Child(hero.gameObject, "Mount", new Vector3(3, 4, 0)).transform);
+        var mount = UnitBuilder.Child(hero.gameObject, "Mount", new Vector3(3, 4, 0)).transform;
+        Engine.Wire(gun, "weaponTransform", mount);
         var hits = Hits(enemy);
         Engine.Step();
 
@@ -47,7 +48,9 @@ public class WeaponTests : World
         Assert.Same(bullet, Object.FindObjectOfType<Bullet>());
 
         gun.FlipX();
-        Assert.True(gun.transform.localPosition == new Vector3(-3, 4, 0));
+        Assert.True(mount.localPosition == new Vector3(-3, 4, 0));
+        gun.FlipX();
+        Assert.True(mount.localPosition == new Vector3(3, 4, 0));
     }
 
     [Fact]

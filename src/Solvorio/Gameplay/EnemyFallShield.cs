@@ -38,6 +38,7 @@ namespace Solvorio.Gameplay
         {
             damage.Value = dmg;
             this.damagePosition.Value = damagePosition;
+            movement.CancelJump ();
             Fsm.Event (onHit);
         }
 

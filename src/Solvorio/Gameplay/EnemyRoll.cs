@@ -23,6 +23,8 @@ namespace Solvorio.Gameplay
 
         protected IEnemyRoll rollData;
 
+        private CoroutineHandle rollCoroutine;
+
         Spine.AnimationState spineAnim { get { return unit.characterAnim.skeletonAnimation.state; } }
 
         public override void Awake ()
@@ -47,12 +49,12 @@ namespace Solvorio.Gameplay
             spineAnim.Complete -= OnStartComplete;
 
             spineAnim.SetAnimation (0, "roll_loop", true);
-            Timing.RunCoroutine (Roll ());
+            rollCoroutine = Timing.RunCoroutine (Roll ());
         }
 
         protected IEnumerator<float> Roll ()
         {
-            // Stop stays overridden for the whole roll and is released after roll_end starts.
+            // Stop stays overridden for the whole roll and is released after roll_end starts or on exit.
             unit.movement.OverrideStop (true);
             for (float i = 0; i < rollData.GetRollDuration (); i += Time.deltaTime) {
 				if (movement == null)
@@ -92,6 +94,10 @@ namespace Solvorio.Gameplay
         public override void OnExit ()
         {
             movement.SetDirection (Direction.NONE);
+            Timing.KillCoroutines (rollCoroutine);
+            spineAnim.Complete -= OnStartComplete;
+            spineAnim.Complete -= OnEndComplete;
+            unit.movement.OverrideStop (false);
         }
 
         protected void SetFacing (bool isRight)

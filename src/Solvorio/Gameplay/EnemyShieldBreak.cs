@@ -32,5 +32,10 @@ namespace Solvorio.Gameplay
 
             Fsm.Event (onFinished);
         }
+
+        public override void OnExit ()
+        {
+            spineAnim.Complete -= OnAnimationComplete;
+        }
     }
 }

@@ -98,6 +98,14 @@ namespace Solvorio.Gameplay {
 
 			health.onHitE -= OnHit;
 
+			Timing.KillCoroutines(currentCoroutine);
+
+			spineAnim.Complete -= OnStartComplete;
+
+			spineAnim.Complete -= OnLandComplete;
+
+			spineAnim.Complete -= OnStandUpComplete;
+
 		}
 
 

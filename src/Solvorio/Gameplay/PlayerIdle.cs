@@ -63,13 +63,13 @@ namespace Solvorio.Gameplay
 		{
 			UpdateKeys();
 
-			if(Input.GetKeyDown(KeyCode.H)){
+			if(Debug.isDebugBuild && Input.GetKeyDown(KeyCode.H)){
 				health.Heal(100);
 			}
-			if(Input.GetKeyDown(KeyCode.F)){
+			if(Debug.isDebugBuild && Input.GetKeyDown(KeyCode.F)){
 				unit.SetAnimationSpeed(2.0f);
 			}
-			if(Input.GetKeyDown(KeyCode.G)){
+			if(Debug.isDebugBuild && Input.GetKeyDown(KeyCode.G)){
 				unit.SetAnimationSpeed(1.0f);
 			}
 

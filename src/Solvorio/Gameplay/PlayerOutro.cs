@@ -70,6 +70,7 @@ namespace Solvorio.Gameplay{
 
 		public override void OnExit(){
 			hitableHitbox.enabled = false;
+			Timing.KillCoroutines (outroCoroutine);
 			Timing.KillCoroutines (stepCoroutine);
 			Timing.KillCoroutines (currentCoroutine);
 			movement.SetDirection(Direction.NONE);

@@ -54,7 +54,7 @@ namespace Solvorio.Gameplay
         {
             var weaponLocalPosition = weaponTransform.localPosition;
             weaponLocalPosition.x = -weaponLocalPosition.x;
-            transform.localPosition = weaponLocalPosition;
+            weaponTransform.localPosition = weaponLocalPosition;
         }
     }
 }

@@ -85,7 +85,7 @@ namespace Solvorio.Gameplay
         {
             var weaponLocalPosition = weaponTransform.localPosition;
             weaponLocalPosition.x = -weaponLocalPosition.x;
-            transform.localPosition = weaponLocalPosition;
+            weaponTransform.localPosition = weaponLocalPosition;
         }
 
         protected void MuzzleParticle()

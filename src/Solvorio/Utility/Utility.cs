@@ -13,7 +13,7 @@ namespace Solvorio.Utility
 			var sourcePosition = source.transform.position;
 			var targetPosition = target.transform.position;
 			var direction = 0;
-			if (sourcePosition.x < targetPosition.x)
+			if (sourcePosition.x > targetPosition.x)
 			{
 				direction = (int)Direction.LEFT;
 			}
