@@ -20,10 +20,8 @@ namespace Solvorio.Gameplay
 
         public override void OnEnter()
         {
-            Boss1Attack currentPreviousAttack = (Boss1Attack) previousAttack.Value;
-
             // Any other enum value raises no event.
-            switch (currentPreviousAttack)
+            switch ((Boss1Attack) previousAttack.Value)
             {
                 case Boss1Attack.Punch:
                     // Each else-if rolls again, so the chances multiply. After Punch: punch 20%,

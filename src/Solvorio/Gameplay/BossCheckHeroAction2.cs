@@ -24,9 +24,9 @@ namespace Solvorio.Gameplay
             // with a total of 100. actionProbability must be at least as long as actionType.
             for (int i = 0; i < actionType.Length; i++)
             {
-                int temp = actionProbability[i];
+                int weight = actionProbability[i];
                 actionProbability[i] += totalProbability;
-                totalProbability += temp;
+                totalProbability += weight;
             }
         }
 
@@ -43,8 +43,6 @@ namespace Solvorio.Gameplay
             {
                 yield return Timing.DeltaTime;
             }
-                    Boss2Attack currentPreviousAttack = (Boss2Attack) previousAttack.Value;
-
                     // The roll runs from 0 to total minus one, and the first running total
                     // above it wins. With 20, 50, 100, a roll of 20 picks the second event.
                     int probability = Random.Range(0, totalProbability);

@@ -21,9 +21,9 @@ namespace Solvorio.Gameplay
             // instance would add the totals again.
             for (int i = 0; i < actionType.Length; i++)
             {
-                int temp = actionProbability[i];
+                int weight = actionProbability[i];
                 actionProbability[i] += totalProbability;
-                totalProbability += temp;
+                totalProbability += weight;
             }
         }
 
