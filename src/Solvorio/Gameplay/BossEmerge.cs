@@ -41,29 +41,29 @@ namespace Solvorio.Gameplay
             float minPosition = isRight ? minOffset : -maxOffset;
             float maxPosition = isRight ? maxOffset : -minOffset;
 
-            float target = Random.Range(minPosition, maxPosition);
+            float offset = Random.Range(minPosition, maxPosition);
 
             Vector2 direction = isRight ? Vector2.right : Vector2.left;
             // Picks a new side and offset each frame while the ray from the player toward the spot
             // hits something on layer 15.
-            while(Physics2D.Raycast(targetTransform.position, direction, Mathf.Abs(target), 1 << 15).collider != null)
+            while(Physics2D.Raycast(targetTransform.position, direction, Mathf.Abs(offset), 1 << 15).collider != null)
             {
                 isRight = Random.Range(0, 2) == 0;
                 minPosition = isRight ? minOffset : -maxOffset;
                 maxPosition = isRight ? maxOffset : -minOffset;
                 
-                target = Random.Range(minPosition, maxPosition);
+                offset = Random.Range(minPosition, maxPosition);
                 direction = isRight ? Vector2.right : Vector2.left;
                 yield return Timing.DeltaTime;
             }
 
-            var targetPosition = targetTransform.position + new Vector3(target, 0, 0);
+            var targetPosition = targetTransform.position + new Vector3(offset, 0, 0);
             
             targetPosition.y = height;
 
             unit.transform.position = targetPosition;
             // Faces right when the boss ends up left of the player.
-            SetFacing(true ? unit.transform.position.x - targetTransform.position.x < 0 : false);
+            SetFacing(unit.transform.position.x - targetTransform.position.x < 0);
         }
 
         protected void SetFacing(bool isRight)
