@@ -40,7 +40,7 @@ namespace Solvorio.Gameplay
 			animation.SetFacing(isRight);
 			unit.hitboxContainer.FlipX = isRight;
 			unit.attackInfoHolder.FlipX = isRight;
-			movement.ForceToAir(new Vector3(isRight ? -20 : (float) 20, 5f, 0));
+			movement.ForceToAir(new Vector3(isRight ? -20 : 20, 5f, 0));
 			spineAnim.Complete += OnStartComplete;
 			spineAnim.SetAnimation(0, "hit_drop_start", false);
 		}
