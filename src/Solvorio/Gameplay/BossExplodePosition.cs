@@ -57,17 +57,17 @@ namespace Solvorio.Gameplay
 		}
 		protected IEnumerator<float> PreCharge()
 		{
-			Vector3 calculate = unit.transform.position - (target.transform.position + targetOffset);
+			Vector3 fromGoal = unit.transform.position - (target.transform.position + targetOffset);
 			float time = 0.0f;
 			maxspeed = movement.GetSpeed();
 
 			// Compared squared to avoid a square root. The loop ends once the boss is within
 			// targetTreshold of the goal.
-			while(calculate.sqrMagnitude > targetTreshold * targetTreshold)
+			while(fromGoal.sqrMagnitude > targetTreshold * targetTreshold)
 			{
-				// speedX, speedY form the unit vector from the boss toward the goal. For calculate
+				// speedX, speedY form the unit vector from the boss toward the goal. For fromGoal
 				// (1, 0) the z angle is 270, minus 90 gives 180, so the move is (-1, 0).
-				Quaternion quat = Quaternion.FromToRotation(Vector3.up, calculate);
+				Quaternion quat = Quaternion.FromToRotation(Vector3.up, fromGoal);
 				Vector3 eulerAngles = quat.eulerAngles;
 				float angle = eulerAngles.z - 90.0f;
 				float speedX = Mathf.Cos(angle * Mathf.Deg2Rad);
@@ -88,7 +88,7 @@ namespace Solvorio.Gameplay
 				time += Time.deltaTime;
 
 				yield return Time.deltaTime;
-				calculate = unit.transform.position - (target.transform.position + targetOffset);
+				fromGoal = unit.transform.position - (target.transform.position + targetOffset);
 			}
 			// Restores the speed read at the start, since the ramp overwrote it.
 			movement.SetSpeed(maxspeed);

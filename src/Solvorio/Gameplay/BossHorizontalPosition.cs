@@ -65,16 +65,16 @@ namespace Solvorio.Gameplay
 			Vector3 targetPosition = new Vector3(UnityEngine.Random.Range(targetMin.x, targetMax.x),
 			UnityEngine.Random.Range(targetMin.y, targetMax.y),
 			UnityEngine.Random.Range(targetMin.z, targetMax.z));
-			Vector3 calculate = unit.transform.position - targetPosition;
+			Vector3 fromGoal = unit.transform.position - targetPosition;
 			float time = 0.0f;
 			maxspeed = movement.GetSpeed();
 
 			// Squared compare, no square root. The loop stops within targetTreshold of the point.
-			while(calculate.sqrMagnitude > targetTreshold * targetTreshold)
+			while(fromGoal.sqrMagnitude > targetTreshold * targetTreshold)
 			{
-				// Unit vector from the boss toward the point. For calculate (1, 0), z is 270,
+				// Unit vector from the boss toward the point. For fromGoal (1, 0), z is 270,
 				// minus 90 gives 180, so the move is (-1, 0).
-				Quaternion quat = Quaternion.FromToRotation(Vector3.up, calculate);
+				Quaternion quat = Quaternion.FromToRotation(Vector3.up, fromGoal);
 				Vector3 eulerAngles = quat.eulerAngles;
 				float angle = eulerAngles.z - 90.0f;
 				float speedX = Mathf.Cos(angle * Mathf.Deg2Rad);
@@ -95,7 +95,7 @@ namespace Solvorio.Gameplay
 				time += Time.deltaTime;
 
 				yield return Time.deltaTime;
-				calculate = unit.transform.position - (targetPosition);
+				fromGoal = unit.transform.position - targetPosition;
 			}
 			// Puts back the speed read at the start.
 			movement.SetSpeed(maxspeed);
