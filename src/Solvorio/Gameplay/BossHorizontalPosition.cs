@@ -74,9 +74,7 @@ namespace Solvorio.Gameplay
 			{
 				// Unit vector from the boss toward the point. For fromGoal (1, 0), z is 270,
 				// minus 90 gives 180, so the move is (-1, 0).
-				Quaternion quat = Quaternion.FromToRotation(Vector3.up, fromGoal);
-				Vector3 eulerAngles = quat.eulerAngles;
-				float angle = eulerAngles.z - 90.0f;
+				float angle = Quaternion.FromToRotation(Vector3.up, fromGoal).eulerAngles.z - 90.0f;
 				float speedX = Mathf.Cos(angle * Mathf.Deg2Rad);
 				float speedY = Mathf.Sin(angle * Mathf.Deg2Rad);
 
