@@ -3,7 +3,7 @@ using UnityEngine.UI;
 
 public class LoadingFullUI : BaseLoading
 {
-	private const string starLoading = "loadingEnter";
+	private const string startLoading = "loadingEnter";
 	private const string finishLoading = "loadingExit";
 
 	[SerializeField]private Image promotionBanner;
@@ -38,7 +38,7 @@ public class LoadingFullUI : BaseLoading
 	protected override void ShowLoading(System.Action callBack)
 	{
 		SwitchPromotion();
-		anim.SetTrigger (starLoading);
+		anim.SetTrigger (startLoading);
 
 		base.ShowLoading (callBack);
 	}

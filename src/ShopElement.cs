@@ -84,9 +84,9 @@ public class ShopElement : BaseElement
 
 				// Per-product purchase count kept in PlayerPrefs under the product id. The first
 				// purchase stores 1.
-				int buyCout = PlayerPrefs.GetInt (id, 0);
-				buyCout++;
-				PlayerPrefs.SetInt (id, buyCout);
+				int buyCount = PlayerPrefs.GetInt (id, 0);
+				buyCount++;
+				PlayerPrefs.SetInt (id, buyCount);
 
                 if (shopType == ShopType.COIN)
                 {
