@@ -44,9 +44,9 @@ public class HUDManager : MonoBehaviour {
 
   void OnChange(object value){
     // The stored intel count is 1-based, so count 1 lights icon 0.
-    int val = (int)value;
-    val -= 1;
-    intels [val].Toggle (true);
+    int index = (int)value;
+    index -= 1;
+    intels [index].Toggle (true);
   }
 
   void ShowBossUI()

@@ -18,10 +18,10 @@ public class LevelMissionController
         for (int i = 0; i < json.Count; i++)
         {
             var data = json[i];
-            var missionData = new LevelMissionData(data);
+            var mission = new LevelMissionData(data);
             // A duplicate mission id throws ArgumentException.
-            LevelMissionController.missionData.Add(data["id"].str, missionData);
-            missionDataList[i] = missionData;
+            missionData.Add(data["id"].str, mission);
+            missionDataList[i] = mission;
         }
     }
 

@@ -16,24 +16,24 @@ public class LevelTracker : MonoBehaviour
         SceneManager.sceneLoaded -= SceneManager_sceneLoaded;
     }
 
-    private void SceneManager_sceneLoaded(Scene arg0, LoadSceneMode arg1)
+    private void SceneManager_sceneLoaded(Scene scene, LoadSceneMode mode)
     {
-        StartCoroutine(SendStartLevelEvent(arg0));
+        StartCoroutine(SendStartLevelEvent(scene));
     }
 
     /// <summary>
     /// Waits a frame, then 2 seconds more for level scenes only; other scenes send nothing.
     /// </summary>
-    private IEnumerator SendStartLevelEvent(Scene sceneName)
+    private IEnumerator SendStartLevelEvent(Scene scene)
     {
         yield return new WaitForEndOfFrame();
         
             
         // The match ignores case, so "Level_3" and "LEVEL_3" both count.
-        if (sceneName.name.ToLower().Contains("level_"))
+        if (scene.name.ToLower().Contains("level_"))
         {
             yield return new WaitForSeconds(2);
-            AnalyticsController.SendStartLevelEvent(sceneName.name);
+            AnalyticsController.SendStartLevelEvent(scene.name);
         }
 
 

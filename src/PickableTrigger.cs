@@ -7,8 +7,8 @@ public class PickableTrigger : MonoBehaviour
 {
     [SerializeField] private BasePickable basePickable;
 
-    private void OnTriggerEnter2D(Collider2D colli)
+    private void OnTriggerEnter2D(Collider2D other)
     {
-        basePickable.Trigger(colli);
+        basePickable.Trigger(other);
     }
 }

@@ -99,9 +99,9 @@ public class PlayerData
         }
     }
 
-    private void BasePickable_coinE(int arg)
+    private void BasePickable_coinE(int amount)
     {
-        currentCoin += arg;
+        currentCoin += amount;
     }
 
     private void OnDestroy()

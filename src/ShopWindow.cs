@@ -86,20 +86,20 @@ public class ShopWindow : BaseUIDialogWindow
 
         for (int i = 0; i < data.items.Count; i++)
         {
-            bool val = false;
+            bool isLocked = false;
 
-            // If the lookup fails, the error is logged and val stays false, so the item is left
+            // If the lookup fails, the error is logged and isLocked stays false, so the item is left
             // out. Only locked characters are listed.
             try
             {
-                val = PlayerData.GetCharacter(data.items[i].id).isLocked;
+                isLocked = PlayerData.GetCharacter(data.items[i].id).isLocked;
             }
             catch(Exception e)
             {
                 Debug.Log(e.Message);
             }
 
-            if (val)
+            if (isLocked)
             {
                 shopItem.Add(data.items[i]);
             }

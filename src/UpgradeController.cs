@@ -9,17 +9,17 @@ public class UpgradeController
     public UpgradeController()
     {
         // Loads "upgradeData" from Resources and rebuilds both static tables on each construction.
-        TextAsset t = Resources.Load<TextAsset>("upgradeData");
+        TextAsset dataText = Resources.Load<TextAsset>("upgradeData");
         
-        JSONObject json = new JSONObject(t.text, -2, false, false);
+        JSONObject json = new JSONObject(dataText.text, -2, false, false);
         upgradeDataList = new IUpgrade[json.Count];
         upgradeData = new Dictionary<string, IUpgrade>();
 
         for (int i = 0; i < json.Count; i++)
         {
-            JSONObject val = json[i];
+            JSONObject data = json[i];
 
-            UpgradeData upgrade = new UpgradeData(val);
+            UpgradeData upgrade = new UpgradeData(data);
 
             // Add throws on a duplicate id, stopping the load part way.
             upgradeData.Add(upgrade.id, upgrade);
