@@ -37,17 +37,17 @@ public class GPGSController : MonoBehaviour {
         }
     }
 
-    public void LoginGPGS(Action<bool> success){
+    public void LoginGPGS(Action<bool> callBack){
         PlayGamesPlatform.Activate();
         // Authentication callback; the sign-in result is passed through unchanged.
         Social.localUser.Authenticate((bool isSuccess) => {
-            success?.Invoke(isSuccess);
+            callBack?.Invoke(isSuccess);
         });
     }
 
-    public void LogOutGPGS(Action<bool> success){        
+    public void LogOutGPGS(Action<bool> callBack){        
         PlayGamesPlatform.Instance.SignOut();
-        success?.Invoke(true);
+        callBack?.Invoke(true);
     }
 
     public void TriggerGPGS(string id){
@@ -64,13 +64,13 @@ public class GPGSController : MonoBehaviour {
     /// When not signed in, only a login is attempted and the achievements UI is not shown; when
     /// signed in the callback gets false and the UI opens.
     /// </summary>
-    public void ShowGPGSAchievement(Action<bool> isSuccess){
+    public void ShowGPGSAchievement(Action<bool> callBack){
         if(!GPGSController.IsAuthenticated){
             LoginGPGS((success)=>{
-                isSuccess?.Invoke(success);
+                callBack?.Invoke(success);
             });
         }else{
-            isSuccess?.Invoke(false);
+            callBack?.Invoke(false);
             Social.ShowAchievementsUI();
         }
     }

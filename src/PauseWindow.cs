@@ -20,10 +20,10 @@ public class PauseWindow : BaseUIDialogWindow
 	    UIController.defaultBack = ShowWindow;
 
 		// The cast to int drops any fractional seconds of the target time.
-		int m = (int)GameplayController.Instance.curMission.targetTime;
-		int s = m % 60;
-		int h = m / 60;
-		timeMission.text = string.Format(UITextController.Instance.GetText(UITextType.FinishMissionUnder), h.ToString("00"), s.ToString("00"));
+		int targetTime = (int)GameplayController.Instance.curMission.targetTime;
+		int seconds = targetTime % 60;
+		int minutes = targetTime / 60;
+		timeMission.text = string.Format(UITextController.Instance.GetText(UITextType.FinishMissionUnder), minutes.ToString("00"), seconds.ToString("00"));
 
 		// Each mission flag reads from the level profile and counts as not achieved if it was
 		// never stored.

@@ -111,12 +111,12 @@ public class PlatformData : MonoBehaviour
         SpriteRenderer[] spriteRenderers = GetComponentsInChildren<SpriteRenderer>();
         // True for an even count. With 4 tiles the home is -10.24, so they sit at -10.24, -5.12, 0
         // and 5.12, with a 2.5 offset. With 3 tiles they sit at -5.12, 0 and 5.12, with offset 0.
-        bool isOdd = spriteRenderers.Length % 2 == 0 ? true : false;
+        bool isEven = spriteRenderers.Length % 2 == 0;
 
         Vector3 homeVect = Vector3.zero;
         // The collider width is 5 per tile, while tiles are spaced 5.12 apart.
         coll.size = new Vector2(spriteRenderers.Length * 5, yCollSize);
-        if (isOdd)
+        if (isEven)
         {
             homeVect = Vector3.right * (-5.12f * (spriteRenderers.Length / 2 - 1));
             coll.offset = new Vector2(2.5f, coll.offset.y); 
