@@ -46,7 +46,7 @@ public class HitFX : MonoBehaviour {
     }
 
     private void CreateHitFX() {
-        GameObject effect = SpawningPool.CreateFromCache("Hit_Punch", 
+        SpawningPool.CreateFromCache("Hit_Punch", 
 			getSpawnPosition(), new Quaternion());
     }
 

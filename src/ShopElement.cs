@@ -1,4 +1,3 @@
-using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -103,7 +102,7 @@ public class ShopElement : BaseElement
                             reward = 10000;
                             break;
                     }
-                    PlayerData.currentCoin = (ObscuredInt)(PlayerData.currentCoin + reward);
+                    PlayerData.currentCoin += reward;
                 }
                 else if (shopType == ShopType.PREMIUM)
                 {

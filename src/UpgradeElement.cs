@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using CodeStage.AntiCheat.ObscuredTypes;
 
 public class UpgradeElement : BaseElement {
 	[SerializeField] private Slider progress;
@@ -36,8 +35,7 @@ public class UpgradeElement : BaseElement {
 		// leaves 0.
 		if ((int)PlayerData.currentCoin - upgradeData.price >= 0)
 		{
-			int minus = upgradeData.price;			
-			PlayerData.currentCoin = (ObscuredInt)((int)PlayerData.currentCoin - minus);
+			PlayerData.currentCoin -= upgradeData.price;
 			upgradeData.BuyUpgrade ();
 			progress.value = upgradeData.curProgress;
 
