@@ -27,9 +27,9 @@ public class PauseWindow : BaseUIDialogWindow
 
 		// Each mission flag reads from the level profile and counts as not achieved if it was
 		// never stored.
-		complete.Setup (MadLevelManager.MadLevelProfile.GetLevelBoolean (MadLevelManager.MadLevel.currentLevelName, "complete", false));
-		intel.Setup (MadLevelManager.MadLevelProfile.GetLevelBoolean (MadLevelManager.MadLevel.currentLevelName, "intel", false));
-		timeLimit.Setup (MadLevelManager.MadLevelProfile.GetLevelBoolean (MadLevelManager.MadLevel.currentLevelName, "timeLimit", false));
+		complete.Setup (MadLevelManager.MadLevelProfile.GetLevelBoolean (MadLevelManager.MadLevel.currentLevelName, PlayerData.completeKey, false));
+		intel.Setup (MadLevelManager.MadLevelProfile.GetLevelBoolean (MadLevelManager.MadLevel.currentLevelName, PlayerData.intelKey, false));
+		timeLimit.Setup (MadLevelManager.MadLevelProfile.GetLevelBoolean (MadLevelManager.MadLevel.currentLevelName, PlayerData.timeLimitKey, false));
 	}
 
     private void ShowWindow()

@@ -22,11 +22,11 @@ public class PreloadWindow : BaseUIDialogWindow
         {
             stars [i].isOn = i < star;
         }
-        completeMission.Setup(MadLevelProfile.GetLevelBoolean(UIContext.Get<string>("levelSelect"), "complete", false));
+        completeMission.Setup(MadLevelProfile.GetLevelBoolean(UIContext.Get<string>("levelSelect"), PlayerData.completeKey, false));
 		float targetTime = LevelMissionController.GetMissionData (UIContext.Get<string>("levelSelect")).targetTime;
 		// Only minutes and seconds are shown. For example, 125 seconds shows as 02:05.
 		System.TimeSpan t = System.TimeSpan.FromSeconds( targetTime );
-		timeMission.Setup(string.Format(UITextController.Instance.GetText (UITextType.FinishMissionUnder), t.Minutes.ToString ("D2"), t.Seconds.ToString ("D2")), MadLevelProfile.GetLevelBoolean (UIContext.Get<string>("levelSelect"), "timeLimit", false));
+		timeMission.Setup(string.Format(UITextController.Instance.GetText (UITextType.FinishMissionUnder), t.Minutes.ToString ("D2"), t.Seconds.ToString ("D2")), MadLevelProfile.GetLevelBoolean (UIContext.Get<string>("levelSelect"), PlayerData.timeLimitKey, false));
 
 		int targetIntel = LevelMissionController.GetMissionData (UIContext.Get<string>("levelSelect")).targetIntels;
 		// Levels with no intel target hide that mission row.
@@ -34,7 +34,7 @@ public class PreloadWindow : BaseUIDialogWindow
 			intelMission.gameObject.SetActive (false);
 		} else {
 			intelMission.gameObject.SetActive (true);
-			intelMission.Setup (MadLevelProfile.GetLevelBoolean (UIContext.Get<string>("levelSelect"), "intel", false));
+			intelMission.Setup (MadLevelProfile.GetLevelBoolean (UIContext.Get<string>("levelSelect"), PlayerData.intelKey, false));
 		}
 
         base.Show();
