@@ -1,4 +1,3 @@
-using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -84,9 +83,9 @@ public class ShopElement : BaseElement
 
 				// Per-product purchase count kept in PlayerPrefs under the product id. The first
 				// purchase stores 1.
-				int buyCout = PlayerPrefs.GetInt (id, 0);
-				buyCout++;
-				PlayerPrefs.SetInt (id, buyCout);
+				int buyCount = PlayerPrefs.GetInt (id, 0);
+				buyCount++;
+				PlayerPrefs.SetInt (id, buyCount);
 
                 if (shopType == ShopType.COIN)
                 {
@@ -103,7 +102,7 @@ public class ShopElement : BaseElement
                             reward = 10000;
                             break;
                     }
-                    PlayerData.currentCoin = (ObscuredInt)(PlayerData.currentCoin + reward);
+                    PlayerData.currentCoin += reward;
                 }
                 else if (shopType == ShopType.PREMIUM)
                 {
