@@ -47,7 +47,7 @@ namespace Solvorio.Gameplay {
             // Each entry adds one handler, and OnExit removes it.
             spineAnim.Complete += OnAnimationComplete;
 
-            TrackEntry trackEntry = spineAnim.SetAnimation(0, anim.ToString() + GetSuffix(), false);
+            TrackEntry trackEntry = spineAnim.SetAnimation(0, anim + GetSuffix(), false);
 
             duration = trackEntry.Animation.Duration;
 
@@ -57,7 +57,7 @@ namespace Solvorio.Gameplay {
 
             // The name is rebuilt here, so it matches only while the shield state is the same as
             // when the animation started.
-            if (trackEntry.animation.Name == anim.ToString() + GetSuffix()) {
+            if (trackEntry.animation.Name == anim + GetSuffix()) {
 
                 Fsm.Event(onFinished);
 

@@ -137,7 +137,7 @@ namespace Solvorio.Gameplay
 
             } else {
 
-				Vector3 blownForce = (Vector3) dmg.blownForce;
+				Vector3 blownForce = dmg.blownForce;
 
 
 

@@ -35,7 +35,7 @@ namespace Solvorio.Gameplay
             // The handler is added before the clip starts and removed in OnExit, so later clips in
             // other states do not raise onFinished here.
             spineAnim.Complete += OnLandComplete;
-            spineAnim.SetAnimation(0, anim.ToString(), false);
+            spineAnim.SetAnimation(0, anim, false);
             movement.SetDirection(Direction.NONE);
         }
 

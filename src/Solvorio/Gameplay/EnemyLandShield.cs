@@ -44,7 +44,7 @@ namespace Solvorio.Gameplay {
 
 
 
-			spineAnim.SetAnimation(0, anim.ToString() + GetSuffix(), false);
+			spineAnim.SetAnimation(0, anim + GetSuffix(), false);
 
 			
 
