@@ -193,7 +193,7 @@ namespace Solvorio.Gameplay
         protected void SetFacing(bool isRight)
         {
             // Stores +1 or -1 as a Direction so the FSM sees the new facing.
-            directionVar.Value = isRight ? (Direction)1 : (Direction)(-1);
+            directionVar.Value = isRight ? Direction.RIGHT : Direction.LEFT;
             animation.SetFacing(isRight);
             unit.hitboxContainer.FlipX = isRight;
             unit.attackInfoHolder.FlipX = isRight;
