@@ -45,13 +45,13 @@ namespace Solvorio.Gameplay
 
         private void ForceToAir(DamageInfo damage)
         {
-            bool dir = damage.transform == null ? true : unit.transform.position.x - damagePosition.Value.x > 0;
+            bool isBlownRight = damage.transform == null ? true : unit.transform.position.x - damagePosition.Value.x > 0;
             float blownForce = damage.blownForce.x;
             if (damage.blownForce == Vector3.zero)
             {
                 blownForce = 10f;
             }
-            int blownDir = dir ? 1 : -1;
+            int blownDir = isBlownRight ? 1 : -1;
             Vector3 force = new Vector3(blownForce * blownDir, damage.blownForce.y);
             movement.ForceToAir(force);
         }

@@ -74,9 +74,9 @@ namespace Solvorio.Gameplay
         {
             // A unit to the right of the hit point is pushed right (dir +1) and turned to face the
             // hit. For example, unit x=10, hit x=8 and pushback 3 tween the unit to x=13.
-            bool isFacingRight = (unit.transform.position.x - damagePosition.Value.x) > 0;
-            animation.SetFacing(!isFacingRight);
-            var dir = isFacingRight ? 1 : -1;
+            bool isRightOfHit = (unit.transform.position.x - damagePosition.Value.x) > 0;
+            animation.SetFacing(!isRightOfHit);
+            var dir = isRightOfHit ? 1 : -1;
 
             var xPoint = Owner.transform.position.x;
             xPoint += (dir * damage.staggerPushback);

@@ -76,8 +76,8 @@ namespace Solvorio.Gameplay
             // The pushback moves away from the hit point, but the facing comes from the attacker.
             // For example, unit x=5, hit x=7 and pushback 2 give dir -1, and the unit moves to
             // x=3.
-            bool isFacingRight = (unit.transform.position.x - damagePosition.Value.x) > 0;
-            dir = isFacingRight ? 1 : -1;
+            bool isRightOfHit = (unit.transform.position.x - damagePosition.Value.x) > 0;
+            dir = isRightOfHit ? 1 : -1;
             animation.SetFacing(!damage.character.isFacingRight);
             unit.hitboxContainer.FlipX = !damage.character.isFacingRight;
             unit.attackInfoHolder.FlipX = !damage.character.isFacingRight;
