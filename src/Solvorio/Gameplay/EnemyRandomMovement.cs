@@ -30,8 +30,8 @@ namespace Solvorio.Gameplay
 
 		private float previousX;
 		private float previousY;
-		bool setX;
-		bool setY;
+		bool xJustReversed;
+		bool yJustStopped;
 
 		protected CoroutineHandle currentCoroutine;
 
@@ -73,15 +73,15 @@ namespace Solvorio.Gameplay
 
 			for (float i = 0; i < moveTime; i += Time.deltaTime) {
 				movement.OverrideDirection (speedX, speedY);
-				// An unchanged x means the enemy was blocked, so it reverses. setX skips the check
-				// on the next step so it doesn't flip straight back.
-				if (!setX && previousX == unit.movement.GetPositionX ()) {
+				// An unchanged x means the enemy was blocked, so it reverses. xJustReversed skips the
+				// check on the next step so it doesn't flip straight back.
+				if (!xJustReversed && previousX == unit.movement.GetPositionX ()) {
 					speedX *= -1;
-					setX = true;
+					xJustReversed = true;
 				} else
-					setX = false;
+					xJustReversed = false;
 
-				if (!setY) {
+				if (!yJustStopped) {
 					if (movement == null || movement.transform == null)
 						yield break;
 					if (target == null)
@@ -91,13 +91,13 @@ namespace Solvorio.Gameplay
 					// vertical movement. A zeroed speedY stays 0 for the rest of the move.
 					if (unit.movement.GetPositionY () - target.position.y > randomMovementData.GetMaxHeightDifference () && speedY > 0) {
 						speedY *= 0;
-						setY = true;
+						yJustStopped = true;
 					} else if (unit.movement.GetPositionY () - target.position.y < randomMovementData.GetMinHeightDifference () && speedY < 0) {
 						speedY *= 0;
-						setY = true;
+						yJustStopped = true;
 					}
 				} else
-					setY = false;
+					yJustStopped = false;
 
 				previousX = unit.movement.GetPositionX ();
 				previousY = unit.movement.GetPositionY ();
