@@ -52,7 +52,7 @@ namespace Solvorio.Gameplay
             spineAnim.Complete += OnStartComplete;
             spineAnim.SetAnimation(0, "hit_drop_start", false);
             
-            Timing.RunCoroutine(SetAlpha());
+            Timing.RunCoroutine(Flicker());
         }
 
         private void OnStartComplete(Spine.TrackEntry track)
@@ -87,7 +87,7 @@ namespace Solvorio.Gameplay
             spineAnim.Complete -= OnLandComplete;
         }
 
-        private IEnumerator<float> SetAlpha()
+        private IEnumerator<float> Flicker()
         {
             renderer = animation.skeletonAnimation.GetComponent<Renderer>();
             for (float i = 0; i < 2; i += Timing.DeltaTime)

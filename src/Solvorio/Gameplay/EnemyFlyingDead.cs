@@ -86,11 +86,11 @@ namespace Solvorio.Gameplay
         {
 
             spineAnim.Complete -= OnLandComplete;
-            Timing.RunCoroutine(SetAlpha());
+            Timing.RunCoroutine(Flicker());
         }
 
         private Renderer renderer;
-        IEnumerator<float> SetAlpha()
+        IEnumerator<float> Flicker()
         {
             renderer = animation.skeletonAnimation.GetComponent<Renderer>();
             // The timing is a 1.2 s wait, then 6 toggles at 0.2 s (1.2 s), then 10 toggles at 0.05
