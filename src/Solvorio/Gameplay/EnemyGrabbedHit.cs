@@ -49,8 +49,7 @@ namespace Solvorio.Gameplay
             }
             else
             {
-                var blow = dmg.blownForce;
-                if (blow == Vector3.zero)
+                if (dmg.blownForce == Vector3.zero)
                 {
                     Hit();
                 }

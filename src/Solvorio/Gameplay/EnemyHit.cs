@@ -49,10 +49,8 @@ namespace Solvorio.Gameplay
             if (health.IsDead) Fsm.Event(onDead);
             else
             {
-                var blow = dmg.blownForce;
-
                 // A zero blown force means a normal hit. Any non-zero vector sends onBlown.
-                if (blow == Vector3.zero)
+                if (dmg.blownForce == Vector3.zero)
                 {
                     Hit(isEnter);
                 }

@@ -66,8 +66,7 @@ namespace Solvorio.Gameplay
             if (isSlowed)
             {
                 //If the enemy is slowed and the player is not far away, remove the slow effect.
-                var distanceX = movement.transform.position.x;
-                if (Mathf.Abs(distanceX - targetTransform.position.x) < MaxDistance)
+                if (Mathf.Abs(movement.transform.position.x - targetTransform.position.x) < MaxDistance)
                 {
                     isSlowed = false;
                     animation.skeletonAnimation.gameObject.SetActive(true);
@@ -76,8 +75,7 @@ namespace Solvorio.Gameplay
             else
             {
                 //If the enemy is not slowed but the player is far away, apply the slow effect.
-                var distanceX = movement.transform.position.x;
-                if (Mathf.Abs(distanceX - targetTransform.position.x) > MaxDistance)
+                if (Mathf.Abs(movement.transform.position.x - targetTransform.position.x) > MaxDistance)
                 {
                     isSlowed = true;
                     animation.skeletonAnimation.gameObject.SetActive(false);
