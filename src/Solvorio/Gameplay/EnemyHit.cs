@@ -49,10 +49,8 @@ namespace Solvorio.Gameplay
             if (health.IsDead) Fsm.Event(onDead);
             else
             {
-                var blow = dmg.blownForce;
-
                 // A zero blown force means a normal hit. Any non-zero vector sends onBlown.
-                if (blow == Vector3.zero)
+                if (dmg.blownForce == Vector3.zero)
                 {
                     Hit(isEnter);
                 }
@@ -76,8 +74,8 @@ namespace Solvorio.Gameplay
             // The pushback moves away from the hit point, but the facing comes from the attacker.
             // For example, unit x=5, hit x=7 and pushback 2 give dir -1, and the unit moves to
             // x=3.
-            bool isFacingRight = (unit.transform.position.x - damagePosition.Value.x) > 0;
-            dir = isFacingRight ? 1 : -1;
+            bool isRightOfHit = (unit.transform.position.x - damagePosition.Value.x) > 0;
+            dir = isRightOfHit ? 1 : -1;
             animation.SetFacing(!damage.character.isFacingRight);
             unit.hitboxContainer.FlipX = !damage.character.isFacingRight;
             unit.attackInfoHolder.FlipX = !damage.character.isFacingRight;
