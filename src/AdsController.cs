@@ -15,8 +15,6 @@ public class AdsController : MonoBehaviour{
 	public static bool isAdsReady => TTAds.RewardedVideo.IsRewardedVideoReady;
 	public static AdsController instance;
 
-	int n;
-
 	bool isInterstitialCache;
 	bool isRewVidCache;
 
@@ -43,7 +41,7 @@ public class AdsController : MonoBehaviour{
 		SceneManager.sceneLoaded -= SceneLoaded;
 	}
 
-	void SceneLoaded(Scene sceneData, LoadSceneMode arg1){
+	void SceneLoaded(Scene sceneData, LoadSceneMode mode){
 		// Scene build indices 0 and 1 are skipped; ads are only pre-cached once a later scene
 		// loads.
 		if (sceneData.buildIndex > 1) {
