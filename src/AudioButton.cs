@@ -17,20 +17,20 @@ public class AudioButton : MonoBehaviour
 		if (audType == SoundType.Music)
 		{
 			// Defaults are 0.8 for music and 1 for sound effects.
-			float val = PlayerPrefs.GetFloat (audType.ToString (), 0.8f);
+			float volume = PlayerPrefs.GetFloat (audType.ToString (), AudioData.MaxMusicVolume);
 
-			AudioController.SetCategoryVolume ("Music", val);
+			AudioController.SetCategoryVolume ("Music", volume);
 
 			// The toggle shows on only when the stored volume equals the full level exactly.
-			btn.isOn = val == 0.8f;
+			btn.isOn = volume == AudioData.MaxMusicVolume;
 		} 
 		else if (audType == SoundType.SFX)
 		{
-			float val2 = PlayerPrefs.GetFloat (audType.ToString (), 1);
+			float volume = PlayerPrefs.GetFloat (audType.ToString (), AudioData.MaxEffectVolume);
 
-			AudioController.SetCategoryVolume ("SFX", val2);
+			AudioController.SetCategoryVolume ("SFX", volume);
 
-			btn.isOn = val2 == 1f;
+			btn.isOn = volume == AudioData.MaxEffectVolume;
 		}
 
         btn.Subscribe(ToggleSound);
@@ -42,12 +42,12 @@ public class AudioButton : MonoBehaviour
 		{
 			// Off is stored as 0.001, not 0. On the next start it differs from the full level, so
 			// the toggle reads as off.
-			AudioController.SetCategoryVolume ("Music", !isActive ? 0.001f : 0.8f);
+			AudioController.SetCategoryVolume ("Music", !isActive ? AudioData.MinVolume : AudioData.MaxMusicVolume);
 			PlayerPrefs.SetFloat(audType.ToString(), AudioController.GetCategoryVolume("Music"));
 		}
 		else if (audType == SoundType.SFX)
 		{
-			AudioController.SetCategoryVolume ("SFX", !isActive ? 0.001f : 1);
+			AudioController.SetCategoryVolume ("SFX", !isActive ? AudioData.MinVolume : AudioData.MaxEffectVolume);
 			PlayerPrefs.SetFloat(audType.ToString(), AudioController.GetCategoryVolume("SFX"));
 		}
     }
