@@ -189,8 +189,7 @@ public static class AnalyticsController {
     static int getLogTime () {
         DateTime dt1970 = new DateTime (1970, 1, 1, 0, 0, 0, System.DateTimeKind.Utc);                
         // Seconds since the Unix epoch cast to int; this overflows in 2038.
-        int d = (int)(DateTime.UtcNow - dt1970).TotalSeconds;
-        return d;
+        return (int)(DateTime.UtcNow - dt1970).TotalSeconds;
     }
 
     static int getUTC(){

@@ -111,8 +111,7 @@ public sealed class BundleLoader : MonoBehaviour
             {
                 Debug.Log("CRC Version ==> " + version + " <==");
             }
-            uint v = uint.Parse(version);
-            assetVersion = v;
+            assetVersion = uint.Parse(version);
         }
     }
 
