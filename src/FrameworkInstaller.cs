@@ -49,12 +49,12 @@ public class FrameworkInstaller : MonoBehaviour {
 
     IObservable<Unit> InitFramework(){
         return Observable.Create<Unit>(
-            (arg) => {
+            (observer) => {
                 // Completes only when the SDK init callback fires; if it never fires, startup
                 // stalls.
-                TTCore.Init((arg1, arg2) => {
-                    arg.OnNext(Unit.Default);
-                    arg.OnCompleted();
+                TTCore.Init((success, error) => {
+                    observer.OnNext(Unit.Default);
+                    observer.OnCompleted();
                 });
                 return Disposable.Empty;
             });
@@ -62,40 +62,40 @@ public class FrameworkInstaller : MonoBehaviour {
 
     IObservable<Unit> InitPlayerData(){
         return Observable.Create<Unit>(
-            (arg) => {
+            (observer) => {
                 // The constructors are called only for their side effects; the instances are
                 // discarded.
-                PlayerData pdata = new PlayerData();
-                UpgradeController upcontroller = new UpgradeController();
-                LevelMissionController missionC = new LevelMissionController();                
-                arg.OnNext(Unit.Default);
-                arg.OnCompleted();
+                new PlayerData();
+                new UpgradeController();
+                new LevelMissionController();                
+                observer.OnNext(Unit.Default);
+                observer.OnCompleted();
                 return Disposable.Empty;
             });
     }
 
     IObservable<Unit> InitZapr(){
         return Observable.Create<Unit>(
-            (arg) => {
-                arg.OnNext(Unit.Default);
-                arg.OnCompleted();
+            (observer) => {
+                observer.OnNext(Unit.Default);
+                observer.OnCompleted();
                 return Disposable.Empty;
             });
     }
 
     IObservable<Unit> InitIAP(){
         return Observable.Create<Unit>(
-            (arg) => {
+            (observer) => {
                 IAPController.instance.UpdatePriceList();
-                arg.OnNext(Unit.Default);
-                arg.OnCompleted();
+                observer.OnNext(Unit.Default);
+                observer.OnCompleted();
                 return Disposable.Empty;
             });
     }
 
     IObservable<Unit> InitGPGS(){
         return Observable.Create<Unit>(
-            (arg) => {
+            (observer) => {
                 PlayGamesClientConfiguration config;
                 // Both branches build the same default configuration.
                 if(GameServiceCloudSaveSetings.EnableCloudSave){
@@ -106,8 +106,8 @@ public class FrameworkInstaller : MonoBehaviour {
                 PlayGamesPlatform.InitializeInstance(config);
                 PlayGamesPlatform.DebugLogEnabled = true;
                 PlayGamesPlatform.Activate();
-                arg.OnNext(Unit.Default);
-                arg.OnCompleted();
+                observer.OnNext(Unit.Default);
+                observer.OnCompleted();
                 return Disposable.Empty;
             });
     }
