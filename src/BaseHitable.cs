@@ -143,7 +143,7 @@ public class BaseHitable : MonoBehaviour
         // The upper bound is exclusive, so this drops between 1 and maxPickable-1 items; a
         // maxPickable of 1 or less always gives 1.
         int totalPickable = UnityEngine.Random.Range(1, maxPickable);
-        int lastPrint = -1;
+        int lastPicked = -1;
         for (int i = 0; i < totalPickable; i++)
         {
             // A roll of 0..totalProb-1 picks the first entry whose running total is above it; 65
@@ -155,10 +155,10 @@ public class BaseHitable : MonoBehaviour
                 {
                     // A roll that repeats the previous pick spawns nothing, so two identical picks
                     // in a row give one item.
-                    if(lastPrint != j)
+                    if(lastPicked != j)
                     {
-                        lastPrint = j;
-                        Timing.RunCoroutine(Spawn(lastPrint, i));
+                        lastPicked = j;
+                        Timing.RunCoroutine(Spawn(lastPicked, i));
                     }
                     break;                    
                 }
