@@ -90,8 +90,8 @@ public class CharaUI : BaseUIDialogWindow {
   /// Steps through characters with wrap-around: with 4 characters, -1 from index 0 gives 3 and +1
   /// from 3 gives 0.
   /// </summary>
-  public void ChangeChar(int val){
-    curIndex += val;
+  public void ChangeChar(int step){
+    curIndex += step;
     if (curIndex < 0) {
       curIndex = chars.Length - 1;
     }else if (curIndex >= chars.Length) {
