@@ -62,12 +62,12 @@ public class DialogController : MonoBehaviour
     {
         // The scene name plus the suffix must match a DialogTrigger name. For example, scene
         // "Level1" looks up "Level1_Intro".
-        var MissionName = SceneManager.GetActiveScene().name + (isIntro ? "_Intro" : "_Outro");
+        var triggerName = SceneManager.GetActiveScene().name + (isIntro ? "_Intro" : "_Outro");
         DialogTrigger trigger;
 
         try
         {
-            trigger = (DialogTrigger)System.Enum.Parse(typeof(DialogTrigger), MissionName);
+            trigger = (DialogTrigger)System.Enum.Parse(typeof(DialogTrigger), triggerName);
         }
         catch (System.Exception)
         {
