@@ -21,7 +21,7 @@ namespace Solvorio.Gameplay
 		public override void ShootWeapon()
 		{
 			AudioController.Play(attack.soundID);
-			ExplodingBullet bullet = explodingBulletPrefab.Spawn(transform.position, Quaternion.identity) as ExplodingBullet;
+			ExplodingBullet bullet = explodingBulletPrefab.Spawn(transform.position, Quaternion.identity);
 			bullet.damageInfo = attack.damageInfo;
 			bullet.explodingInfo = explode;
 			bullet.SetDirection(charAnimation.isFacingRight);

@@ -31,9 +31,8 @@ namespace Solvorio.Gameplay
 
         public override void ShootWeapon()
         {
-            var shootAnim = AnimationNames.shoot;
             // The sound ID is the shoot animation's name, not attack.soundID.
-            AudioController.Play(shootAnim.ToString());
+            AudioController.Play(AnimationNames.shoot.ToString());
 
             var spit = spitBulletPrefab.Spawn(transform.position);
             spit.damageInfo = attack.damageInfo;

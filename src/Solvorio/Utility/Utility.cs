@@ -12,16 +12,16 @@ namespace Solvorio.Utility
 		{
 			var sourcePosition = source.transform.position;
 			var targetPosition = target.transform.position;
-			var direction = 0;
+			var direction = Direction.NONE;
 			if (sourcePosition.x > targetPosition.x)
 			{
-				direction = (int)Direction.LEFT;
+				direction = Direction.LEFT;
 			}
 			else
 			{
-				direction = (int)Direction.UP;
+				direction = Direction.UP;
 			}
-			return (Direction)direction;
+			return direction;
 		}
 
 		/// <summary>
