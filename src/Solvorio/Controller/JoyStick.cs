@@ -12,12 +12,12 @@ namespace Solvorio.Controller
 
         delegate float JoyStickAxis(JoystickAxis key);
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        static JoyStickAxis tk;
+        static JoyStickAxis axisHandlers;
         /// <summary>
         /// All enabled sticks chain into one static delegate; invoking it returns only the last
         /// subscriber's value.
         /// </summary>
-        static event JoyStickAxis axisValue { add { tk += value; } remove { tk -= value; } }
+        static event JoyStickAxis axisValue { add { axisHandlers += value; } remove { axisHandlers -= value; } }
 
         [SerializeField] float movementRange = 40f;
 
@@ -91,8 +91,8 @@ namespace Solvorio.Controller
         public static float GetAxis(JoystickAxis key)
         {
             // With no enabled stick there is no subscriber, so both axes read zero.
-            if (tk != null)
-                return tk(key);
+            if (axisHandlers != null)
+                return axisHandlers(key);
             return 0;
         }
     }
