@@ -33,10 +33,10 @@ namespace Solvorio.Gameplay
 
 		public override void OnEnter ()
 		{
-			StartPatrolCountdown ();
+			StartRandomMovementCountdown ();
 		}
 
-		IEnumerator<float> PatrolCountdown ()
+		IEnumerator<float> RandomMovementCountdown ()
 		{
 			while (true) {
 				// Each wait is countdownTime plus either 0 or offsetTime, since the integer
@@ -49,9 +49,9 @@ namespace Solvorio.Gameplay
 
 		}
 
-		void StartPatrolCountdown ()
+		void StartRandomMovementCountdown ()
 		{
-			currentCoroutine = Timing.RunCoroutine (PatrolCountdown ());
+			currentCoroutine = Timing.RunCoroutine (RandomMovementCountdown ());
 		}
 
 		public override void OnExit ()
