@@ -26,7 +26,7 @@ namespace Solvorio.Physics
 		/// <summary>
 		/// Environment and Passthrough.
 		/// </summary>
-		public LayerMask groundMask = (1 << 10) | (1 << 13);
+		public LayerMask groundMask = (1 << Gameplay.LayerList.Environment) | (1 << Gameplay.LayerList.Passthrough);
 		/// <summary>
 		/// Ground is looked for under the centre and under both edges of the feet.
 		/// </summary>
