@@ -13,7 +13,7 @@ namespace Solvorio.Gameplay
 
 		private Transform thisTransform;
 		/// <summary>
-		/// Neither distance bound is read by the shown logic; only the time limit triggers
+		/// Neither distance bound is read; only the time limit triggers
 		/// recycling.
 		/// </summary>
 		public Vector3 recycleMaxDistance = new Vector3(200, 200, 200);

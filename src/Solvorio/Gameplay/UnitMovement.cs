@@ -169,7 +169,7 @@ namespace Solvorio.Gameplay
 		}
 
 		/// <summary>
-		/// Sets the value as given; the release code uses -300 for normal gravity.
+		/// Sets the value as given; a grab's release sets -300, the normal gravity.
 		/// </summary>
 		public void SetGravity(float gravity)
 		{
