@@ -35,7 +35,7 @@ namespace Solvorio.Gameplay
                 animationTime = animation.skeletonAnimation.state.GetCurrent(0).AnimationTime % 1;
                 if (!firstStep && animationTime > first && animationTime < second)
                 {
-                    if (isHideFirst && isFirst != false){
+                    if (isHideFirst && isFirst){
                         isFirst = false;
                         firstStep = true;
                     }
