@@ -14,7 +14,7 @@ public class PlatformerGridGraph : NavGraph
     public float maxX = 100f;
     public float top = 100f;
     public float nodeSize = 1f;
-    public LayerMask groundMask = (1 << 10) | (1 << 13);
+    public LayerMask groundMask = (1 << Solvorio.Gameplay.LayerList.Environment) | (1 << Solvorio.Gameplay.LayerList.Passthrough);
     public float jumpDistance = 10f;
     public float jumpHeight = 10f;
 
