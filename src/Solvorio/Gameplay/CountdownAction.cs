@@ -14,19 +14,19 @@ namespace Solvorio.Gameplay
 
         public override void OnEnter()
         {
-            StartPatrolCountdown();
+            StartCountdown();
         }
 
-        private IEnumerator<float> PatrolCountdown()
+        private IEnumerator<float> Countdown()
         {
             yield return Timing.WaitForSeconds(countdownTime.Value);
 
             Fsm.Event(onFinished);
         }
 
-        private void StartPatrolCountdown()
+        private void StartCountdown()
         {
-            currentCoroutine = Timing.RunCoroutine(PatrolCountdown());
+            currentCoroutine = Timing.RunCoroutine(Countdown());
         }
 
         public override void OnExit()
